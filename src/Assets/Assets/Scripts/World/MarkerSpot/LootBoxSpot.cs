@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace World
+{
+    public class LootBoxSpot : MarkerSpot {}
+}

@@ -1,0 +1,10 @@
+namespace Cyvinex.Utils
+{
+    public enum MarkerCode
+    {
+        // BACKEND:
+        RandomColor,
+        MarkForDestruction,
+
+    }
+}

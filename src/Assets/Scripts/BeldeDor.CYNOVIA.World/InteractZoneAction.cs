@@ -1,0 +1,12 @@
+namespace World
+{
+    using UnityEngine;
+
+    public abstract class InteractZoneAction : ScriptableObject
+    {
+        public string Name => _name;
+
+        [SerializeField]
+        private string _name;
+    }
+}

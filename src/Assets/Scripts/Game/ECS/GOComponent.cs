@@ -1,0 +1,8 @@
+namespace Cyvinex.GOP
+{
+    public interface GOComponent
+    {
+        public void Register();
+        public void DeRegister();
+    }
+}

@@ -1,0 +1,10 @@
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Misc
+{
+    public enum LightType
+    {
+        None, Sun, Moon
+    }
+}

@@ -1,0 +1,8 @@
+namespace Quests
+{
+    public enum CaptainJournalTabID
+    {
+        Info = 0,
+        Quests = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Stats
+{
+    public enum StateTransitionEffectID
+    {
+        None = 0,
+        OBSOLETEChangeCrewMorale = 1
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Tayx.Graphy.UI
+{
+	public interface IMovable
+	{
+		void SetPosition (GraphyManager.ModulePosition newModulePosition);
+	}
+}

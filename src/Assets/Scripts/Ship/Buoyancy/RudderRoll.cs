@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Ship.Buoyancy
+{
+    public class RudderRoll : BuoyancyBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Ship.Buoyancy
+{
+    public class RudderYaw : BuoyancyBehaviour
+    {
+    }
+}

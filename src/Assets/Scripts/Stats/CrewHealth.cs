@@ -1,0 +1,9 @@
+namespace Stats
+{
+    public class CrewHealth : Stat
+    {
+        public CrewHealth(StatParams statParams) : base(statParams)
+        {
+        }
+    }
+}

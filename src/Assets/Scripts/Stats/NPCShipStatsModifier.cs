@@ -1,0 +1,6 @@
+namespace Stats
+{
+    public class NPCShipStatsModifier : ShipStatsModifier
+    {
+    }
+}

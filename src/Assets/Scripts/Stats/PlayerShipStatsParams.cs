@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Stats
+{
+    [CreateAssetMenu(menuName = "Stats/Create player ship stats params")]
+    public class PlayerShipStatsParams : EntityStatsParams
+    {
+    }
+}

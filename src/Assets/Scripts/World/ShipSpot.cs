@@ -1,0 +1,6 @@
+namespace World
+{
+    public class ShipSpot : MarkerSpot
+    {
+    }
+}

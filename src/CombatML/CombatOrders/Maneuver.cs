@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+namespace Combat.Naval
+{
+    public class Maneuver : CombatOrder
+    {
+    }
+}

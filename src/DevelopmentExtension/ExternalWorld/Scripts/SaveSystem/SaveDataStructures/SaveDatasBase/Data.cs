@@ -1,0 +1,7 @@
+namespace SaveSystem
+{
+    public abstract class Data
+    {
+        public abstract void Init ( Data data );
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName ="SO/FishingParameters")]
+public class FishingParametersSO : ScriptableObject
+{
+    public AnimationCurve FishEquation;
+}

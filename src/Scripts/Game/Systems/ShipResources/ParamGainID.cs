@@ -1,0 +1,9 @@
+namespace ShipResources
+{
+    public enum ParamGainID
+    {
+        HP = 0,
+        Morale = 1,
+        Energy = 2
+    }
+}

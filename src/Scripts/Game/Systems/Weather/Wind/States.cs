@@ -1,0 +1,7 @@
+namespace Weather
+{
+    public enum WindType
+    {
+        CALM, WEAK, STRONG, STORMY
+    }
+}

@@ -1,0 +1,12 @@
+namespace WorldMap
+{
+    public enum Direction
+    {
+        North,
+        East,
+        South,
+        West,
+
+        Count
+    }
+}

@@ -1,0 +1,12 @@
+namespace WorldMap
+{
+    public enum MapGridSizeID
+    {
+        Big,
+        Medium,
+        Small,
+        Tiny,
+
+        Count = 20,
+    }
+}

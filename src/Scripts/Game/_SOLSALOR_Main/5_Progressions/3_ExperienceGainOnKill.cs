@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ExperienceGainOnKill : MonoBehaviour
+{
+    public float Experience { get; private set; }
+
+    public void Set(float experience)
+    {
+        Experience = experience;
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using UI.Message_Log;
+
+namespace Tasks
+{
+    public class Set_Sprit_Sail_Off : Task
+    {
+        public Set_Sprit_Sail_Off(List<ISubTask> subTasks, TaskParams taskParams, Workplaces.WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID)
+        {
+        }
+
+        protected override void OnTaskFail()
+        {
+            _canSlowByFail = true;
+            base.OnTaskFail();
+        }
+    }
+}

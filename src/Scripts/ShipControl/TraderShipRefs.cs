@@ -1,0 +1,6 @@
+namespace Ship
+{
+	public class TraderShipRefs : NPCShipRefs
+	{
+	}
+}

@@ -1,0 +1,5 @@
+namespace Stats
+{
+    public class PlayerSailorStatsRegistry : SailorStatsRegistry
+    {}
+}

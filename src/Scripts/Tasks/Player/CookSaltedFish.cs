@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Workplaces;
+using static Tasks.SubTasks.CraftObjectParams;
+
+namespace Tasks
+{
+	public class CookSaltedFish : Task
+	{
+		public CookSaltedFish(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+	}
+}

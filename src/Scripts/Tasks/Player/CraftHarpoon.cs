@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Workplaces;
+using static Tasks.SubTasks.DestroyItemParams;
+
+namespace Tasks
+{
+    public class CraftHarpoon : Task
+    {
+        public CraftHarpoon(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Workplaces;
+using static Tasks.SubTasks.InstantiateItemParams;
+
+namespace Tasks
+{
+	public class PutDriedFishToBarrel : Task
+	{
+		public PutDriedFishToBarrel(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Workplaces;
+
+namespace Tasks
+{
+	public class Repair_Fore_LowerSail : Task
+	{
+		public Repair_Fore_LowerSail(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+	}
+}

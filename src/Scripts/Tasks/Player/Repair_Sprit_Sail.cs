@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Workplaces;
+
+namespace Tasks
+{
+ 	public class Repair_Sprit_Sail : Task
+	{
+		public Repair_Sprit_Sail(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+	}
+}

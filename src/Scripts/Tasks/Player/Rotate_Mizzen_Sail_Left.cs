@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Workplaces;
+
+namespace Tasks
+{
+	public class Rotate_Mizzen_Sail_Left : Task
+	{
+		public Rotate_Mizzen_Sail_Left(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Workplaces;
+
+namespace Tasks
+{
+	public class Rotate_Mizzen_Sail_Right : Task
+	{
+		public Rotate_Mizzen_Sail_Right(List<ISubTask> subTasks, TaskParams taskParams, WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID){}
+    }
+}

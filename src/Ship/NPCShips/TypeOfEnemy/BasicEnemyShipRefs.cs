@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Ship
+{
+    public class BasicEnemyShipRefs : NPCShipRefs
+    {
+    }
+}

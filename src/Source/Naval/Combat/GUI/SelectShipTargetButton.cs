@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Combat.Naval
+{
+    public class SelectShipTargetButton : MonoBehaviour
+    {
+        
+    }
+}

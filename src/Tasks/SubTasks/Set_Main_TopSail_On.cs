@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UI.Message_Log;
+using UnityEngine;
+
+namespace Tasks
+{
+    public class Set_Main_TopSail_On : Task
+    {
+        public Set_Main_TopSail_On(List<ISubTask> subTasks, TaskParams taskParams, Workplaces.WorkplaceID workplaceID) : base(subTasks, taskParams, workplaceID)
+        {
+        }
+
+        protected override void OnTaskFail()
+        {
+            _canSlowByFail = true;
+            base.OnTaskFail();
+        }
+
+        protected override void OnFailFinalize()
+        {
+            base.OnFailFinalize();
+
+            if (_workerToFailApply && _taskResultIDPreCalculated == TaskResultID.Fail)
+            {
+                _workerToFailApply.Sailor.SetLastDamagedFrom(SailorDamagedFrom.Falling);
+                _workerToFailApply.Sailor.SailorStats.ModifyStatValue(Stats.StatID.Health, -100);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Tasks
+{
+    public static class ScheduleTaskEvents
+    {
+        public static void ChangeTaskType(TaskType newType)
+        {
+        }
+    }
+}

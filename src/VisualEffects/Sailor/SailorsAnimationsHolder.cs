@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SailorsAnimationsHolder : MonoSingleton<SailorsAnimationsHolder>
+{
+    public SailorAnimationsHolderSO Animations;
+}

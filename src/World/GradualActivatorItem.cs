@@ -1,0 +1,8 @@
+namespace World
+{
+    using UnityEngine;
+
+    public class GradualActivatorItem : MonoBehaviour
+    {
+    }
+}
