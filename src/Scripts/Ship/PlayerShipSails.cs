@@ -2,7 +2,7 @@ using System;
 using CaptainSkills;
 using Combat.Naval;
 using Game;
-using SaveSystem.SaveSystemHelpers;
+using static SaveSystem.SaveSystemHelpers;
 using Ship.Sails;
 using Tasks.TaskHandlers;
 using UniRx;

@@ -1,5 +1,5 @@
 using System;
-using SaveSystem.SaveSystemHelpers;
+using static SaveSystem.SaveSystemHelpers;
 using Ship.Sails;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ using Ship.Sails;
 using Weather;
 using Workplaces;
 using Quests;
-using SaveSystem.SaveSystemHelpers;
+using static SaveSystem.SaveSystemHelpers;
 
 namespace Ship
 {
