@@ -1,4 +1,3 @@
-using ScriptableObjectChain;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Interactables;
-using Naval_Battle;
 using EldaTro;
 using Sailors;
 using Skills;

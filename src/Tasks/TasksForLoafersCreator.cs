@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Interactables;
 using Ship;
 using Sirenix.OdinInspector;
-using Tasks.SubTasks.PlaceItem.Food;
 using UnityEngine;
 using Placer = Tasks.SubTasks.PickUpAndPutDown.Placer;
 using Random = UnityEngine.Random;

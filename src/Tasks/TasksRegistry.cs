@@ -3,7 +3,6 @@ using Ship;
 using UnityEngine;
 using Sailors;
 using Tasks.SubTasks;
-using Resources;
 using Stats;
 
 namespace Tasks

@@ -4,8 +4,6 @@ using Stats;
 using Sailors;
 using System;
 using System.Collections.Generic;
-using Resources;
-using UI.Message_Log;
 using UniRx;
 using UnityEngine;
 

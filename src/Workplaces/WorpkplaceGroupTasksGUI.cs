@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Extensions;
 using GameResources;
 using Interactables;
 using ShipResources;

@@ -1,6 +1,5 @@
 namespace World
 {
-    using UI;
     using UnityEngine;
 
     /// <summary>

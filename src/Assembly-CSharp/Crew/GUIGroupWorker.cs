@@ -1,9 +1,7 @@
-using Audio;
 using Crew;
 using Sirenix.Utilities;
 using System;
 using System.Collections;
-using TasksExtra;
 using TMPro;
 using UIMisc;
 using UniRx;

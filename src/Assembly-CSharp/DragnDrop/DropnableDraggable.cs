@@ -2,7 +2,6 @@ using DevLocker.Utils;
 using Sailors;
 using Stats;
 using System;
-using TasksExtra;
 using TMPro;
 using UIMisc;
 using UniRx;

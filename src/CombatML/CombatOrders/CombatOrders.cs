@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using InteractionCameraSystem.Wheel;
 using Quests;
 using Stats;
 using Ship;
-using UI;
 using UniRx;
 using UnityEngine;
 

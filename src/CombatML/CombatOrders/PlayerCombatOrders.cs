@@ -1,7 +1,6 @@
 using System;
 using Combat.Naval;
 using Ship;
-using UI;
 using UniRx;
 using UnityEngine;
 

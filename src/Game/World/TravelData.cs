@@ -26,7 +26,7 @@ namespace World
         public WorkingModeOnShip WorkingModeOnShip {get; private set;}
 
         private const float CANVAS_DISTANCE_TO_FAKE_METERS = 200;
-        private Ship.ShipSails _shipSails;
+        private global::Ship.ShipSails _shipSails;
         private Sailors.WorkersRegistry _workersRegistry;
         private ShipResourcesHolder _shipResourcesHolder;
         private int _foodToSpend;
@@ -38,7 +38,7 @@ namespace World
         private float _totalDistanceInCanvasPositions;
         private Vector2 _fakeScreenSize = new Vector2(1600, 900);
 
-        public TravelData(Ship.ShipSails shipSails, Sailors.WorkersRegistry workersRegistry, ShipResourcesHolder shipResourcesHolder, RationOnShip rationOnShip, WorkingModeOnShip workingModeOnShip)
+        public TravelData(global::Ship.ShipSails shipSails, Sailors.WorkersRegistry workersRegistry, ShipResourcesHolder shipResourcesHolder, RationOnShip rationOnShip, WorkingModeOnShip workingModeOnShip)
         {
             _shipSails = shipSails;
             _workersRegistry = workersRegistry;

@@ -33,7 +33,7 @@ namespace World
         
         private EncountersData _encountersData;
         private EncounterProcessor _encounterProcessor;
-        private Ship.ShipMotor _shipMotor;
+        private global::Ship.ShipMotor _shipMotor;
 
         private int _cumTravelMinutes;
         private List<TravelEvent> _possibleEvents = new List<TravelEvent>();

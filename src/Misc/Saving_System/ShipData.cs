@@ -1,5 +1,4 @@
 using Ship;
-using SimulationHelpers;
 
 namespace SaveSystem
 {

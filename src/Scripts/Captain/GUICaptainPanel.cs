@@ -4,7 +4,6 @@ using Scenario;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Quests.Requirements;
 
 public class GUICaptainPanel : ScreenGUI
 {

@@ -5,7 +5,6 @@ using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 using Object = UnityEngine.Object;
 namespace Notifications
 {

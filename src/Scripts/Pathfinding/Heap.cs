@@ -56,6 +56,24 @@ namespace EldaTro
             }
         }
 
+        void SortDown(T item) {
+            while (true) {
+                int childIndexLeft = item.HeapIndex * 2 + 1;
+                int childIndexRight = item.HeapIndex * 2 + 2;
+                if (childIndexLeft >= currentItemCount)
+                    return;
+
+                int swapIndex = childIndexLeft;
+                if (childIndexRight < currentItemCount && items[childIndexLeft].CompareTo(items[childIndexRight]) < 0)
+                    swapIndex = childIndexRight;
+
+                if (item.CompareTo(items[swapIndex]) >= 0)
+                    return;
+
+                Swap(item, items[swapIndex]);
+            }
+        }
+
         void Swap(T itemA, T itemB) {
             items[itemA.HeapIndex] = itemB;
             items[itemB.HeapIndex] = itemA;

@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using ExternalPropertyAttributes;
 using Interactables;
 using NaughtyAttributes;
 using Pathfinding;
 using EldaTro;
 using Sailors;
-using Saves;
 using SaveSystem;
 using ShipResources;
 using Sirenix.OdinInspector;

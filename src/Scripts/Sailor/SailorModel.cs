@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MapGeneration;
 using Ship;
 using Tasks;
 using UnityEngine;

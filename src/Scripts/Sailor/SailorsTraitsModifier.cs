@@ -1,6 +1,5 @@
 using System.Linq;
 using Data;
-using Messages;
 using Sailors;
 using Ship;
 using Stats;

@@ -1,5 +1,5 @@
 using CYNOVIA;
-using Ship.Stats;
+using Stats;
 using UniRx;
 using UnityEngine;
 using System;

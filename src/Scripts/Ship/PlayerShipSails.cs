@@ -4,7 +4,6 @@ using Combat.Naval;
 using Game;
 using static SaveSystem.SaveSystemHelpers;
 using Ship.Sails;
-using Tasks.TaskHandlers;
 using UniRx;
 using UnityEngine;
 using WorkingMode;

@@ -1,6 +1,6 @@
 using CaptainSkills;
 using Sailors;
-using Ship.Stats;
+using Stats;
 using UniRx;
 using UnityEngine;
 using Workplaces;

@@ -3,7 +3,6 @@ using Sirenix.Serialization;
 using UnityEngine;
 using Interactables;
 using Sailors;
-using Tasks.Presets;
 using Tasks.SubTasks;
 using Workplaces;
 

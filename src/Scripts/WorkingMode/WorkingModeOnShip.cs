@@ -3,7 +3,6 @@ using SaveSystem;
 using Ship;
 using Sirenix.Serialization;
 using Sirenix.Utilities;
-using Still;
 
 namespace WorkingMode
 {

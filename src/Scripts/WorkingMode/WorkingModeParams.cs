@@ -1,7 +1,6 @@
 using System;
 using SaveSystem;
 using Sirenix.Serialization;
-using Still;
 using UniRx;
 
 namespace WorkingMode

@@ -1,5 +1,4 @@
 using System.Collections;
-using Data.Encounters;
 using Pathfinding;
 using UniRx;
 using UnityEngine;

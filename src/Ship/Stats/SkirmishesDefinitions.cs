@@ -1,4 +1,3 @@
-using Ship.Skirmishes;
 using Sirenix.OdinInspector;
 
 namespace Ship

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UI.Message_Log;
 using UnityEngine;
 
 namespace Tasks

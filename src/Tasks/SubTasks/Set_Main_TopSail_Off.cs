@@ -1,6 +1,5 @@
 using Skills;
 using System.Collections.Generic;
-using UI.Message_Log;
 using UnityEngine;
 
 namespace Tasks

@@ -3,7 +3,7 @@ namespace World
     using Data;
     using AlvaNex;
     using Pathfinding;
-    using Ship;
+    using global::Ship;
     using Stats;
     using System.Collections;
     using System.Collections.Generic;

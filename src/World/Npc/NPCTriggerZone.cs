@@ -1,8 +1,6 @@
 namespace World
 {
-    using CommandsAndQuests;
-    using Dialogues;
-    using Ship;
+    using global::Ship;
     using Stats;
     using System;
     using System.Collections;

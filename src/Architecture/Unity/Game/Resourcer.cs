@@ -54,7 +54,7 @@ namespace Data
         WorkingMode.WorkingModesData _workingModesData;
 
         [SerializeField]
-        private Ship.ShipFlagSpritesCollectionSO _flags;
+        private global::Ship.ShipFlagSpritesCollectionSO _flags;
 
         [SerializeField]
         EncountersTooltipsData _encountersTooltipsData;
@@ -92,7 +92,7 @@ namespace Data
         public POILoot.LootData LootData => lootData;
         public Rations.RationModesData RationModesData => _rationModesData;
         public WorkingMode.WorkingModesData WorkingModesData => _workingModesData;
-        public Ship.ShipFlagSpritesCollectionSO Flags => _flags;
+        public global::Ship.ShipFlagSpritesCollectionSO Flags => _flags;
         public EncountersTooltipsData EncountersTooltipsData => _encountersTooltipsData;
         public GameSetup.SailorsBackgroundsData SailorsBackgroundsData => _sailorsBackgroundsData;
         public Stats.SailorExpLevels SailorExpLevels => _sailorExpLevels;

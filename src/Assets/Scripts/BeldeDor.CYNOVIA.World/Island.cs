@@ -5,14 +5,12 @@ namespace World
     using UnityEngine;
     using EldaTro;
     using CYNOVIA;
-    using BeldeDor.MC.Analytics;
     using Pathfinding;
     using System.Linq;
     using System.Collections.Generic;
     using Quests;
     using UnityEngine.SceneManagement;
     using System;
-    using BeldeDor.MiscPresenters;
 
     public class Island : WorldObjectWithEncounterData
     {

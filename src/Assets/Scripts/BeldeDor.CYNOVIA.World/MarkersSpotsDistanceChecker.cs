@@ -1,18 +1,12 @@
 namespace World
 {
-    using _UI_;
-    using CI.Quaternions;
     using Combat;
     using Combat.Naval;
     using Data;
-    using Diplomacy;
     using Encounters;
     using AlvaNex;
-    using BeldeDor.MC.Ship;
-    using BeldeDor.MiscPresenters;
-    using BeldeDor.MiscPresenters.Audio;
     using Quests;
-    using Ship;
+    using global::Ship;
     using Stats;
     using System.Collections.Generic;
     using System.Linq;
@@ -143,7 +137,7 @@ namespace World
                     if (indexOfNextEncounterToPlay < entry.FeaturesStates[i].Length)
                     {
                         var encountersPoint = worldObjectWithEncounterData.EncountersData.EncounterIslandPoints[encounterPointID];
-                        EncounterChainSO encountersChain = encountersPoint.EncounterChains[encounterChainID];
+                        EncounterChain encountersChain = encountersPoint.EncounterChains[encounterChainID];
                         var encountersData = encountersChain.Encounters[indexOfNextEncounterToPlay];
                         var encounterParams = _encountersData.Encounters.Find(t => t.EncounterID == encountersData.EncounterID);
 

@@ -2,12 +2,7 @@ namespace World
 {
     using Encounters;
     using AlvaNex;
-    using BeldeDor.MC.Environment;
-    using BeldeDor.MC.UI;
-    using BeldeDor.MiscPresenters;
-    using BeldeDor.MiscPresenters.Audio;
-    using Ship;
-    using UI;
+    using global::Ship;
     using UnityEngine;
 
     public class TraderTriggerZone : NPCShipTriggerZone

@@ -1,7 +1,6 @@
 using Overlay;
 using Quests;
 using Sirenix.Utilities;
-using UI.Button;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

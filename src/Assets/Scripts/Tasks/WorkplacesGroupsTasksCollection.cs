@@ -1,4 +1,3 @@
-using Extentions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

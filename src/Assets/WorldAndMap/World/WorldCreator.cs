@@ -5,13 +5,8 @@ using JetBrains.Annotations;
 using AlvaNex;
 using Misc;
 using SaveSystem;
-using SaveSystem.SaveSystemOld;
-using VehicleBrain.CharacterPresets;
 using WorldMap;
 using UnityEngine;
-using WorldMap.Layout;
-using WorldMap.Layout.Grids;
-using NormeVia;
 using Scenario;
 using static SaveSystem.SaveSystemHelpers;
 

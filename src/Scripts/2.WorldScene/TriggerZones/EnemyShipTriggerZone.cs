@@ -1,17 +1,12 @@
 using System.Collections;
 using Combat;
 using Combat.Naval;
-using Combat.Naval.Ballistics;
 using Data;
 using AlvaNex;
 using Quests;
-using Quests.Encounters;
 using Ship;
 using Ship.Buoyancy;
 using Stats;
-using Stats.StatSubHolders;
-using UI;
-using UI.Screens;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;

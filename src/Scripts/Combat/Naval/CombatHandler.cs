@@ -1,4 +1,3 @@
-using Base;
 using CameraControl;
 using CaptainExp;
 using Encounters;

@@ -1,8 +1,6 @@
 using System;
 using Game;
-using Game.Events;
 using Sailors;
-using TasksGenenal.Specific;
 using Traits;
 using TrueSync;
 using UniRx;

@@ -1,5 +1,3 @@
-using Character;
-using Xml.Attributes;
 using System;
 using Combat.Naval;
 using Interactables;
@@ -7,7 +5,6 @@ using JetBrains.Annotations;
 using Ship;
 using Stats;
 using Tasks;
-using UI;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Serialization;

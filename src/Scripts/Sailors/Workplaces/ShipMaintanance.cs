@@ -1,9 +1,7 @@
 using System;
 using Interactables;
 using Quests;
-using Scenes;
 using Ship;
-using Sound;
 using Tasks;
 using UnityEngine;
 

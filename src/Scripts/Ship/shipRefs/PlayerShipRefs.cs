@@ -1,8 +1,8 @@
-using Ship.CameraControl;
-using Ship.CaptainExp;
-using Ship.ShipPartsHiding;
-using Ship.ShipShooting;
-using Ship.Stats;
+using CameraControl;
+using CaptainExp;
+using ShipPartsHiding;
+using ShipShooting;
+using Stats;
 using POILoot;
 using CYNOVIA;
 using Combat.Naval;

@@ -1,5 +1,4 @@
 using EldaTro;
-using Shared;
 using System.Collections.Generic;
 using UnityEngine;
 using Workplaces;

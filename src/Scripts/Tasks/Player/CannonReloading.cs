@@ -1,6 +1,5 @@
 using Combat.Naval;
 using EldaTro;
-using Shared;
 using System;
 using System.Collections.Generic;
 using Ship;

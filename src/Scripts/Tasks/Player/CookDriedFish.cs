@@ -1,5 +1,4 @@
 using Sailors;
-using Shared;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

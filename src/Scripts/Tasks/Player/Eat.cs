@@ -1,5 +1,4 @@
 using EldaTro;
-using Shared;
 using Sailors;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using EldaTro;
-using Shared;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEngine;

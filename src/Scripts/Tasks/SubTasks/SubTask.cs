@@ -1,9 +1,7 @@
 using System;
-using Tasks.SailorTasks;
 using Interactables;
 using JetBrains.Annotations;
 using EldaTro;
-using Still;
 using UniRx;
 using UnityEngine;
 using Workplaces;

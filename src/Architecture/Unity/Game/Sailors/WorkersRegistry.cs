@@ -42,7 +42,7 @@ namespace Sailors
             return AliveWorkers.FirstOrDefault(t => t.Sailor.UniqueID == id);
         }
 
-        public void Init(Ship.EntityRefs shipRefs, CaptainSkills.CaptainSkillsHolder captainSkillsHolder)
+        public void Init(Ship.EntityRefs shipRefs, CaptainSkills.CaptainSkillsHolder captainSkillsHolder = null)
         {
             _shipRefs = shipRefs;
 

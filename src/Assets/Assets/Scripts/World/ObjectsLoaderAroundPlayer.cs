@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PublicScripts;
 using Quests;
-using Quests.Steps;
-using BaCon;
-using UI.Windows;
 
 namespace World
 {

@@ -1,7 +1,6 @@
 using Interactables;
 using System.Collections.Generic;
 using System.Linq;
-using Interfaces;
 using EldaTro;
 using Ship;
 using Tasks;

@@ -1,4 +1,3 @@
-using Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using Interactables;
-using Loot;
 using Misc;
 using Ship.Buoyancy;
 using ShipResources;

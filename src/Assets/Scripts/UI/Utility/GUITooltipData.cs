@@ -1,4 +1,3 @@
-using Sailors.PropertyApplication;
 using UnityEngine;
 
 [System.Serializable]

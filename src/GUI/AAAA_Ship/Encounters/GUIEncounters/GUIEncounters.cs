@@ -14,7 +14,6 @@ using Sirenix.Utilities;
 
 using Tasks;
 
-using UI;
 
 using UniRx;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _Project.Encounters.Actions.Cards;
 using Interactables;
 using AlvaNex;
-using Observers;
 using Sailors;
 using ShipResources;
 using Sirenix.OdinInspector;

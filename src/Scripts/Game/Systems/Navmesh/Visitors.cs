@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ship.Skirmishes;
 using ShipResources;
 using Sirenix.OdinInspector;
 

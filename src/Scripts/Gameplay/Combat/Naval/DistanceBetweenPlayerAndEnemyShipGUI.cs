@@ -1,4 +1,3 @@
-using Npc;
 using UnityEngine;
 using UnityEngine.UI;
 

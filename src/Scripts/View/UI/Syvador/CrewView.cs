@@ -1,20 +1,20 @@
-using Crew.Sailors;
-using Crew.Ship;
-using Crew.ShipResources;
-using Crew.Interactables;
-using Crew.Encounters;
-using Crew.Workplaces;
+using Sailors;
+using Ship;
+using ShipResources;
+using Interactables;
+using Encounters;
+using Workplaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Crew.Tasks;
-using Crew.ShipShooting;
+using Tasks;
+using ShipShooting;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using TMPro;
-using Crew.SaveSystem;
-using Crew.Quests;
+using SaveSystem;
+using Quests;
 
 namespace Crew.View
 {

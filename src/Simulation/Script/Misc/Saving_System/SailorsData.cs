@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Inventory;
 using Ship;
-using SimulationHelpers;
 using World;
 
 namespace SaveSystem

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Expeditions;
 using Interactables;
-using MinimalEcs;
 using Pathfinding;
 using ShipResources;
 using TMPro;

@@ -15,7 +15,7 @@ namespace World
 
         protected bool _doCheckingForShipStop;
         private bool _doCheckForShipStayInZone;
-        protected Ship.ShipTriggerMediator _shipTriggerMediator;
+        protected global::Ship.ShipTriggerMediator _shipTriggerMediator;
 
         protected bool _interactIsPossible;
         private bool _isSubscribed;
@@ -67,7 +67,7 @@ namespace World
             gameObject.SetActive(false);
         }
 
-        protected virtual void OnShipEnterZone(Ship.ShipRefs shipRefs)
+        protected virtual void OnShipEnterZone(global::Ship.ShipRefs shipRefs)
         {
             if (CurrentInteractZone == null)
             {
@@ -80,7 +80,7 @@ namespace World
             OnShipEnterZoneLocal();
         }
 
-        protected virtual void OnShipStayZone(Ship.PlayerShipRefs shipRefs)
+        protected virtual void OnShipStayZone(global::Ship.PlayerShipRefs shipRefs)
         {
             if (!_doCheckForShipStayInZone) return;
             if (CurrentInteractZone != this) return;
@@ -96,7 +96,7 @@ namespace World
             }
         }
 
-        protected virtual void OnShipExitZone(Ship.ShipRefs shipRefs)
+        protected virtual void OnShipExitZone(global::Ship.ShipRefs shipRefs)
         {
             if (CurrentInteractZone == this)
             {

@@ -2,7 +2,6 @@ using Ship;
 using Skills;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
-using UI.Message_Log;
 using UnityEngine;
 
 namespace Tasks

@@ -1,5 +1,4 @@
 using System.Linq;
-using Cameras;
 using Data;
 using Sailors;
 using Ship;

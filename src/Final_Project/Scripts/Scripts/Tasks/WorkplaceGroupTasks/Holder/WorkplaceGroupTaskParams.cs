@@ -1,8 +1,6 @@
 using System;
-using Resources;
 using Sirenix.OdinInspector;
 using Stats;
-using Tasks.Group_Tasks;
 using UnityEngine;
 
 namespace Tasks

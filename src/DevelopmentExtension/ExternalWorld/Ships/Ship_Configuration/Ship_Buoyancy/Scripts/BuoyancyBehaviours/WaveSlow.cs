@@ -1,4 +1,3 @@
-using GalveRio.ComponentSystem;
 using UnityEngine;
 
 namespace Ship.Buoyancy {

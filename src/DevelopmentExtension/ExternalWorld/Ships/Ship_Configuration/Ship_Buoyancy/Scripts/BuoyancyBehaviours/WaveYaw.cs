@@ -1,5 +1,4 @@
 using Crest;
-using GalveRio.ComponentSystem;
 using UnityEngine;
 
 namespace Ship.Buoyancy {

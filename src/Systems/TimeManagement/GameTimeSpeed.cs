@@ -1,0 +1,8 @@
+public enum GameTimeSpeed
+{
+    Travel,
+    Slow,
+    Normal,
+    X2,
+    X3
+}
