@@ -1,4 +1,4 @@
-// Stand-in for TMPro (TextMesh Pro): the text components keep their text and style; links in the text are parsed into textInfo.
+// Stand-in for TMPro (TextMesh Pro): the text components keep their text and style; links in the text are parsed into textInfo, and the characters laid out in the rect.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -83,6 +83,7 @@ namespace TMPro
         public int characterCount;
         public int linkCount;
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+        public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
 
         private static readonly Regex s_Tag = new Regex("<(/?)([a-zA-Z]+)(?:=(\"[^\"]*\"|[^>]*))?>");
 
@@ -125,9 +126,68 @@ namespace TMPro
                 links[openLink] = links[openLink].Closed(visible.ToString());
             }
             info.characterCount = visible.Length;
+            info.characterInfo = TMP_CharacterInfo.Layout(component, visible.ToString());
             info.linkInfo = links.ToArray();
             info.linkCount = info.linkInfo.Length;
             return info;
+        }
+    }
+
+    // Glyph quads in the text's local space: each character is half the font size wide and the font size high,
+    // laid out from the top left of the rect and wrapped at its width (or at a new line).
+    public struct TMP_CharacterInfo
+    {
+        public char character;
+        public int index;
+        public int lineNumber;
+        public bool isVisible;
+        public UnityEngine.Vector3 bottomLeft;
+        public UnityEngine.Vector3 topLeft;
+        public UnityEngine.Vector3 topRight;
+        public UnityEngine.Vector3 bottomRight;
+
+        internal static TMP_CharacterInfo[] Layout(TMP_Text component, string visible)
+        {
+            TMP_CharacterInfo[] result = new TMP_CharacterInfo[visible.Length];
+            UnityEngine.RectTransform rectTransform = component == null ? null : component.rectTransform;
+            UnityEngine.Rect rect = rectTransform == null ? new UnityEngine.Rect(0f, 0f, 0f, 0f) : rectTransform.rect;
+            float size = component == null ? 36f : component.fontSize;
+            float advance = size * 0.5f;
+            float x = rect.xMin;
+            float top = rect.yMax;
+            int line = 0;
+            for (int i = 0; i < visible.Length; i++)
+            {
+                char c = visible[i];
+                if (c != '\n' && rect.width > 0f && x > rect.xMin && x + advance > rect.xMax)
+                {
+                    line++;
+                    x = rect.xMin;
+                    top -= size;
+                }
+                TMP_CharacterInfo info = new TMP_CharacterInfo();
+                info.character = c;
+                info.index = i;
+                info.lineNumber = line;
+                info.isVisible = !char.IsWhiteSpace(c);
+                float width = c == '\n' ? 0f : advance;
+                info.bottomLeft = new UnityEngine.Vector3(x, top - size, 0f);
+                info.topLeft = new UnityEngine.Vector3(x, top, 0f);
+                info.topRight = new UnityEngine.Vector3(x + width, top, 0f);
+                info.bottomRight = new UnityEngine.Vector3(x + width, top - size, 0f);
+                result[i] = info;
+                if (c == '\n')
+                {
+                    line++;
+                    x = rect.xMin;
+                    top -= size;
+                }
+                else
+                {
+                    x += advance;
+                }
+            }
+            return result;
         }
     }
 

@@ -2,7 +2,7 @@ namespace World
 {
     public static class WorldObjectIDUtils
     {
-        public static bool IsIsland(WorldObjectID id)
+        public static bool IsIsland(this WorldObjectID id)
         {
             return (ushort) id >= 99 && (ushort)id < 3000;
         }
@@ -33,7 +33,7 @@ namespace World
         }
         
         
-        public static bool IsShip(WorldObjectID id)
+        public static bool IsShip(this WorldObjectID id)
         {
             return (ushort) id >= 3000 && (ushort)id < 5000;
         }
@@ -44,7 +44,7 @@ namespace World
 
 
 
-        public static bool IsPOI(WorldObjectID id)
+        public static bool IsPOI(this WorldObjectID id)
         {
             return (ushort) id >= 5000 && (ushort)id < 20000;
         }
@@ -52,11 +52,11 @@ namespace World
         {
             return (ushort) id >= 5001 && (ushort)id < 12500;
         }
-        public static bool IsPOI_ISLAND(WorldObjectID id)
+        public static bool IsPOI_ISLAND(this WorldObjectID id)
         {
             return (ushort) id >= 12500 && (ushort)id < 20000;
         }
-        public static bool IsPOI_ISLAND_FORT(WorldObjectID id)
+        public static bool IsPOI_ISLAND_FORT(this WorldObjectID id)
         {
             return (ushort) id >= 12501 && (ushort)id < (ushort)12600;
         }
@@ -149,7 +149,7 @@ namespace World
         
         
         
-        public static bool IsLOOTBOX(WorldObjectID id)
+        public static bool IsLOOTBOX(this WorldObjectID id)
         {
             return (ushort) id >= 20000 && (ushort)id < (ushort)21000;
         }
@@ -157,7 +157,7 @@ namespace World
         
         
         
-        public static WorldObjectID GetPOIOnIslandGroupID(WorldObjectID id)
+        public static WorldObjectID GetPOIOnIslandGroupID(this WorldObjectID id)
         {
             if (IsPOI_ISLAND_FORT(id))
             {

@@ -362,14 +362,14 @@ namespace SaveSystem
 
         /// <param name="v">Bool value</param>
         /// <returns>BoolID enum</returns>
-        public static BoolID ToBoolID(bool v)
+        public static BoolID ToBoolID(this bool v)
         {
             return v ? BoolID.True : BoolID.False;
         }
 
         /// <param name="v">BoolID enum</param>
         /// <returns>Bool value</returns>
-        public static bool ToBool(BoolID v)
+        public static bool ToBool(this BoolID v)
         {
             return v == BoolID.True ? true : false;
         }

@@ -601,11 +601,11 @@ namespace Encounters
                         .Find(u => u.InteractableObjectType == resourceId);
                     
                     var itemDescription = itemIneResource.ResourceOptions;
-                    for (int t1 = 0; t1 < itemDescription.ItemAssignments.Count; t1++)
+                    for (int t1 = 0; t1 < itemDescription.ItemAssignments.Length; t1++)
                     {
                         var assignment = itemDescription.ItemAssignments[t1];
                         
-                        for (int t2 = 0; t2 < assignment.EquipmentEffects.Count; t2++)
+                        for (int t2 = 0; t2 < assignment.EquipmentEffects.Length; t2++)
                         {
                             var effect = assignment.EquipmentEffects[t2];
                             if(effect.EquipmentEffectID != equipmentEffectID) continue;
@@ -625,11 +625,11 @@ namespace Encounters
                     if(outfits[t] == null || outfits[t].InteractableObjectType == InteractableObjectID.None) continue;
 
                     var itemDescription = outfits[t].ResourceOptions;
-                    for (int t1 = 0; t1 < itemDescription.ItemAssignments.Count; t1++)
+                    for (int t1 = 0; t1 < itemDescription.ItemAssignments.Length; t1++)
                     {
                         var assignment = itemDescription.ItemAssignments[t1];
                         
-                        for (int t2 = 0; t2 < assignment.EquipmentEffects.Count; t2++)
+                        for (int t2 = 0; t2 < assignment.EquipmentEffects.Length; t2++)
                         {
                             var effect = assignment.EquipmentEffects[t2];
                             if(effect.EquipmentEffectID != equipmentEffectID) continue;
