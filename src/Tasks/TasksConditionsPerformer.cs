@@ -86,7 +86,7 @@ namespace Tasks
 
             interactableObject = null;
 
-            bool hasInteractableObjectType = _subTaskParams.WhereDoTask != InteractableObjectType.None;
+            bool hasInteractableObjectType = _subTaskParams.WhereDoTask != InteractableObjectID.None;
 
             if (interactableObject == null)
             {

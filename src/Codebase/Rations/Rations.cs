@@ -43,7 +43,7 @@ namespace Rations {
             OnValidate();
         }
         private void Actualize() {
-            for (var i = RationModeID.Hunger; i < RationModeID.TotalCount; i++) {
+            for (var i = RationModeID.Hunger; i < RationModeID.Count; i++) {
                 if (!Enum.IsDefined(typeof(RationModeID), i) ||
                     i.ToString().Count(char.IsLetter) == i.ToString().Count(char.IsUpper)) continue;
                 if (_rationModes.FirstOrDefault(t => t.RationModeID == i) != null) continue;

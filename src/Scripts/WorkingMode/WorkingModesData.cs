@@ -20,7 +20,7 @@ namespace WorkingMode
 
         private void Actualize()
         {
-            for (WorkingModeID workingModeID = WorkingModeID.Low; workingModeID <= WorkingModeID.High; workingModeID++)
+            for (WorkingModeID workingModeID = WorkingModeID.Low; workingModeID <= WorkingModeID.Hard; workingModeID++)
             {
                 if (Enum.IsDefined(typeof(WorkingModeID), workingModeID) == false) continue;
                 if (workingModeID.ToString().Count(char.IsLetter) == workingModeID.ToString().Count(char.IsUpper)) continue;

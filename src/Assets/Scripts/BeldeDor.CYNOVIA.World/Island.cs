@@ -94,7 +94,7 @@ namespace World
 
         public void OnValidate()
         {
-            for (var id = WorldObjectID.POI_ONISLANDS_FORTS; id < WorldObjectID.NONE; id++)
+            for (var id = WorldObjectID.POI_ONISLANDS_FORTS; id < WorldObjectID.TotalPOI_OnIslandSlotGroups; id++)
             {
                 if (Enum.IsDefined(typeof(WorldObjectID), id)
                  && id.ToString().Count(char.IsLetter) == id.ToString().Count(char.IsUpper)

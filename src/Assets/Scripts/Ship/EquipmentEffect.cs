@@ -14,7 +14,7 @@ namespace Ship
 
         private bool IsFloatBonus()
         {
-            return _equipmentEffectID > EquipmentEffectID.Float_NA && _equipmentEffectID < EquipmentEffectID.Vector_NA;
+            return _equipmentEffectID > EquipmentEffectID.FLOATBONUS && _equipmentEffectID < EquipmentEffectID.EXISTBONUS;
         }
 
         private bool NeedSign()

@@ -14,7 +14,7 @@ namespace Stats
 
         private void Actualize()
         {
-            for (var i = SailorSpecializationID.None; i < SailorSpecializationID.All; i++)
+            for (var i = SailorSpecializationID.None; i < SailorSpecializationID.Count; i++)
             {
                 if (!Enum.IsDefined(typeof(SailorSpecializationID), i) || i.ToString().All(char.IsUpper)) 
                     continue;

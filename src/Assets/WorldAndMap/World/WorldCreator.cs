@@ -260,7 +260,7 @@ namespace World
                 /*
                  * SPREAD OBJECTS TO SPAWN, STARTING WITH BIGGEST CELL GRID
                  */
-                for (MapGridSizeID i = MapGridSizeID.Big; (int)i < (int)MapGridSizeID.TotalSizes; i++)
+                for (MapGridSizeID i = MapGridSizeID.Big; (int)i < (int)MapGridSizeID.Count; i++)
                 {
                     if (System.Enum.IsDefined(typeof(MapGridSizeID), i))
                     {
@@ -282,7 +282,7 @@ namespace World
                     POIOnIslandParamsWrapper params_on_island = new POIOnIslandParamsWrapper();
                     var objectOnIslandID = scenarioRegion.ScenarioObjectsToInject[i];
                     var islandGroupID = objectOnIslandID.GetPOIOnIslandGroupID();
-                    if (islandGroupID != WorldObjectID.Null)
+                    if (islandGroupID != WorldObjectID.None)
                     {
                         var fitObjects = new List<WorldObjectParamsWrapper>();
                         for (int j = 0; j < allRawObjects.Count; j++)

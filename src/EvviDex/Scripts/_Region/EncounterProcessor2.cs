@@ -110,7 +110,7 @@ namespace Encounters
             {
                 if (i == 0)
                     continue;
-                if (sailorsData.SailorsAliveStates.Value[i] == SailorAliveState.Empty)
+                if (sailorsData.SailorsAliveStates.Value[i] == SaveSystemHelpers.BoolID.False)
                     continue;
 
                 EncountersSquad.AllSailors[sailorsData.SailorsUniqueIDs.Value[i]]
@@ -438,32 +438,32 @@ namespace Encounters
         {
             var worldObjectsIDs = new List<World.WorldObjectID>();
             if (markerType == "treasure")
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestTreasure_20002);
+                worldObjectsIDs.Add(World.WorldObjectID.Chest);
             if (markerType == "barrel")
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestBarrel_20001);
+                worldObjectsIDs.Add(World.WorldObjectID.Barrel);
             if (markerType == "marooned_sailor")
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestMaroonedSailor_20003);
+                worldObjectsIDs.Add(World.WorldObjectID.SailorOnRaft);
             if (markerType == "point_of_interest")
             {
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestIsland01_12701);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestIsland03_12702);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestIsland02_12801);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestResolute_15001);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestRelic_12601);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestCasusCoast_15101);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestPaleCoast_15201);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestThePalace_15301);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestTheSchmidt_15311);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestTradeRouteWreck_15321);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestMoatedIsland_15401);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestSerenity_15501);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestForgottenHope_15601);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestChapelChurch_15701);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestChapelMines_15711);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestAshValley_15801);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestMoretorNesh_16001);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestMoatCastle_16011);
-                worldObjectsIDs.Add(World.WorldObjectID.MarkerPointOfInterestElephantGraveyard_16021);
+                worldObjectsIDs.Add(World.WorldObjectID.TradingPort_0);
+                worldObjectsIDs.Add(World.WorldObjectID.TradingPort_1);
+                worldObjectsIDs.Add(World.WorldObjectID.Hut_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ShipWreck_0);
+                worldObjectsIDs.Add(World.WorldObjectID.Natives_0);
+                worldObjectsIDs.Add(World.WorldObjectID.Clams_0);
+                worldObjectsIDs.Add(World.WorldObjectID.Fruits_0);
+                worldObjectsIDs.Add(World.WorldObjectID.RepairNatural_0);
+                worldObjectsIDs.Add(World.WorldObjectID.RepairAbandonedDocks_0);
+                worldObjectsIDs.Add(World.WorldObjectID.RepairDryDock_0);
+                worldObjectsIDs.Add(World.WorldObjectID.BigTuna_0);
+                worldObjectsIDs.Add(World.WorldObjectID.TimberRafts_0);
+                worldObjectsIDs.Add(World.WorldObjectID.Richman_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ImperialColonySmall_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ImperialColonyBig_0);
+                worldObjectsIDs.Add(World.WorldObjectID.FortEncounter_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ExtraDisembarkOuterDog_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ExtraDisembarkFrontierCupcake_0);
+                worldObjectsIDs.Add(World.WorldObjectID.ExtraDisembarkSmugglersCupcake_0);
             }
 
             if (worldObjectsIDs.Count == 0)

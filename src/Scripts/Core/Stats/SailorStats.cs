@@ -302,7 +302,7 @@ namespace Stats
             
             if (shouldBeInCondition != InCondition.Value)
             {
-                if (shouldBeInCondition == false && CurrentInfirmaryState.Value == InfirmaryState.Healthy)
+                if (shouldBeInCondition == false && CurrentInfirmaryState.Value == InfirmaryState.None)
                 {
                     CurrentDyingTime = SailorStatsModifier.DyingTime;
                     CurrentInfirmaryState.Value = InfirmaryState.Dying;

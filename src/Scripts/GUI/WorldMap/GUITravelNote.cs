@@ -20,8 +20,8 @@ namespace WorldMap
         public void Init(TravelNote travelNote)
         {
             TravelNote = travelNote;
-            _icon.sprite =  travelNote.TravelNoteID < TravelNoteID.EffectsBorder ? _effectSprite : _issueSprite;
-            _text.color = travelNote.TravelNoteID < TravelNoteID.EffectsBorder ? _effectColor : _issueColor;
+            _icon.sprite =  travelNote.TravelNoteID < TravelNoteID.ISSUES ? _effectSprite : _issueSprite;
+            _text.color = travelNote.TravelNoteID < TravelNoteID.ISSUES ? _effectColor : _issueColor;
             UpdateIssue();
             TravelNote.OnIssueUpdated += UpdateIssue;
         }

@@ -114,8 +114,8 @@ namespace WorldMap
         private void OnIssueAdded(TravelNote travelNote)
         {
 
-            List<GUITravelNote> guiNotesList = travelNote.TravelNoteID < TravelNoteID.EffectsBorder ? _guiEffectsNotes : _guiIssuesNotes;
-            RectTransform root = travelNote.TravelNoteID < TravelNoteID.EffectsBorder ?_effectsNotesRoot : _issuesNotesRoot;
+            List<GUITravelNote> guiNotesList = travelNote.TravelNoteID < TravelNoteID.ISSUES ? _guiEffectsNotes : _guiIssuesNotes;
+            RectTransform root = travelNote.TravelNoteID < TravelNoteID.ISSUES ?_effectsNotesRoot : _issuesNotesRoot;
             GUITravelNote notExist = guiNotesList.Find(t => t.TravelNote.TravelNoteID == travelNote.TravelNoteID);
             if (notExist)
             {
@@ -131,7 +131,7 @@ namespace WorldMap
         
         private void OnIssueRemoved(TravelNote travelNote)
         {
-            List<GUITravelNote> guiNotesList = travelNote.TravelNoteID < TravelNoteID.EffectsBorder ? _guiEffectsNotes : _guiIssuesNotes;
+            List<GUITravelNote> guiNotesList = travelNote.TravelNoteID < TravelNoteID.ISSUES ? _guiEffectsNotes : _guiIssuesNotes;
             var guiIssueSpot = guiNotesList.Find(t => t.TravelNote.TravelNoteID == travelNote.TravelNoteID);
             if (!guiIssueSpot)
             {

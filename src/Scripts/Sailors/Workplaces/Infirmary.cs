@@ -66,7 +66,7 @@ namespace Workplaces
         if (sailor.TaskWorker.CurrentWorkplace.Value == this)
         {
           // It is here
-          sailor.SailorStats.CurrentInfirmaryState.Value = InfirmaryState.NotInInfirmary;
+          sailor.SailorStats.CurrentInfirmaryState.Value = InfirmaryState.None;
           RemoveWorker(sailor.TaskWorker);
         }
       }

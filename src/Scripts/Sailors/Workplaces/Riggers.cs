@@ -78,7 +78,7 @@ namespace Workplaces
         _group?.SetOn();
       }
 
-      for (var makeOff = stateID + 1; makeOff < SailsRaisedStateID.Three; ++makeOff)
+      for (var makeOff = stateID + 1; makeOff < SailsRaisedStateID.Count; ++makeOff)
       {
         SailsGroup _group = null;
         for (int j = 0; j < _sailsGroups.Length; j++)

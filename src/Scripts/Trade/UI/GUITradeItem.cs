@@ -28,7 +28,7 @@ namespace Trade
 
             _name.text = item.Type.ToString();
 
-            if(state == TradeItemState.Trader)
+            if(state == TradeItemState.Owner)
             {
                 _price.text = item.Price.ToString();
             }
@@ -37,7 +37,7 @@ namespace Trade
 
             item.Amount.Subscribe(x => { _currentCountText.text = x.ToString(); }).AddTo(this);
 
-            string txt = _tradeItemState == TradeItemState.InDeal ? "Remove" : side == TradeBookSide.Own ? "Sell" : "Buy";
+            string txt = _tradeItemState == TradeItemState.InDeal ? "Remove" : side == TradeBookSide.Ship ? "Sell" : "Buy";
             _buttonLabel.text = txt;
         }
 
@@ -62,7 +62,7 @@ namespace Trade
 
             operationCount = Mathf.Min(operationCount, TradeItem.Amount.Value);
 
-            if (_tradeItemState == TradeItemState.Trader)
+            if (_tradeItemState == TradeItemState.Owner)
             {
                 _tradeBook.AddItemToDeal(TradeItem, _tradeBookSide, operationCount);
             }

@@ -87,7 +87,7 @@ namespace GameSetup
             
             // Items (equipment)
             var playerShipEquipmentItems = new Dictionary<ItemAssignmentID, List<Interactables.InteractableObjectID>>();
-            for (var i = ItemAssignmentID.None; i < ItemAssignmentID.Count; i++)
+            for (var i = ItemAssignmentID.None; i < ItemAssignmentID.COUNT; i++)
                 playerShipEquipmentItems.Add(i, new List<Interactables.InteractableObjectID>());
             playerShipEquipmentItems[ItemAssignmentID.Decoration].Add(Interactables.InteractableObjectID.GameDecorationFlag0);
             playerShipEquipmentItems[ItemAssignmentID.Decoration].Add(Interactables.InteractableObjectID.GameDecorationFlag0);
@@ -96,10 +96,10 @@ namespace GameSetup
             playerShipEquipmentItems[ItemAssignmentID.Halt].Add(Interactables.InteractableObjectID.GameStatItemStorage0);
             
             for (var i = 0; i < _cannonsCount; i++)
-                playerShipEquipmentItems[ItemAssignmentID.Guns].Add(Interactables.InteractableObjectID.GameStatItemCannon0);
+                playerShipEquipmentItems[ItemAssignmentID.Cannons].Add(Interactables.InteractableObjectID.GameStatItemCannon0);
             
-            shipData.ShipEquipmentItemsIDs.Value = new List<ushort>[(int)ItemAssignmentID.Count];
-            for (var i = ItemAssignmentID.None; i < ItemAssignmentID.Count; i++)
+            shipData.ShipEquipmentItemsIDs.Value = new List<ushort>[(int)ItemAssignmentID.COUNT];
+            for (var i = ItemAssignmentID.None; i < ItemAssignmentID.COUNT; i++)
             {
                 shipData.ShipEquipmentItemsIDs.Value[(int)i] = new List<ushort>();
                 for (var j = 0; j < playerShipEquipmentItems[i].Count; j++)

@@ -16,7 +16,7 @@ namespace Quests
 
 		private void Actualize()
 		{
-			for (QuestScenarioID i = QuestScenarioID._FinishQuestDONTTOUCH; i < QuestScenarioID.MAX; ++i)
+			for (QuestScenarioID i = QuestScenarioID._FinishQuestDONTTOUCH; i < QuestScenarioID.Count; ++i)
 			{
 				if (!System.Enum.IsDefined(typeof(QuestScenarioID), i) ||
 				    i.ToString().All(char.IsUpper) ||
@@ -24,7 +24,7 @@ namespace Quests
 				_scenarioQuests.Add(new QuestParams_Scenario(i));
 			}
 
-			for ( QuestSideID i = QuestSideID.Side1; i < QuestSideID.MAX; ++i )
+			for ( QuestSideID i = QuestSideID.Side1; i < QuestSideID.Count; ++i )
 			{
 				if ( !System.Enum.IsDefined( typeof( QuestSideID ), i ) ||
 				     i.ToString().All( char.IsUpper ) ||

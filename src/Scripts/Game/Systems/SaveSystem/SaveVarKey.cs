@@ -66,6 +66,8 @@ namespace SaveSystem
         FogRevealedPositionsX = 47,
         FogRevealedPositionsY = 48,
 
+        WorldData = 49,
+
         Settings = 100,
         ShadowsOn = 101,
         OceanSimplify = 102,
@@ -155,6 +157,8 @@ namespace SaveSystem
         RationsCurrentMode = 2029,
         RationsNextFoodIndexToSpend = 2030,
         WorkingCurrentMode = 2031,
+        PlayerShipLeftRightDraggablePlaces = 2032,
+        PlayerShipForwardBackwardDraggablePlaces = 2033,
 
         PlayerWorkplacesIDsWithTasks = 3000,
         PlayerTasksIDs = 3001,

@@ -10,6 +10,8 @@ namespace ShipResources
         Helm = 5,
         Cook = 6,
         Blacksmith = 7,
+        Decoration = 8,
+        Halt = 9,
 
         COUNT
     }

@@ -77,6 +77,19 @@ namespace Stats
         /// </summary>
         CautionIsForWeaklings = SeamanTraining + 1, // #15
 
+        BetterRations = CautionIsForWeaklings + 1,
+        Cooking2 = BetterRations + 1,
+        PersonalGift = Cooking2 + 1,
+        ThickSkinned = PersonalGift + 1,
+        InHiding = ThickSkinned + 1, // #20
+        GunMaster = InHiding + 1,
+        Sharpshooters = GunMaster + 1,
+        Scouts = Sharpshooters + 1,
+        Medics = Scouts + 1,
+        TotFightersKenny = Medics + 1, // #25
+        ReflexesKenny = TotFightersKenny + 1,
+        DeadeyeKay = ReflexesKenny + 1,
+
         Count
     }
 

@@ -134,6 +134,8 @@ namespace World
 
         ExtraDisembarkSmugglersCupcake_0 = 16021,
 
+        TotalPOI_OnIslandSlotGroups = 19999,
+
         LOOTBOXES = 20000,
 
         Barrel = 20001,

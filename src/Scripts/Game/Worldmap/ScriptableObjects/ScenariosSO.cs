@@ -8,6 +8,8 @@ namespace WorldMap
 
         Tutorial,
 
+        Cornford = 3,
+
         PALEISLAND = 1000,
         PI_OuterIsles,
         PI_Renegades,

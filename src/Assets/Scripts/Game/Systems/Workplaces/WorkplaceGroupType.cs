@@ -11,6 +11,9 @@ namespace Workplaces
         Cook = 4,
         Blacksmith = 5,
 
-        Count = 6
+        Count = 6,
+
+        StayHoles = 100,
+        StayHammocks = 101,
     }
 }

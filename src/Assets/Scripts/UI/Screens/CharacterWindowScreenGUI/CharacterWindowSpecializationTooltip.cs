@@ -38,7 +38,7 @@ public class CharacterWindowSpecializationTooltip : MonoBehaviour
         _specNameText.text = specParams.Name;
         _lyricalText.text = specParams.TooltipLyrical;
 
-        if (specParams.SpecializationID == SailorSpecializationID.Empty)
+        if (specParams.SpecializationID == SailorSpecializationID.None)
         {
             _effectsWhenAssignedText.text = "Click to select specialization for this sailor.";
             foreach (var effectEntry in _effects)

@@ -87,7 +87,7 @@ namespace SaveSystem
             SailorsData.CaptainExp.Value = captainExp.CurrentExp.Value;
             SailorsData.CaptainLevel.Value = captainExp.CurrentLevel.Value;
             SailorsData.CaptainSkillPoints.Value = captainExp.SkillPointsAvailable.Value;
-            SailorsData.Init ( workersRegistry.AllWorkers.Count, EldaTro.GridID.Deck );
+            SailorsData.Init ( workersRegistry.AllWorkers.Count, EldaTro.GridID.MainDeck );
             SailorsData.SailorsRandomizedState.Value = SaveSystemHelpers.BoolID.True;
 
             for (var index = 0 ; index < SailorsData.Count.Value ; index++) {

@@ -1,0 +1,7 @@
+namespace CameraControl
+{
+    public enum CameraParentingMode
+    {
+        Ship,
+    }
+}

@@ -1,0 +1,8 @@
+namespace CameraControl
+{
+    public enum CameraPointID
+    {
+        Maneuver,
+        FreeLook,
+    }
+}

@@ -1,0 +1,6 @@
+namespace CameraControl
+{
+    public enum CameraVerticalRailsID
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Combat.Naval
+{
+    public enum HullDamage
+    {
+        None,
+        Low,
+        Medium,
+        High,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Combat.Naval
+{
+    public enum ShipTargetID
+    {
+        Armory = 0,
+    }
+}

@@ -1,0 +1,5 @@
+public enum GameOverReason
+{
+    Hull,
+    Sailors,
+}

@@ -1,0 +1,12 @@
+namespace Combat.Naval
+{
+    public enum CombatOrderID
+    {
+        ShootaBoyz,
+        MakeEveryShotCount,
+        Maneuver,
+        FastReload,
+        ProtectShipSystem,
+        Recovery,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Encounters
+{
+    public enum EncounterID
+    {
+        SCENARIO,
+        Encounter_9_HARBOR_THE_DYING,
+    }
+}

@@ -1,0 +1,9 @@
+public enum SailorDamagedFrom
+{
+    TaskFail,
+    Falling,
+    Hunger,
+    NotCured,
+    Encounter,
+    ManualKill,
+}

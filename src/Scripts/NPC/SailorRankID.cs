@@ -1,0 +1,5 @@
+public enum SailorRankID
+{
+    Sailor,
+    Captain,
+}

@@ -1,0 +1,12 @@
+namespace GameSetup
+{
+    public enum SailorBackgroundID
+    {
+        None = 0,
+
+        Artisan,
+        Beggar,
+
+        Count
+    }
+}

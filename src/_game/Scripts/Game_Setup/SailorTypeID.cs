@@ -1,0 +1,11 @@
+namespace GameSetup
+{
+    public enum SailorTypeID
+    {
+        Landsman,
+        Seaman,
+        Able,
+        Loot,
+        Event,
+    }
+}

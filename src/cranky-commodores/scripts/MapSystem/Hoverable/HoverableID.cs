@@ -1,0 +1,4 @@
+namespace Hoverable {
+    public enum HoverableID {
+    }
+}
