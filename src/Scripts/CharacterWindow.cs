@@ -339,7 +339,7 @@ public class CharacterWindow : ScreenGUI
     {
         _traitIconsRoot.DestroyChildren();
 
-        Trait[] traitsFromStories = s.GetComponent<SailorTraits>().Traits;
+        List<Trait> traitsFromStories = s.GetComponent<SailorTraits>().Traits;
 
         foreach (Trait trait in traitsFromStories)
         {

@@ -4,7 +4,6 @@ using Interactables;
 using Ship;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using Placer = Tasks.SubTasks.PickUpAndPutDown.Placer;
 using Random = UnityEngine.Random;
 
 namespace Tasks

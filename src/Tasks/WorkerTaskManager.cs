@@ -4,6 +4,7 @@ using Stats;
 using Sailors;
 using System;
 using System.Collections.Generic;
+using Tasks.SubTasks;
 using UniRx;
 using UnityEngine;
 

@@ -153,7 +153,7 @@ namespace Workplaces
             }
         }
 
-        public virtual TaskRequest AddTaskRequest(TaskID taskID, short repeatTimes)
+        public virtual TaskRequest AddTaskRequest(TaskID taskID, short repeatTimes = 1)
         {
             if (taskID == TaskID.None) return null;
             if (!_workplaceParams.QueueIsPossible && TaskRequests.Count > 0) return null;
@@ -435,7 +435,7 @@ namespace Workplaces
             CheckResourcesAvailabilityForCurrentTask();
             OnWorkerUnavailable(worker);
 
-            if (worker.CurrentTask is WorkplaceStandBy)
+            if (worker.CurrentTask is Tasks.WorkplaceStandBy)
             {
                 worker.CurrentTask.Cancel();
             }

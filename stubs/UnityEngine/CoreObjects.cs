@@ -478,6 +478,8 @@ namespace UnityEngine
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
 
+        public void ForceUpdateRectTransforms() { }
+
         public enum Axis { Horizontal, Vertical }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)

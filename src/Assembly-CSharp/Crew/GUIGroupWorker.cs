@@ -111,7 +111,7 @@ namespace Workplaces
                 OnGroupTaskChanged(j);
                 OnGroupTaskProgress(j, 0f);
                 tasksList.OnGroupTaskProgress += OnGroupTaskProgress;
-                _tasksLists[j].SetVisibility(state: false);
+                _tasksLists[j].SetVisibility(v: false);
                 _tasksLists[j].name = $"Task list - {_workplaceGroups[j].WorkplaceGroupType}";
                 tasksList.CurrentTaskRepeatTimes.Subscribe(_workplaceGroups[j].SetCurrentTaskRepeatTime).AddTo(this);
             }
@@ -130,7 +130,7 @@ namespace Workplaces
                         WorkplaceGroupTaskInfo workplaceGroupTaskInfo = UnityEngine.Object.Instantiate(_taskInfoPrefab, _taskInfoRoot);
                         workplaceGroupTaskInfo.Init(_shipResourcesHolder, resourcesCollection, tasksCollection, groupTasksEntry.GroupTaskParams);
                         list.Add(workplaceGroupTaskInfo);
-                        workplaceGroupTaskInfo.SetVisibility(state: false);
+                        workplaceGroupTaskInfo.SetVisibility(v: false);
                     }
                 }
                 _tasksLists[k].AssignTasksInfos(list.ToArray());
@@ -143,8 +143,8 @@ namespace Workplaces
                 WorkplaceGroupTaskInfo workplaceGroupTaskInfo2 = UnityEngine.Object.Instantiate(_taskInfoPrefab, _taskInfoRoot);
                 workplaceGroupTaskInfo2.Init(_shipResourcesHolder, resourcesCollection, tasksCollection, null);
                 workplaceGroupTaskInfo2.SetDefaultTaskName(_workplaceGroups[l].WorkplaceGroupType);
-                workplaceGroupTaskInfo2.SetNoWorkerProblemState(state: false);
-                workplaceGroupTaskInfo2.SetNoResourcesProblemState(state: false);
+                workplaceGroupTaskInfo2.SetNoWorkerProblemState(v: false);
+                workplaceGroupTaskInfo2.SetNoResourcesProblemState(v: false);
                 defaultTaskInfos.Add(workplaceGroupTaskInfo2);
             }
             ForceAllTasksChecking();
@@ -190,7 +190,7 @@ namespace Workplaces
         {
             _tasksLists.ForEach(delegate (WorkplaceGroupTasksListGUI t)
             {
-                t.SetVisibility(state: false);
+                t.SetVisibility(v: false);
             });
             CurrentGroupIndex = (state ? groupIndex : (-1));
             if (CurrentGroupIndex != -1)

@@ -174,7 +174,7 @@ namespace Workplaces
         {
             if (!GUISailorInteractableParams.IsDynamicEntry && !(_workerProperty.Value == null && _worker == null) && !(IWorkersAssignable == null))
             {
-                IWorkersAssignable.RemoveWorker(_worker, playSound: true);
+                IWorkersAssignable.RemoveWorker(_worker, byGUIClick: true);
                 ToggleHighlight(v: false);
             }
         }
@@ -184,7 +184,7 @@ namespace Workplaces
             UnassignWorkerClick();
             _workerProperty.Value = worker;
             _worker = worker;
-            IWorkersAssignable.AssignWorker(worker, playSound: true);
+            IWorkersAssignable.AssignWorker(worker, byGUIClick: true);
             UpdateTooltip();
         }
 

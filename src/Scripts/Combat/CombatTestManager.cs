@@ -56,7 +56,7 @@ public class CombatTestManager : MonoBehaviour
         {
             if (i % _simStepPlaySize == 0)
             {
-                _currentFrame = Math.Clamp(_currentFrame + 1, 0, _simTime - 1);
+                _currentFrame = System.Math.Clamp(_currentFrame + 1, 0, _simTime - 1);
                 ShowFrame();
             }
             
@@ -72,13 +72,13 @@ public class CombatTestManager : MonoBehaviour
     
     private void Previous()
     {
-        _currentFrame = Math.Clamp(_currentFrame - 1, 0, _simTime - 1);
+        _currentFrame = System.Math.Clamp(_currentFrame - 1, 0, _simTime - 1);
         ShowFrame();
     }
     
     private void Next()
     {
-        _currentFrame = Math.Clamp(_currentFrame + 1, 0, _simTime - 1);
+        _currentFrame = System.Math.Clamp(_currentFrame + 1, 0, _simTime - 1);
         ShowFrame();
     }
     

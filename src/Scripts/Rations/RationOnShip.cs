@@ -68,8 +68,8 @@ namespace Rations
             _kitchen.OnWorkerAssignedToWorkplaceLocal += OnCookChanged;
             _kitchen.OnWorkerRemovedFromWorkplaceLocal += OnCookChanged;
 
-            SwitchRationMode(shipData.RationsCurrentMode.Value);
-            SwitchRationModePredict(shipData.RationsCurrentMode.Value);
+            SwitchRationMode((RationModeID)shipData.RationsCurrentMode.Value);
+            SwitchRationModePredict((RationModeID)shipData.RationsCurrentMode.Value);
             _workersRegistry.AliveWorkers.ObserveCountChanged().Subscribe(x =>
             {
                 RecalcTargetRationDelta();

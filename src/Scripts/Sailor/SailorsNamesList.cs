@@ -64,7 +64,7 @@ public class SailorNamesList : ScriptableObject
         return fullName;
     }
 
-    public ushort GetFullNameIndexByIDS(ushort[] ids)
+    public ushort GetFullNameIndexByIDS(params ushort[] ids)
     {
         return _availableNamesID.FirstOrDefault(t => t.Value[0] == ids[0] && t.Value[1] == ids[1]).Key;
     }

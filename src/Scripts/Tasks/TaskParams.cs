@@ -8,11 +8,6 @@ using Interactables;
 using Sailors;
 using Tasks.SubTasks;
 using Workplaces;
-using static Tasks.SubTasks.ColliderPoseParams;
-using static Tasks.SubTasks.PrepareObjectParams;
-using static Tasks.SubTasks.InstantiateItemParams;
-using static Tasks.SubTasks.UseCannonParams;
-using static Tasks.SubTasks.PourWaterFromObjectToObjectParams;
 
 namespace Tasks
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using WorldMap;
 using Random = UnityEngine.Random;
-using Encounters = Data.Encounters;
 using Pathfinding;
 
 namespace World
@@ -104,7 +103,7 @@ namespace World
                 WorldObjectWithEncounterData worldObjectWithEncounterData = worldObjectParams.WorldObjectPrefab as WorldObjectWithEncounterData;
                 if (worldObjectWithEncounterData != null && worldObjectWithEncounterData.EncountersData)
                 {
-                    Data.Encounters.WorldObjectEncountersData worldObjectEncountersData = worldObjectWithEncounterData.EncountersData;
+                    Encounters.WorldObjectEncountersData worldObjectEncountersData = worldObjectWithEncounterData.EncountersData;
 
                     for (int p = 0; p < worldObjectEncountersData.EncounterIslandPoints.Length; p++)
                     {

@@ -42,19 +42,19 @@ namespace World
 
             _north = Instantiate(_mapBorderPrefab, _root);
             _north.name = "_BorderNorth";
-            _north.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(World.WorldMap.Direction.North));
+            _north.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(global::WorldMap.Direction.North));
 
             _south = Instantiate(_mapBorderPrefab, _root);
             _south.name = "_BorderSouth";
-            _south.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(World.WorldMap.Direction.South));
+            _south.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(global::WorldMap.Direction.South));
 
             _west = Instantiate(_mapBorderPrefab, _root);
             _west.name = "_BorderWest";
-            _west.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(World.WorldMap.Direction.West));
+            _west.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(global::WorldMap.Direction.West));
 
             _east = Instantiate(_mapBorderPrefab, _root);
             _east.name = "_BorderEast";
-            _east.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(World.WorldMap.Direction.East));
+            _east.GetComponentsInChildren<MapBorderTrigger>().ForEach(t => t.SetDirection(global::WorldMap.Direction.East));
 
             _north.transform.position = new Vector3(0, 0, 100000);
             _south.transform.position = new Vector3(0, 0, 100000);

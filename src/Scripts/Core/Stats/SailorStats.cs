@@ -208,7 +208,7 @@ namespace Stats
             Sailor.Tooltip.TooltipData.SailorWorkplaceIcon = workplaceIcon;
             Sailor.Tooltip.TooltipData.Body = tooltipBody ?? "";
             
-            Sailor.Tooltip.TooltipData.SetWasChanged();
+            Sailor.Tooltip.TooltipData.SetWasChanged(true);
         }
 
         public static event Action<Sailor> OnSailorDeadByCritStat = a => { };

@@ -165,7 +165,7 @@ namespace Stats
                         var dailyChangeValue = sailorStats.Sailor.SailorTraits.TraitsBonuses[TraitEffectID.LoyaltyChangePerDay];
                         
                         if (!SkillsAchieved(sailorStats, SkillID.PersonalGift))
-                            dailyChangeValue += (int) stateEffect.Value;
+                            dailyChangeValue += (sbyte) stateEffect.Value;
                         
                         sailorStats.ModifyStatValue(StatID.Loyalty, dailyChangeValue);
                     }

@@ -16,7 +16,7 @@ namespace Traits
             return _traitParams.FirstOrDefault(t => t.TraitID == traitID);
         }
 
-        public List<TraitsID> GetRandomTraits(int amount, bool positivity, List<TraitsID> exceptions)
+        public List<TraitsID> GetRandomTraits(int amount, bool positivity, List<TraitsID> exceptions = null)
         {
             var res = new List<TraitsID>();
 

@@ -50,7 +50,7 @@ namespace Workplaces
       CombatHandler.OnCombatEnd += ClearCannonOnBattleEnd;
 
       ShipCannons shipCannons = ShipRefs.Get<ShipCannons>();
-      _shipResourcesHolder =  ShipRefs.Get<ShipResourcesHolder>();
+      _shipResourcesHolder =  ShipRefs.Get<ShipResources.ShipResourcesHolder>();
 
       CannonAvailable
           .Subscribe(x =>
@@ -162,13 +162,13 @@ namespace Workplaces
       for (int i = 0; i < _groupForTask.Length; ++i)
       {
         var id = t.GetGroupIdBySubTask(_groupForTask[i]);
-        _groupForTask[i].AssignInteractableObject(GetCannonPointForTask(id));
+        _groupForTask[i].AssignInteractableObject(GetCannonPointForTask((int)id));
       }
 
       for (int i = 0; i < _groupForTakePositions.Length; ++i)
       {
         var id = t.GetGroupIdBySubTask(_groupForTakePositions[i]);
-        _groupForTakePositions[i].AssignInteractableObject(this.GetCannonPointForTask(id));
+        _groupForTakePositions[i].AssignInteractableObject(this.GetCannonPointForTask((int)id));
       }
     }
 

@@ -8,7 +8,6 @@ using Tasks;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Serialization;
-using static Localization.LocalizationManager;
 
 namespace Workplaces
 {

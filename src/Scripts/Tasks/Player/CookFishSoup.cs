@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Workplaces;
-using static Tasks.SubTasks.CraftObjectParams;
 
 namespace Tasks
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Workplaces;
-using static Tasks.SubTasks.DestroyItemParams;
 
 namespace Tasks
 {

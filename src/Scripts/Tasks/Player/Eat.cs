@@ -27,7 +27,7 @@ namespace Tasks
 
 		protected override void TaskFinalize()
 		{
-			TaskEvents.SailorAte.Invoke(Workers[0]);
+			TaskEvents.SailorAte(Workers[0]);
 			base.TaskFinalize();
 
 			ReleaseAllInteractableObjects();

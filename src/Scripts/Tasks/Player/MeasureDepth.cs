@@ -10,7 +10,7 @@ namespace Tasks
 		{
 			base.TaskFinalize();
 
-			TaskEvents.StopLotAnim.Invoke();
+			TaskEvents.StopLotAnim();
 		}
 	}
 }

@@ -83,7 +83,7 @@ namespace Tasks.SubTasks
             }
         }
 
-        public ITask_Basic CreateTask(WorkplaceID workplaceID)
+        public ISubTask CreateTask(WorkplaceID workplaceID)
         {
             return (ISubTask)Activator.CreateInstance(Type.GetType($"Tasks.SubTasks.{_subTaskID}", true), this, workplaceID);
         }

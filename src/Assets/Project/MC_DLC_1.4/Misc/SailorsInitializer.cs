@@ -47,7 +47,7 @@ namespace Initializers
         private string _captainName;
 
         public IEnumerator FirstInit(SailorsData sailorsData, EntityRefs shipRefs,
-            CaptainSkillsHolder captainSkillsHolder)
+            CaptainSkillsHolder captainSkillsHolder = null)
         {
             if (sailorsData.CaptainName.Value != "")
             {

@@ -5,7 +5,6 @@ using DG;
 using DG.Tweening;
 using AlvaNex;
 using UnityEngine;
-using Debug = AlvaNex.Debug;
 
 namespace Weather
 {

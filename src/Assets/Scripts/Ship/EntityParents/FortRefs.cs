@@ -10,6 +10,7 @@ using Pathfinding;
 using EldaTro;
 using Stats;
 using Tasks;
+using ShipShooting;
 
 namespace Ship
 {

@@ -17,8 +17,8 @@ namespace World
         {
             base.Awake();
 
-            GetComponent<Ship.EntityRefs>().Get<FloatingData>().Init(); 
-            _floatingBody = GetComponent<Ship.EntityRefs>().Get<FloatingBody>(); 
+            GetComponent<global::Ship.EntityRefs>().Get<FloatingData>().Init(); 
+            _floatingBody = GetComponent<global::Ship.EntityRefs>().Get<FloatingBody>(); 
             _floatingBody.Init();
         }
 
@@ -27,7 +27,7 @@ namespace World
             base.Init(marker);
             
             _floatingBody.InitFloating();
-            _playerShip = FindObjectOfType<Ship.PlayerShipRefs>().EntityTransform;
+            _playerShip = FindObjectOfType<global::Ship.PlayerShipRefs>().EntityTransform;
         }
 
         private void LateUpdate()

@@ -238,7 +238,7 @@ namespace Encounters
             return names;
         }
 
-        public object GetGroupSize(int among, string actionString, string skillString, int minSkillValue)
+        public object GetGroupSize(int among, string actionString, string skillString, int minSkillValue = 0)
         {
             var targetList = TargetList(among); if (targetList == null) return 0;
             var effect = ActionStringToID(actionString);

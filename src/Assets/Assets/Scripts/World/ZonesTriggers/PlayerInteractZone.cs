@@ -39,7 +39,7 @@ namespace World
         protected virtual void Awake()
         {
             
-            _shipTriggerMediator = GetComponentInChildren<Ship.ShipTriggerMediator>();
+            _shipTriggerMediator = GetComponentInChildren<global::Ship.ShipTriggerMediator>();
 
             if (_shipTriggerMediator == null)
             {

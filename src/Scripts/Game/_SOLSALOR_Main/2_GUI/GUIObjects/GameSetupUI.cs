@@ -160,8 +160,8 @@ public class GameSetupUI : ScreenGUI
             "Food", foodInfo);
 
         string materialsInfo = $"<b>Total amount: {materialsAmount}</b>\n";
-        foreach (KeyValuePair<ShipResources.ResourceInCollection, int> materialsItem in materialsItem)
-            materialsInfo += $"{materialsItem.Key.ResourceOptions.Name}: {materialsItem.Value}\n";
+        foreach (KeyValuePair<ShipResources.ResourceInCollection, int> materialsEntry in materialsItem)
+            materialsInfo += $"{materialsEntry.Key.ResourceOptions.Name}: {materialsEntry.Value}\n";
         SpawnTooltipableIcon(_resourcesRoot, _materialsSprite, GetTextAmount(materialsAmount),
             "Materials", materialsInfo);
     }

@@ -106,7 +106,7 @@ public class MainMenu : MonoBehaviour
             return;
         }
 
-        var world = FindObjectOfType<GameState>().SaveableEntities.FirstOrDefault(t => t is World) as World;
+        var world = FindObjectOfType<GameState>().SaveableEntities.FirstOrDefault(t => t is SaveSystem.World) as SaveSystem.World;
         
         Randomizer.SetSeed(world.WorldData.RandomizerSeed.Value, world.WorldData.RandomInvokesCount.Value);
 

@@ -27,7 +27,7 @@ public class SaveSlotEntryUI : MonoBehaviour
     public bool IsEmpty { get; private set; }
     public bool IsValid { get; private set; }
 
-    public void Init(SaveFileInfo saveFileInfo, Action<SaveSlotEntryUI> onClick, GameSetupData gameSetupData, Resourcer resourcer)
+    public void Init(SaveFileInfo saveFileInfo, Action<SaveSlotEntryUI> onClick, GameSetupData gameSetupData, Data.Resourcer resourcer)
     {
         _onClick = onClick;
         
