@@ -28,6 +28,12 @@ public class GameTimeManager : MonoSingleton<GameTimeManager>
     public float DeltaTime => GameIsPaused ? 0f : Time.deltaTime * CurrentSpeedFactor;
     public float DeltaTimeClamped => GameIsPaused ? 0f : Mathf.Min(Time.deltaTime, _maxDeltaTime) * CurrentSpeedFactor;
 
+    public void Init(int day, int hour, int minutes)
+    {
+        GameTime = new GameTime(day, hour, minutes);
+        DayClockValueNormalized.Value = GameTime.DayNormalized;
+    }
+
     private void Update()
     {
         if (GameIsPaused)

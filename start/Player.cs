@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The player's side of the host: one typed command a line, carried out on the running game.
+    public class Player
+    {
+        private readonly TextWriter _out;
+
+        public Player(TextWriter output)
+        {
+            _out = output;
+        }
+
+        public bool Quit { get; private set; }
+
+        public void Run(TextReader input)
+        {
+            string line;
+            while (!Quit && (line = input.ReadLine()) != null)
+                Do(line);
+        }
+
+        public void Do(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                return;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "click": Pointer(arg, (go, e) => ExecuteEvents.Execute(go, e, ExecuteEvents.pointerClickHandler)); break;
+                case "hover": Pointer(arg, (go, e) => ExecuteEvents.Execute(go, e, ExecuteEvents.pointerEnterHandler)); break;
+                case "unhover": Pointer(arg, (go, e) => ExecuteEvents.Execute(go, e, ExecuteEvents.pointerExitHandler)); break;
+                case "drag": Drag(arg); break;
+                case "key": Key(arg); break;
+                case "type": Type(arg); break;
+                case "wait": Frames(int.Parse(arg)); break;
+                case "print": Print(); break;
+                case "quit": Quit = true; break;
+                default: _out.WriteLine($"? unknown command: {words[0]}"); break;
+            }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                EngineLoop.Frame();
+        }
+
+        public static GameObject Find(string name) =>
+            UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Select(t => t.gameObject)
+                .FirstOrDefault(g => g.name == name || Path(g.transform).EndsWith("/" + name));
+
+        private static string Path(Transform t) => t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
+
+        private void Pointer(string name, Action<GameObject, PointerEventData> send)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                _out.WriteLine($"? no active object named {name}");
+                return;
+            }
+            send(go, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go });
+            Frames(1);
+        }
+
+        private void Drag(string arg)
+        {
+            string[] names = arg.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            GameObject from = names.Length > 0 ? Find(names[0]) : null;
+            GameObject to = names.Length > 1 ? Find(names[1]) : null;
+            if (from == null || to == null)
+            {
+                _out.WriteLine($"? drag needs two active objects: {arg}");
+                return;
+            }
+            var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerDrag = from };
+            ExecuteEvents.Execute(from, e, ExecuteEvents.beginDragHandler);
+            ExecuteEvents.Execute(from, e, ExecuteEvents.dragHandler);
+            e.pointerEnter = to;
+            ExecuteEvents.Execute(to, e, ExecuteEvents.dropHandler);
+            ExecuteEvents.Execute(from, e, ExecuteEvents.endDragHandler);
+            Frames(1);
+        }
+
+        private void Key(string name)
+        {
+            if (!Enum.TryParse(name, true, out KeyCode key))
+            {
+                _out.WriteLine($"? no key named {name}");
+                return;
+            }
+            Input.PressKey(key);
+            Frames(1);
+            Input.ReleaseKey(key);
+            Frames(1);
+        }
+
+        private void Type(string arg)
+        {
+            string[] parts = arg.Split(' ', 2);
+            TMP_InputField field = Find(parts[0])?.GetComponent<TMP_InputField>();
+            if (field == null)
+            {
+                _out.WriteLine($"? no input field named {parts[0]}");
+                return;
+            }
+            field.text = parts.Length > 1 ? parts[1] : "";
+            field.onEndEdit.Invoke(field.text);
+            Frames(1);
+        }
+
+        // The screen: the texts of the active UI, by object name.
+        public List<string> Screen() =>
+            UnityEngine.Object.FindObjectsOfType<TMP_Text>()
+                .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text) && Visible(t.transform))
+                .Select(t => $"{t.name}: {t.text.Replace('\n', ' ')}")
+                .ToList();
+
+        private static bool Visible(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha <= 0f) return false;
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled) return false;
+            }
+            return true;
+        }
+
+        private void Print()
+        {
+            _out.WriteLine("--- screen ---");
+            foreach (string text in Screen())
+                _out.WriteLine(text);
+            _out.WriteLine("--------------");
+        }
+    }
+}
