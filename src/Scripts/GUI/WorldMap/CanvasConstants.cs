@@ -1,0 +1,6 @@
+namespace WorldMap
+{
+    public static class CanvasConstants
+    {
+    }
+}

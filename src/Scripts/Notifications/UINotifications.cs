@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Notifications
+{
+    public class UINotifications : MonoBehaviour
+    {
+    }
+}
