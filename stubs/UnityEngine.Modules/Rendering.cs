@@ -144,6 +144,9 @@ namespace UnityEngine
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name));
         public Texture GetTexture(int nameID) => Get<Texture>(nameID);
 
+        public void SetColor(int nameID, Color value) => _values[nameID] = value;
+        public Color GetColor(int nameID) => Get<Color>(nameID);
+
         public void SetBuffer(string name, ComputeBuffer value) => _values[Shader.PropertyToID(name)] = value;
         public void SetBuffer(int nameID, ComputeBuffer value) => _values[nameID] = value;
     }

@@ -1,0 +1,6 @@
+namespace Interactables
+{
+    public class IdlePointFloorWall : InteractableObject
+    {
+    }
+}

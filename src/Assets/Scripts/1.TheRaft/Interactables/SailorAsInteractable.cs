@@ -1,0 +1,6 @@
+namespace Interactables
+{
+    public class SailorAsInteractable : InteractableObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Interactables
+{
+    public class WorkplaceStandByPoint : InteractableObject
+    {
+    }
+}
