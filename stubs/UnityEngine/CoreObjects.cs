@@ -77,7 +77,10 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.DontDestroy = true;
+            if (go == null) return;
+            go = go.transform.root.gameObject;
+            go.DontDestroy = true;
+            go.SceneInternal = SceneManagement.SceneManager.DontDestroyOnLoadScene;
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);

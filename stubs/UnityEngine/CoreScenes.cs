@@ -65,6 +65,9 @@ namespace UnityEngine.SceneManagement
         private static SceneData _active = NewData("Untitled", "", -1);
         private static int _handles;
 
+        // The scene that DontDestroyOnLoad moves objects into: never unloaded, not counted in sceneCount.
+        internal static readonly Scene DontDestroyOnLoadScene = new Scene { Data = new SceneData { Name = "DontDestroyOnLoad", Path = "", BuildIndex = -1, Handle = -1, Loaded = true } };
+
         private static SceneData NewData(string name, string path, int index)
         {
             var d = new SceneData { Name = name, Path = path, BuildIndex = index, Handle = ++_handles, Loaded = true };

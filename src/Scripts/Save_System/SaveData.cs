@@ -9,6 +9,7 @@ namespace SaveSystem
         {
             var worldData = (WorldData)data;
             RandomInvokesCount.Value = worldData.RandomInvokesCount.Value;
+            RandomizerSeed.Value = worldData.RandomizerSeed.Value;
             PlayerShipPositionX.Value = worldData.PlayerShipPositionX.Value;
             PlayerShipPositionZ.Value = worldData.PlayerShipPositionZ.Value;
             PlayerShipRotationY.Value = worldData.PlayerShipRotationY.Value;
