@@ -24,7 +24,7 @@ namespace Start
         public void Run(TextReader input)
         {
             string line;
-            while (!Quit && (line = input.ReadLine()) != null)
+            while (!Quit && !Application.IsQuitting && (line = input.ReadLine()) != null)
                 Do(line);
         }
 
