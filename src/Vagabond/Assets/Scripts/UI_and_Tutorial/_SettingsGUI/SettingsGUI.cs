@@ -38,7 +38,7 @@ public class SettingsGUI : MonoBehaviour
         ApplySimplifyOcean(Data.OceanSimplify.Value.ToBool());
         ApplyFog(Data.FogOn.Value.ToBool());
         ApplyHideSailorsInsideShip(Data.HideSailorInsideShip.Value.ToBool());
-        ApplyClouds(Data.ShadowsOn.Value.ToBool());
+        ApplyClouds(Data.CloudsOn.Value.ToBool());
         
         ApplyMasterVolume(Data.MasterVolume.Value);
         ApplyMusicVolume(Data.MusicVolume.Value);
