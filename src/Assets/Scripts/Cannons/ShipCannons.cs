@@ -29,9 +29,9 @@ namespace ShipShooting
         
         [SerializeField] protected LayerMask _terrainLayerMask;
 
-        public ReactiveProperty<InteractableObjectID> ChosenAmmoType { get; private set; }
+        public ReactiveProperty<InteractableObjectID> ChosenAmmoType { get; private set; } = new ReactiveProperty<InteractableObjectID>();
 
-        public ReactiveProperty<StatID> TargetSystemToAttack { get; private set; }
+        public ReactiveProperty<StatID> TargetSystemToAttack { get; private set; } = new ReactiveProperty<StatID>();
 
         public ShipTargetsGroup ChosenTargetGroup { get; private set; }
         
@@ -44,7 +44,7 @@ namespace ShipShooting
 
         public LayerMask TerrainLayerMask => _terrainLayerMask;
 
-        public ReactiveProperty<Transform> TargetTransform { get; private set; }
+        public ReactiveProperty<Transform> TargetTransform { get; private set; } = new ReactiveProperty<Transform>();
         
         protected EntityStats _entityStats;
 
@@ -81,14 +81,14 @@ namespace ShipShooting
         private int _accuracyModifierFromDistance;
         public int AccuracyModifierFromDistance => _accuracyModifierFromDistance;
 
-        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Left { get; private set; }
+        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Left { get; private set; } = new ReactiveProperty<int>();
         
-        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Right { get; private set; }
-        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Bottom { get; private set; }
-        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Left { get; private set; }
-        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Right { get; private set; }
+        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Right { get; private set; } = new ReactiveProperty<int>();
+        public ReactiveProperty<int> SummaryWorkersAccuracySkillCeiled_Bottom { get; private set; } = new ReactiveProperty<int>();
+        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Left { get; private set; } = new ReactiveProperty<float>();
+        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Right { get; private set; } = new ReactiveProperty<float>();
         
-        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Bottom { get; private set; }
+        public ReactiveProperty<float> SummaryWorkersAccuracySkillFloat_Bottom { get; private set; } = new ReactiveProperty<float>();
         
         public float DistanceToCurrentTarget { get; protected set; }
 
@@ -98,9 +98,9 @@ namespace ShipShooting
         
         protected bool _enemyShipIsInAnyCannonBatteryZone;
         
-        private List<Resource> _ammoResources;
+        private List<Resource> _ammoResources = new List<Resource>();
 
-        public ReactiveProperty<EntityRefs> TargetRefs { get; private set; }
+        public ReactiveProperty<EntityRefs> TargetRefs { get; private set; } = new ReactiveProperty<EntityRefs>();
 
         protected bool _isInitiated;
         

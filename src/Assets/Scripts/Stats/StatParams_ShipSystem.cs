@@ -7,7 +7,7 @@ namespace Stats
         public override StatID StatID { get; }
         public override Stat_Base CreateStat()
         {
-            return (Stat_Base) Activator.CreateInstance(Type.GetType($"Stats.{StatID}", true), this);
+            return (Stat_Base) Activator.CreateInstance(Type.GetType($"Stats.{StatID}", true), new object[] { this });
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Ship.Sails
 
         public virtual Sail CreateSail()
         {
-            return (Sail)Activator.CreateInstance(Type.GetType($"{typeof(Sail).Namespace}.{typeof(Sail).Name}", true), this);
+            return (Sail)Activator.CreateInstance(Type.GetType($"{typeof(Sail).Namespace}.{typeof(Sail).Name}", true), new object[] { this });
         }
     }
 
@@ -54,7 +54,7 @@ namespace Ship.Sails
     {
         public override Sail CreateSail()
         {
-            return (Sail)Activator.CreateInstance(Type.GetType($"{typeof(SailMizzen).Namespace}.{typeof(SailMizzen).Name}", true), this);
+            return (Sail)Activator.CreateInstance(Type.GetType($"{typeof(SailMizzen).Namespace}.{typeof(SailMizzen).Name}", true), new object[] { this });
         }
     }
 }

@@ -167,6 +167,7 @@ namespace Game
 
         private void StartPlaying()
         {
+            FindObjectOfType<PlayerShipRefs>().Get<PlayerShipMotor>().Activate();
             GameMode.Me.SwitchGameMode(GameModeID.Sailing);
             GameTimeManager.Me.TogglePause(true, false);
         }
