@@ -86,6 +86,7 @@ namespace World
         {
             _checkDistanceCoroutine = StartCoroutine(DoCheckDistance());
             yield return _checkDistanceCoroutine;
+            _checkDistanceCoroutine = null;
         }
 
         IEnumerator DoCheckDistance()

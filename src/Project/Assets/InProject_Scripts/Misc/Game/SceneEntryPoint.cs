@@ -99,6 +99,10 @@ namespace Game
             worldInitializer.Init(worldSave, regionInitializer, _travelSystem, FindObjectOfType<ObjectsLoaderAroundPlayer>(),
                 FindObjectOfType<MarkersSpotsSpawner>(), markersSpotsDistanceChecker, FindObjectOfType<CYNOVIA.FloatingOriginMC>(),
                 FindObjectOfType<WorldGridForDynamicSpawn>(), guiWorldMap, resourcer);
+            FindObjectOfType<ObjectsLoaderAroundPlayer>().Init(playerShipRefs.EntityTransform);
+            FindObjectOfType<MarkersSpotsSpawner>().Init(markersSpotsDistanceChecker);
+            FindObjectOfType<WorldGridForDynamicSpawn>().Init(worldData, scenario.ScenarioMapPreset, FindObjectOfType<CYNOVIA.FloatingOriginMC>(),
+                _travelSystem, worldInitializer.WorldRoot);
             regionInitializer.Init(worldData, markersSpotsDistanceChecker, playerShipRefs.Get<PlayerShipMotor>(), resourcer);
 
             var encountersHolder = FindObjectOfType<EncountersHolder>();
