@@ -45,11 +45,11 @@ namespace Start
         public const string NpcShipScenePath = "Assets/Scenes/WorldObjects/NPCShip_Imperial_Patrol_0.unity";
 
         // The encounters' ink source, in the Story stand-in's text format.
-        public const string EncountersStory = @"// The encounters of the Pale Islands.
+        public const string EncountersStory = @"// The encounters of the Pale Islands. Sailors among 0: the whole squad; sailor -1: each of them.
 EXTERNAL save_features_data(v)
 EXTERNAL backend_add_captain_exp(v)
-EXTERNAL backend_add_sailors_exp(v)
-EXTERNAL backend_change_morale(v)
+EXTERNAL backend_add_sailors_exp(among, sailor, exp)
+EXTERNAL backend_change_morale(among, sailor, amount)
 
 === hermit_cove ===
 The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms.
@@ -60,7 +60,7 @@ The landing party follows a trail into a quiet cove. Smoke rises from a hut amon
     He has watched the imperial patrols for years: they sail the waters to the east.
 * [Wait in the palms until dusk]
     Nobody comes out of the hut. The sailors grow restless and the light fades.
-    ~ backend_change_morale(-5)
+    ~ backend_change_morale(0, -1, -5)
 - The party walks back to the boats. # finishEncounter
 -> END
 
@@ -68,10 +68,10 @@ The landing party follows a trail into a quiet cove. Smoke rises from a hut amon
 The lookout spots a castaway clinging to wreckage, more dead than alive.
 * [Haul him aboard]
     The surgeon does what he can. The man mumbles thanks and falls asleep.
-    ~ backend_add_sailors_exp(5)
+    ~ backend_add_sailors_exp(0, -1, 5)
 * [Sail on]
     The crew watch the wreckage fall behind in silence.
-    ~ backend_change_morale(-5)
+    ~ backend_change_morale(0, -1, -5)
 - The ship sails on. # finishEncounter
 -> END
 ";

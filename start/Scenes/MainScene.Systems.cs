@@ -23,6 +23,8 @@ namespace Start
     // skills, combat bookkeeping, and the SceneEntryPoint that wires them.
     public static partial class MainScene
     {
+        public const int TerrainLayer = 8;
+
         static partial void BuildSystems(GameData data)
         {
             var camera = Make.Add<Camera>("Main Camera");
@@ -90,8 +92,9 @@ namespace Start
             region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", MapBorderPrefab());
 
             Make.Add<MarkersSpotsSpawner>("MarkersSpotsSpawner");
+            // Marker spots hide behind the islands' terrain (its layer), seen from the camera.
             Make.Add<MarkersSpotsDistanceChecker>("MarkersSpotsDistanceChecker")
-                .Set("_raycastMaskForMarkerSpots", (LayerMask)1);
+                .Set("_raycastMaskForMarkerSpots", (LayerMask)(1 << TerrainLayer));
         }
 
         // One side of the region's border: a pre-trigger, then the trigger that turns the ship back (or ends the game).
