@@ -38,6 +38,8 @@ namespace Start
         public GameObject NpcShipPrefab;
         public EntityPreset NpcShipPreset;
         public CrewPreset NpcCrewPreset;
+        // The marker spot that follows an enemy ship (its DynamicMarkerSpotSpawnParams' prefab).
+        public MarkerSpot EnemyShipMarkerSpot;
 
         // The scenes that SceneSpawner loads for world objects: scene path -> the prefab the scene holds.
         public readonly Dictionary<string, GameObject> WorldObjectScenes = new Dictionary<string, GameObject>();
@@ -82,9 +84,9 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
 
             var encountersStory = new TextAsset(EncountersStory);
             EncountersData = Build.Asset<EncountersData>("EncountersData");
-            EncountersData.Encounters.Add(Encounter(EncounterID.SCENARIO, QuestScenarioID.S_PI_FindInformation, "The hermit's cove",
+            EncountersData.Encounters.Add(WorldEncounter(EncounterID.SCENARIO, QuestScenarioID.S_PI_FindInformation, "The hermit's cove",
                 "hermit_cove", "A trail leads from the beach to a hut among the palms.", art));
-            EncountersData.Encounters.Add(Encounter(EncounterID.Encounter_9_HARBOR_THE_DYING, QuestScenarioID.None, "Harbor the dying",
+            EncountersData.Encounters.Add(WorldEncounter(EncounterID.Encounter_9_HARBOR_THE_DYING, QuestScenarioID.None, "Harbor the dying",
                 "harbor_the_dying", "A castaway drifts on the waves.", art));
             StoryAsset = encountersStory;
 
@@ -93,20 +95,20 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_tooltipData", new GUITooltipData { Header = "Hermit", Body = "A man who lives alone on the island." });
             EncountersTooltipsData.TooltipParams.Add(hermitTooltip);
 
-            var hermitCove = EncountersOnIsland("HermitCoveEncounters", EncounterID.SCENARIO, art);
-            CrewEventData = EncountersOnIsland("CrewEventData", EncounterID.Encounter_9_HARBOR_THE_DYING, art).Set("_isEvent", true);
+            var hermitCove = WorldEncountersOnIsland("HermitCoveEncounters", EncounterID.SCENARIO, art);
+            CrewEventData = WorldEncountersOnIsland("CrewEventData", EncounterID.Encounter_9_HARBOR_THE_DYING, art).Set("_isEvent", true);
 
             CreateWorldObjects(hermitCove, art);
-            CreateScenario(art);
-            CreateQuests(art);
-            CreateCaptainSkills(art);
-            CreateLootAndPrices();
+            CreateWorldScenario(art);
+            CreateWorldQuests(art);
+            CreateWorldCaptainSkills(art);
+            CreateWorldLootAndPrices();
         }
 
         // The ink source as the encounter controller's TextAsset holds it.
         public TextAsset StoryAsset;
 
-        private static EncounterParams Encounter(EncounterID id, QuestScenarioID quest, string name, string knot, string description, Sprite art) =>
+        private static EncounterParams WorldEncounter(EncounterID id, QuestScenarioID quest, string name, string knot, string description, Sprite art) =>
             new EncounterParams(id)
                 .Set("_questScenarioID", quest)
                 .Set("_name", name)
@@ -119,7 +121,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_tooltipBody", description);
 
         // One point with one chain of one encounter.
-        private static WorldObjectEncountersData EncountersOnIsland(string name, EncounterID encounter, Sprite art)
+        private static WorldObjectEncountersData WorldEncountersOnIsland(string name, EncounterID encounter, Sprite art)
         {
             var entry = new EncounterInChainEntry().Set("_encounterID", encounter);
             var chain = new EncounterChain().Set("_encounters", new[] { entry });
@@ -137,26 +139,27 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         {
             WorldObjectsData = Build.Asset<WorldObjectsData>("WorldObjectsData");
 
-            var poiSpot = MarkerSpotPrefab<POISpot>("POISpot", MarkerSpot.Type.Disembark, MarkerSpotVisibilityID.Far, art);
-            var lootSpot = MarkerSpotPrefab<LootBoxSpot>("LootBoxSpot", MarkerSpot.Type.LootBox, MarkerSpotVisibilityID.Medium, art);
-            var shipSpot = MarkerSpotPrefab<POISpot>("EnemyShipSpot", MarkerSpot.Type.EnemyShip, MarkerSpotVisibilityID.Far, art);
+            var poiSpot = WorldMarkerSpotPrefab<POISpot>("POISpot", MarkerSpot.Type.Disembark, MarkerSpotVisibilityID.Far, art);
+            var lootSpot = WorldMarkerSpotPrefab<LootBoxSpot>("LootBoxSpot", MarkerSpot.Type.LootBox, MarkerSpotVisibilityID.Medium, art);
+            var shipSpot = WorldMarkerSpotPrefab<POISpot>("EnemyShipSpot", MarkerSpot.Type.EnemyShip, MarkerSpotVisibilityID.Far, art);
 
-            var island = IslandPrefab("Island_si_Tutorial", hermitCove, poiSpot, art);
-            WorldObjectsData.Islands.Add(Params(new IslandParams(WorldObjectID.si_Tutorial), island.GetComponent<Island>(), "Island_si_Tutorial"));
+            var island = WorldIslandPrefab("Island_si_Tutorial", hermitCove, poiSpot, art);
+            WorldObjectsData.Islands.Add(WorldObjectScene(new IslandParams(WorldObjectID.si_Tutorial), island.GetComponent<Island>(), "Island_si_Tutorial"));
 
-            var barrel = LootBoxPrefab("LootBox_Barrel", lootSpot);
-            WorldObjectsData.Lootboxes.Add(Params(new LootBoxParams(WorldObjectID.Barrel), barrel.GetComponent<LootBox>(), "LootBox_Barrel"));
-            var chest = LootBoxPrefab("LootBox_Chest", lootSpot);
-            WorldObjectsData.Lootboxes.Add(Params(new LootBoxParams(WorldObjectID.Chest), chest.GetComponent<LootBox>(), "LootBox_Chest"));
+            var barrel = WorldLootBoxPrefab("LootBox_Barrel", lootSpot);
+            WorldObjectsData.Lootboxes.Add(WorldObjectScene(new LootBoxParams(WorldObjectID.Barrel), barrel.GetComponent<LootBox>(), "LootBox_Barrel"));
+            var chest = WorldLootBoxPrefab("LootBox_Chest", lootSpot);
+            WorldObjectsData.Lootboxes.Add(WorldObjectScene(new LootBoxParams(WorldObjectID.Chest), chest.GetComponent<LootBox>(), "LootBox_Chest"));
 
-            var patrol = PatrolPrefab("Ship_Imperial_Patrol_0", shipSpot);
-            var patrolParams = Params(new World.Ship(WorldObjectID.Imperial_Patrol_0), patrol.GetComponent<EnemyShipTriggerZone>(), "Ship_Imperial_Patrol_0")
+            EnemyShipMarkerSpot = shipSpot;
+            var patrol = WorldPatrolPrefab("Ship_Imperial_Patrol_0");
+            var patrolParams = WorldObjectScene(new World.Ship(WorldObjectID.Imperial_Patrol_0), patrol.GetComponent<EnemyShipTriggerZone>(), "Ship_Imperial_Patrol_0")
                 .Set("_shipPreset", NpcShipPreset)
                 .Set("_crewPreset", NpcCrewPreset);
             WorldObjectsData.Ships.Add(patrolParams);
         }
 
-        private T Params<T>(T worldObjectParams, WorldObject prefab, string sceneName) where T : WorldObjectParams
+        private T WorldObjectScene<T>(T worldObjectParams, WorldObject prefab, string sceneName) where T : WorldObjectParams
         {
             string path = $"Assets/Scenes/WorldObjects/{sceneName}.unity";
             worldObjectParams.InjectPrefab(prefab);
@@ -166,7 +169,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // The spot shown on screen, the compass and the map where the ship can interact.
-        private static T MarkerSpotPrefab<T>(string name, MarkerSpot.Type type, MarkerSpotVisibilityID visibility, Sprite art) where T : MarkerSpot
+        private static T WorldMarkerSpotPrefab<T>(string name, MarkerSpot.Type type, MarkerSpotVisibilityID visibility, Sprite art) where T : MarkerSpot
         {
             var spot = Build.Prefab(name).AddComponent<T>()
                 .Set("_markerSpotVisibilityID", visibility)
@@ -180,7 +183,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // The zone where the ship stops to interact: its trigger relays the player ship's collider.
-        private static PlayerInteractZone InteractZone(Transform parent, Vector3 localPosition, float size, MarkerSpot spotPrefab)
+        private static PlayerInteractZone WorldInteractZone(Transform parent, Vector3 localPosition, float size, MarkerSpot spotPrefab)
         {
             var zone = Build.Object("InteractZone", parent);
             zone.transform.localPosition = localPosition;
@@ -200,7 +203,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // A small island: its map grid, its saved walkable grid, the terrain drawn on the map, and the disembark zone.
-        private static GameObject IslandPrefab(string name, WorldObjectEncountersData encounters, MarkerSpot spotPrefab, Sprite art)
+        private static GameObject WorldIslandPrefab(string name, WorldObjectEncountersData encounters, MarkerSpot spotPrefab, Sprite art)
         {
             var root = Build.Prefab(name);
             var grid = root.AddComponent<EldaTro.Grid>();
@@ -215,7 +218,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_terrainSpriteWater", art)
                 .Set("_rotatableRoot", rotatable.transform);
 
-            var zone = InteractZone(root.transform, new Vector3(-200f, 0f, 0f), 120f, spotPrefab);
+            var zone = WorldInteractZone(root.transform, new Vector3(-200f, 0f, 0f), 120f, spotPrefab);
 
             root.AddComponent<Island>()
                 .Set("_worldObjectEncountersData", encounters)
@@ -229,7 +232,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // A floating barrel or chest: its buoyancy on the root (the loot box starts it in Awake) and its pick-up zone.
-        private static GameObject LootBoxPrefab(string name, MarkerSpot spotPrefab)
+        private static GameObject WorldLootBoxPrefab(string name, MarkerSpot spotPrefab)
         {
             var root = Build.Prefab(name);
             var xz = Build.Object("XZRotatable", root.transform);
@@ -245,8 +248,8 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 quadrants.Add(new Quadrant().Set("_quadrantType", type).Set("_localOffsets", new[] { offset }));
             root.AddComponent<FloatingData>().Set("_quadrants", quadrants.ToArray());
             var verticality = root.AddComponent<Verticality>();
-            var pitch = RollPitchSettings(root.AddComponent<Pitch>(), 1.5f);
-            var roll = RollPitchSettings(root.AddComponent<Roll>(), 1.5f);
+            var pitch = WorldRollPitchSettings(root.AddComponent<Pitch>(), 1.5f);
+            var roll = WorldRollPitchSettings(root.AddComponent<Roll>(), 1.5f);
             root.AddComponent<FloatingBody>()
                 .Set("_pitch", pitch)
                 .Set("_roll", roll)
@@ -257,13 +260,13 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_xzRotatableRoot", xz.transform)
                 .Set("_eventsWorldRoot", xz.transform);
 
-            var zone = InteractZone(root.transform, Vector3.zero, 60f, spotPrefab);
+            var zone = WorldInteractZone(root.transform, Vector3.zero, 60f, spotPrefab);
             root.AddComponent<LootBox>().Set("_playerInteractZone", zone);
             return root;
         }
 
         // How much of the waves' slope the pitch or roll follows, over the floating object's length.
-        private static T RollPitchSettings<T>(T behaviour, float boatDimension) where T : RollPitchBase
+        private static T WorldRollPitchSettings<T>(T behaviour, float boatDimension) where T : RollPitchBase
         {
             var field = typeof(RollPitchBase).GetField("_settings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             object settings = System.Activator.CreateInstance(field.FieldType);
@@ -274,7 +277,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // The patrol's trigger zone: it spawns the NPC ship (its own scene) when the player comes near.
-        private GameObject PatrolPrefab(string name, MarkerSpot spotPrefab)
+        private static GameObject WorldPatrolPrefab(string name)
         {
             var root = Build.Prefab(name);
             root.AddComponent<EnemyShipTriggerZone>()
@@ -284,26 +287,26 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             return root;
         }
 
-        private void CreateScenario(Sprite art)
+        private void CreateWorldScenario(Sprite art)
         {
-            var outerIsles = Region("OuterIsles", new[]
+            var outerIsles = WorldRegion("OuterIsles", new[]
             {
-                OnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
-                OnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
+                WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
+                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
             });
-            var renegadeWaters = Region("RenegadeWaters", new[]
+            var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {
-                OnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(10, 8)),
-                OnGrid(WorldObjectID.Chest, new Vector2Int(7, 4)),
+                WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(10, 8)),
+                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(7, 4)),
             });
 
             var mapPreset = Build.Asset<ScenarioMapPreset>("PaleIslandsMap")
                 .Set("_scenarioGroupID", ScenarioRegionID.PALEISLAND)
                 .Set("_hardcodedSeed", 1)
                 .Set("_startGameTime", new GameTime(1, 8, 0));
-            mapPreset.ScenarioRegions.Add(RegionWrapper(ScenarioRegionID.PI_OuterIsles, "Outer Isles", outerIsles,
+            mapPreset.ScenarioRegions.Add(WorldRegionWrapper(ScenarioRegionID.PI_OuterIsles, "Outer Isles", outerIsles,
                 new Vector2(0.3f, 0.5f), art, QuestScenarioID.S_PI_FindInformation));
-            mapPreset.ScenarioRegions.Add(RegionWrapper(ScenarioRegionID.PI_Renegades, "Renegade Waters", renegadeWaters,
+            mapPreset.ScenarioRegions.Add(WorldRegionWrapper(ScenarioRegionID.PI_Renegades, "Renegade Waters", renegadeWaters,
                 new Vector2(0.7f, 0.45f), art));
 
             var questsSet = new List<QuestWrapper>
@@ -325,7 +328,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // A 4000 x 4000 region with the four grids of the map: 2, 4, 8 and 16 cells a side.
-        private static RegionPreset Region(string name, WorldObjectToSpawnOnGrid[] objects)
+        private static RegionPreset WorldRegion(string name, WorldObjectToSpawnOnGrid[] objects)
         {
             var worldSize = new Vector2(4000f, 4000f);
             var gridNets = new List<GridNet>();
@@ -348,7 +351,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         }
 
         // One object placed in a given cell of the tiny grid.
-        private static WorldObjectToSpawnOnGrid OnGrid(WorldObjectID id, Vector2Int cell)
+        private static WorldObjectToSpawnOnGrid WorldOnGrid(WorldObjectID id, Vector2Int cell)
         {
             var nets = new List<GridNet>();
             return new WorldObjectToSpawnOnGrid(id, ref nets, Vector2Int.one)
@@ -356,7 +359,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_cellID", cell);
         }
 
-        private static ScenarioRegionWrapper RegionWrapper(ScenarioRegionID id, string name, RegionPreset preset, Vector2 canvasPosition,
+        private static ScenarioRegionWrapper WorldRegionWrapper(ScenarioRegionID id, string name, RegionPreset preset, Vector2 canvasPosition,
             Sprite art, params QuestScenarioID[] quests) =>
             new ScenarioRegionWrapper(id)
                 .Set("_regionPreset", preset)
@@ -368,17 +371,17 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_spriteNameText", art)
                 .Set("_scenariosInRegion", new List<QuestScenarioID>(quests));
 
-        private void CreateQuests(Sprite art)
+        private void CreateWorldQuests(Sprite art)
         {
             QuestsData = Build.Asset<QuestsData>("QuestsData");
-            QuestsData.ScenarioQuests.Add(Quest(QuestScenarioID.S_PI_FindInformation, "Find information",
+            QuestsData.ScenarioQuests.Add(WorldQuest(QuestScenarioID.S_PI_FindInformation, "Find information",
                 "Land on the island of the Outer Isles and learn where the patrols sail.",
                 "Somebody on these islands must know the Empire's routes.", art));
-            QuestsData.ScenarioQuests.Add(Quest(QuestScenarioID._FinishQuestDONTTOUCH, "Leave the islands",
+            QuestsData.ScenarioQuests.Add(WorldQuest(QuestScenarioID._FinishQuestDONTTOUCH, "Leave the islands",
                 "Sail out of the region to the east.", "Everything is done here: time to go.", art));
         }
 
-        private static QuestParams_Scenario Quest(QuestScenarioID id, string name, string goal, string description, Sprite art) =>
+        private static QuestParams_Scenario WorldQuest(QuestScenarioID id, string name, string goal, string description, Sprite art) =>
             new QuestParams_Scenario(id)
                 .Set("_name", name)
                 .Set("_goal", goal)
@@ -391,7 +394,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_newSideQuestsOnComplete", new QuestSideID[0]);
 
         // Every captain skill (one per CaptainSkillID; the id names its class), as a tree rooted in the starting skill.
-        private void CreateCaptainSkills(Sprite art)
+        private void CreateWorldCaptainSkills(Sprite art)
         {
             CaptainExpData = Build.Asset<CaptainExpData>("CaptainExpData").Set("_expPointToLevelUp", 100f);
 
@@ -434,36 +437,36 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_receivedSkillsOnStart", new List<CaptainSkillID> { CaptainSkillID.Crew_Fitness_Bonus });
         }
 
-        private void CreateLootAndPrices()
+        private void CreateWorldLootAndPrices()
         {
             LootData = Build.Asset<LootData>("LootData")
                 .Set("_logID", InteractableObjectID.Plank)
                 .Set("_logAmount", 3)
                 .Set("_resourcesInBarrel", new List<POILootResourceData>
                 {
-                    Loot(InteractableObjectID.Water, 0.5f, new Vector2Int(3, 6)),
-                    Loot(InteractableObjectID.Biscuit, 0.5f, new Vector2Int(2, 5)),
+                    WorldLoot(InteractableObjectID.Water, 0.5f, new Vector2Int(3, 6)),
+                    WorldLoot(InteractableObjectID.Biscuit, 0.5f, new Vector2Int(2, 5)),
                 })
                 .Set("_resourcesInChest", new List<POILootResourceData>
                 {
-                    Loot(InteractableObjectID.CaptainJournalExp, 0.5f, new Vector2Int(20, 40)),
-                    Loot(InteractableObjectID.Medicine, 0.5f, new Vector2Int(1, 3)),
+                    WorldLoot(InteractableObjectID.CaptainJournalExp, 0.5f, new Vector2Int(20, 40)),
+                    WorldLoot(InteractableObjectID.Medicine, 0.5f, new Vector2Int(1, 3)),
                 });
 
             PricesCollection = Build.Asset<PricesCollection>("PricesCollection")
                 .Set("_resourcesPrices", new List<ResourcePrice>
                 {
-                    Price(InteractableObjectID.Water, 2), Price(InteractableObjectID.Biscuit, 4),
-                    Price(InteractableObjectID.Medicine, 30), Price(InteractableObjectID.Plank, 10),
-                    Price(InteractableObjectID.RoundShot, 5), Price(InteractableObjectID.Rum, 15),
+                    WorldPrice(InteractableObjectID.Water, 2), WorldPrice(InteractableObjectID.Biscuit, 4),
+                    WorldPrice(InteractableObjectID.Medicine, 30), WorldPrice(InteractableObjectID.Plank, 10),
+                    WorldPrice(InteractableObjectID.RoundShot, 5), WorldPrice(InteractableObjectID.Rum, 15),
                 });
             PricesCollection.DefaultPrice = 20;
         }
 
-        private static POILootResourceData Loot(InteractableObjectID id, float chance, Vector2Int amount) =>
+        private static POILootResourceData WorldLoot(InteractableObjectID id, float chance, Vector2Int amount) =>
             new POILootResourceData().Set("_resourceID", id).Set("_chance", chance).Set("_amountMinMax", amount);
 
-        private static ResourcePrice Price(InteractableObjectID id, int price) =>
+        private static ResourcePrice WorldPrice(InteractableObjectID id, int price) =>
             new ResourcePrice().Set("_resourceType", id).Set("_price", price);
     }
 }

@@ -52,7 +52,7 @@ namespace Start
                 });
             Make.Add<CombatHandler>("CombatHandler").Set("_boardingEventData", data.CrewEventData);
 
-            BuildWorld(worldRoot);
+            BuildWorldSystems(worldRoot);
 
             Make.Add<EncountersHolder>("EncountersHolder");
             Make.Add<EncounterProcessor>("EncounterProcessor");
@@ -63,10 +63,10 @@ namespace Start
                 .Set("_numberOfLevelsInTier", 3)
                 .Set("_levelStepsInTiers", new ushort[] { 10, 20, 40 });
             Make.Add<ShipCombatDamageDealer>("ShipCombatDamageDealer");
-            Make.Add<ScoreData>("ScoreData").Set("_scoreItems", ScoreItems());
+            Make.Add<ScoreData>("ScoreData").Set("_scoreItems", SystemsScoreItems());
             Make.Add<TradePortsRegistry>("TradePortsRegistry");
-            Make.Add<SailorsAnimationsHolder>("SailorsAnimationsHolder").Animations = SailorAnimations();
-            BuildIntroPlayer();
+            Make.Add<SailorsAnimationsHolder>("SailorsAnimationsHolder").Animations = SystemsSailorAnimations();
+            BuildSystemsIntroPlayer();
         }
 
         // The world's parts that live under the player ship (PlayerShipRefs registers them from its children):
@@ -79,7 +79,7 @@ namespace Start
 
         // The world: the root the world objects live under (the floating origin moves it), the region borders,
         // the loaders of world objects and marker spots around the player, and the grids.
-        private static void BuildWorld(Transform worldRoot)
+        private static void BuildWorldSystems(Transform worldRoot)
         {
             var world = Make.Object("World");
             world.AddComponent<ObjectsLoaderAroundPlayer>();
@@ -89,7 +89,7 @@ namespace Start
 
             var region = Make.Object("RegionInitializer");
             region.AddComponent<MapBorders>();
-            region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", MapBorderPrefab());
+            region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", WorldMapBorderPrefab());
 
             Make.Add<MarkersSpotsSpawner>("MarkersSpotsSpawner");
             // Marker spots hide behind the islands' terrain (its layer), seen from the camera.
@@ -99,7 +99,7 @@ namespace Start
 
         // One side of the region's border: a pre-trigger, then the trigger that turns the ship back (or ends the game).
         // Scaled to the region's side, they stop short of the corners where the other sides run.
-        private static GameObject MapBorderPrefab()
+        private static GameObject WorldMapBorderPrefab()
         {
             var border = Make.Prefab("MapBorder");
             var triggers = Make.Object("Triggers", border.transform);
@@ -114,7 +114,7 @@ namespace Start
             return border;
         }
 
-        private static ScoreItemData[] ScoreItems()
+        private static ScoreItemData[] SystemsScoreItems()
         {
             ScoreItemData Item(ScoreItemData.ItemType type, string label, float pointsPerUnit)
             {
@@ -137,7 +137,7 @@ namespace Start
         }
 
         // The sailors' animation clips: placeholders, one per clip the animation set names.
-        private static SailorAnimationsHolderSO SailorAnimations()
+        private static SailorAnimationsHolderSO SystemsSailorAnimations()
         {
             var animations = Make.Asset<SailorAnimationsHolderSO>("SailorAnimations");
             foreach (FieldInfo field in typeof(SailorAnimationsHolderSO).GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -147,7 +147,7 @@ namespace Start
         }
 
         // The intro: slides of the captain's story shown over the loaded scene.
-        private static void BuildIntroPlayer()
+        private static void BuildSystemsIntroPlayer()
         {
             var canvas = Make.AddUi<Canvas>("IntroCanvas", null);
             canvas.enabled = false;
