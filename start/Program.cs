@@ -31,6 +31,7 @@ namespace Start
             GameData data = GameData.Create();
             SceneManager.Register(MenuScene.Name, null, () => MenuScene.Build(data));
             SceneManager.Register(MainScene.Name, null, () => MainScene.Build(data));
+            WorldScenes.Register(data);
             SceneManager.LoadScene(MenuScene.Name);
             Player.Frames(2);
         }

@@ -324,7 +324,16 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_onScenarioDefeatDescription_BySailors", "Your crew was lost in the Pale Islands.")
                 .Set("_scenarioSprite", art);
             scenario.IsAvailableInDemo = true;
-            Scenarios = new[] { scenario };
+
+            var lockedScenario = Build.Asset<GameScenario>("TheLongVoyage")
+                .Set("_scenarioMapPreset", mapPreset)
+                .Set("_name", "The Long Voyage")
+                .Set("_questsSet", questsSet)
+                .Set("_scenarioGoals", "Cross the ocean.")
+                .Set("_scenarioDescription", "The full game's voyage.")
+                .Set("_scenarioSprite", art);
+            lockedScenario.IsAvailableInDemo = false;
+            Scenarios = new[] { lockedScenario, scenario };
         }
 
         // A 4000 x 4000 region with the four grids of the map: 2, 4, 8 and 16 cells a side.

@@ -104,8 +104,7 @@ namespace Start
             root.AddComponent<PlayerShipStatsModifier>();
             root.AddComponent<PathfindingManager>();
             root.AddComponent<PathfindingMultithreading>();
-            root.AddComponent<PlayerMutiny>();
-            root.AddComponent<FloatingOriginMC>();
+            AddWorldPartsToPlayerShip(data, root.transform);
             root.AddComponent<ShipInteractor>();
             root.AddComponent<SailorsAnimationsHolder>().Animations = assets.SailorAnimations;
         }

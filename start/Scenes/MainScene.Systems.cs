@@ -27,14 +27,10 @@ namespace Start
 
         static partial void BuildSystems(GameData data)
         {
-            var camera = Make.Add<Camera>("Main Camera");
-            camera.tag = "MainCamera";
-
             var worldRoot = Make.Object("WorldRoot").transform;
 
             Make.Add<SceneEntryPoint>("SceneEntryPoint")
-                .Set("_worldRoot", worldRoot)
-                .Set("_camera", camera);
+                .Set("_worldRoot", worldRoot);
 
             Make.Add<GameTimeManager>("GameTimeManager");
             Make.Add<GameMode>("GameMode");

@@ -38,7 +38,6 @@ namespace Start
 
             BuildResourcer(data, t);
             Make.Add<GlobalInitializer>("GlobalInitializer", t);
-            Make.Add<GameMode>("GameMode", t);
             BuildAudio(t);
             BuildLoader(t);
 
