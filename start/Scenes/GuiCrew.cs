@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Crew.View;
 using Encounters;
-using Interactables;
 using Sailors;
 using SaveSystem;
 using ShipResources;
@@ -33,7 +32,7 @@ namespace Start
             Gui.Fill(portrait);
             portrait.Add<Image>();
             portrait.Add<DragnDrop.DragnDrop>().Set("_objectWithDraggable", entry.gameObject);
-            Gui.Tooltip("SailorTooltip", entry.transform);
+            Gui.Tooltip("SailorTooltip", entry.transform).transform.SetAsFirstSibling();
             entry.Set("_skillValue", value).Set("_guiSailorPortrait", portrait);
             button.OnClick(entry, nameof(GUISailorInteractable.AssignWorkerClick))
                 .OnHover(entry, nameof(GUISailorInteractable.ToggleHighlight), nameof(GUISailorInteractable.ToggleHighlight), true, false);
@@ -60,9 +59,10 @@ namespace Start
             Gui.Button("CrewBackground", t).OnClick(c, nameof(CrewView.OnBGClick));
             Close(c, "CloseCrewButton");
 
-            CrewGroup Group(string name, params WorkplaceID[] workplaces)
+            CrewGroup Group(string name, string label, params WorkplaceID[] workplaces)
             {
                 var group = Build.AddUi<CrewGroup>(name, t);
+                Build.Text(name + "Label", group.transform, label);
                 group.Set("_guiWorkplacesWorkersCollection", workplaces.Select(id =>
                 {
                     var entries = Enumerable.Range(1, MaxWorkers(id))
@@ -110,18 +110,23 @@ namespace Start
             }).ToList());
 
             RectTransform slotsRoot = Gui.Rect("EquipmentSlots", t);
-            c.Set("_playerShipName", Build.Text("CrewShipName", t))
-                .Set("_captain", SailorEntry<GUISailorInteractable>("Captain", t))
-                .Set("_riggers", Group("Riggers", WorkplaceID.Riggers))
-                .Set("_helm", Group("Helm", WorkplaceID.SteeringWheelControlling))
-                .Set("_blackSmith", Group("Blacksmith", WorkplaceID.BlacksmithStation))
-                .Set("_cook", Group("Cook", WorkplaceID.Kitchen))
-                .Set("_leftCannons", Group("LeftCannons", WorkplaceID.CannonLeft1, WorkplaceID.CannonLeft2, WorkplaceID.CannonLeft3))
-                .Set("_rightCannons", Group("RightCannons", WorkplaceID.CannonRight1, WorkplaceID.CannonRight2, WorkplaceID.CannonRight3))
-                .Set("_marines", Group("Marines", WorkplaceID.Marines))
-                .Set("_filterButtons", filters)
-                .Set("_loafersRoot", Gui.Rect("IdleSailors", t))
-                .Set("_sickSailorsRoot", Gui.Rect("SickSailors", t))
+            c.Set("_playerShipName", Build.Text("CrewShipName", t));
+            Build.Text("CaptainLabel", t, "Captain");
+            c.Set("_captain", SailorEntry<GUISailorInteractable>("Captain", t))
+                .Set("_riggers", Group("Riggers", "Riggers", WorkplaceID.Riggers))
+                .Set("_helm", Group("Helm", "Helm", WorkplaceID.SteeringWheelControlling))
+                .Set("_blackSmith", Group("Blacksmith", "Blacksmith", WorkplaceID.BlacksmithStation))
+                .Set("_cook", Group("Cook", "Galley", WorkplaceID.Kitchen))
+                .Set("_leftCannons", Group("LeftCannons", "Port guns", WorkplaceID.CannonLeft1, WorkplaceID.CannonLeft2, WorkplaceID.CannonLeft3))
+                .Set("_rightCannons", Group("RightCannons", "Starboard guns", WorkplaceID.CannonRight1, WorkplaceID.CannonRight2, WorkplaceID.CannonRight3))
+                .Set("_marines", Group("Marines", "Landing party", WorkplaceID.Marines));
+            RectTransform idle = Gui.Rect("IdleSailors", t);
+            Build.Text("IdleSailorsLabel", idle, "Idle sailors");
+            RectTransform sick = Gui.Rect("SickSailors", t);
+            Build.Text("SickSailorsLabel", sick, "Sick and wounded");
+            c.Set("_filterButtons", filters)
+                .Set("_loafersRoot", idle)
+                .Set("_sickSailorsRoot", sick)
                 .Set("_guiSailorCrewGroupPrefab", SailorPrefab<GUISailorInteractable>("CrewSailor"))
                 .Set("_guiSailorLoaferPrefab", SailorPrefab<GUISailorInteractable>("IdleSailor"))
                 .Set("_guiSailorInfirmaryPrefab", infirmary)
@@ -179,6 +184,7 @@ namespace Start
                     var group = Build.AddUi<WorkplaceGroupGUI>(g.WorkplaceGroupType + "Group", t);
                     ItemSlot(group, nameof(WorkplaceGroupGUI.OnClickLeft))
                         .OnHover(group, nameof(WorkplaceGroupGUI.OnHover), nameof(WorkplaceGroupGUI.UnHover));
+                    Build.Text(g.WorkplaceGroupType + "GroupLabel", group.transform, g.WorkplaceGroupType.ToString());
                     group.Set("_workplaceGroupType", g.WorkplaceGroupType)
                         .Set("_taskRepeatTimesText", Build.Text(g.WorkplaceGroupType + "RepeatTimes", group.transform));
                     return Gui.Fill(group);

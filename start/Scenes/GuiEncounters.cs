@@ -2,8 +2,6 @@ using System.Linq;
 using BranoTo;
 using Combat.Naval;
 using Encounters;
-using Expeditions;
-using Sailors;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,7 +41,7 @@ namespace Start
             var info = Build.AddUi<GUIRegionInfo>("RegionInfo", world.transform);
             Button travel = Gui.Button("TravelButton", info.transform, "Travel here").OnClick(info, nameof(GUIRegionInfo.OnTravelClick));
             GameObject feature = Build.Prefab("RegionFeature", typeof(RectTransform));
-            feature.AddComponent<Image>();
+            GuiIndexedName.Add(feature.AddComponent<Image>());
             Build.Text("RegionFeatureName", feature.transform);
             Gui.Tooltip("RegionFeatureTooltip", feature.transform);
             info.Set("_canvasGroup", info.Add<CanvasGroup>()).Set("_regionName", Build.Text("RegionInfoName", info.transform))

@@ -5,7 +5,6 @@ using GUISidePanel;
 using Overlay;
 using Quests;
 using Rations;
-using TMPro;
 using UIEventsTasks;
 using UnityEngine;
 using UnityEngine.UI;

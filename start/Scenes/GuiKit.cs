@@ -69,6 +69,28 @@ namespace Start
         }
     }
 
+    // Names each copy that Instantiate makes of a list entry by its place among the copies ("Region_0", "Region_1"), so that
+    // the player can click one by name.
+    public class GuiIndexedName : MonoBehaviour
+    {
+        [SerializeField] private string _baseName;
+
+        public static void Add(Component prefab) => prefab.gameObject.AddComponent<GuiIndexedName>()._baseName = prefab.name;
+
+        private void Awake()
+        {
+            int index = 0;
+            foreach (Transform sibling in transform.parent != null ? transform.parent : transform)
+            {
+                if (sibling == transform)
+                    break;
+                if (sibling.GetComponent<GuiIndexedName>()?._baseName == _baseName)
+                    index++;
+            }
+            gameObject.name = $"{_baseName}_{index}";
+        }
+    }
+
     // Helpers for the GUI part: screens on their canvases, buttons with their listeners, tooltips, and the filling of the
     // serialized fields that hold plain UI elements (texts, images, groups, roots, blank sprites) with children named after them.
     public static class Gui
@@ -177,6 +199,8 @@ namespace Start
         {
             GameObject go = Build.Prefab(name, typeof(RectTransform));
             Component component = go.AddComponent(type);
+            if (!typeof(Workplaces.GUISailorInteractable).IsAssignableFrom(type))
+                GuiIndexedName.Add(component);
             return fill ? Fill(component) : component;
         }
 

@@ -1,11 +1,8 @@
 using System.Linq;
 using CaptainSkills;
-using Game;
 using Quests;
-using Scenario;
 using ShipResources;
 using Tile;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -13,7 +10,7 @@ using UnityEngine.UI.Extensions;
 namespace Start
 {
     // The windows: the sailor's card, the captain's journal and skills, the ship's hold, the in-game menu with the
-    // settings, the end screen, the fade between scenes and the intro.
+    // settings, the end screen and the fade between scenes.
     internal sealed partial class GuiBuilder
     {
         private static Button Close(ScreenGUI screen, string name) =>
@@ -83,9 +80,15 @@ namespace Start
                 }).ToArray())
                 .Set("_skillEntryPrefab", skillEntry)
                 .Set("_specializationEntryPrefab", specEntry)
-                .Set("_traitIconPrefab", Gui.Prefab<TraitGUIItem>("Trait"))
+                .Set("_traitIconPrefab", Trait())
                 .Set("_traitIconsRoot", Gui.Rect("Traits", t));
             Gui.Fill(w);
+        }
+
+        private static TraitGUIItem Trait()
+        {
+            var trait = Gui.Prefab<TraitGUIItem>("Trait", false);
+            return Gui.Fill(trait.Set("_name", Build.Text("TraitName", trait.transform)));
         }
 
         private void BuildCaptainJournal()
@@ -130,6 +133,7 @@ namespace Start
             var entries = (data?.CaptainSkills ?? new System.Collections.Generic.List<CaptainSkillParams>()).Select(skill =>
             {
                 var entry = Build.AddUi<GUICaptainSkillEntry>(skill.CaptainSkillID.ToString(), tree);
+                Build.Text(skill.CaptainSkillID + "Name", entry.transform, skill.Name);
                 Button button = Gui.Button(skill.CaptainSkillID + "Button", entry.transform).OnClick(entry, nameof(GUICaptainSkillEntry.OnClick));
                 entry.Set("_captainSkillID", skill.CaptainSkillID).Set("_button", button)
                     .Set("anchors", new[] { Build.AddUi<UILineRendererAnchor>("Anchor", entry.transform) })
@@ -168,6 +172,7 @@ namespace Start
 
             GameObject prefab = Build.Prefab("ResourceEntry", typeof(RectTransform));
             var element = prefab.AddComponent<GameResources.ResourceElementGUI>();
+            GuiIndexedName.Add(element);
             GameObject visuals = Build.Ui("Visuals", prefab.transform);
             RectTransform amountBox = Gui.Rect("AmountBox", visuals.transform);
             element.Set("_visuals", visuals).Set("_name", Build.Text("ResourceName", visuals.transform))
@@ -224,6 +229,7 @@ namespace Start
             Slider("_soundsVolumeSlider", "SoundsVolumeSlider", "Sounds", nameof(SettingsGUI.OnSoundsVolumeChange));
             Gui.Button("SettingsBackButton", settingsGroup.transform, "Back").OnClick(m, nameof(GameMenu.SaveSettings)).OnClick(m, nameof(GameMenu.CloseSettings));
 
+            settings.Set("_mixer", new UnityEngine.Audio.AudioMixer());
             m.Set("_menuCanvasGroup", menu).Set("_mainMenu", new SceneReference { ScenePath = MenuScene.Name }).Set("_settings", settings)
                 .Set("_saveButton", save).Set("_saveButtonRef", save.GetComponent<Image>())
                 .Set("_settingsCanvasGroup", settingsGroup).Set("_saveFakeBarCanvasGroup", saving)
@@ -244,24 +250,6 @@ namespace Start
             _tileTransition = Build.AddUi<GUITileTransition>("TileTransition", _root);
             _tileTransition.Add<Canvas>();
             _tileTransition.Set("_canvasGroup", _tileTransition.Add<CanvasGroup>()).Set("_text", Build.Text("TransitionText", _tileTransition.transform));
-        }
-
-        // The intro's slides: the IntroPlayer on its canvas, with the buttons that go on and skip.
-        private void BuildIntro()
-        {
-            IntroPlayer intro = Object.FindObjectOfType<IntroPlayer>(true);
-            Transform t = Gui.Canvas("IntroCanvas", _root).transform;
-            var canvas = t.GetComponent<Canvas>();
-            canvas.enabled = false;
-            intro ??= t.gameObject.AddComponent<IntroPlayer>();
-            Button next = Gui.Button("ContinueIntroButton", t, "Continue").OnClick(intro, nameof(IntroPlayer.NextTextOnSlide))
-                .OnHover(intro, nameof(IntroPlayer.HoverContinue), nameof(IntroPlayer.UnhoverContinue));
-            Button skip = Gui.Button("SkipIntroButton", t, "Skip").OnClick(intro, nameof(IntroPlayer.SkipAll))
-                .OnHover(intro, nameof(IntroPlayer.HoverSkipAll), nameof(IntroPlayer.UnhoverSkipAll));
-            intro.UseIntro = true;
-            intro.Set("_canvas", canvas).Set("_colouredImage", Gui.Image("IntroColoured", t)).Set("_lineImage", Gui.Image("IntroLineArt", t))
-                .Set("_text", Build.Text("IntroText", t)).Set("_continueRect", (RectTransform)next.transform).Set("_skipAllRect", (RectTransform)skip.transform)
-                .Set("_visibleColor", Color.white).Set("_transparentColor", new Color(1, 1, 1, 0)).Set("_intermedColor", new Color(1, 1, 1, 0.5f));
         }
     }
 }

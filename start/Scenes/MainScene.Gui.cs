@@ -1,7 +1,6 @@
 using System.Linq;
 using BranoTo;
 using CaptainSkills;
-using Combat.Naval;
 using Crew.View;
 using Game;
 using Overlay;
@@ -52,7 +51,7 @@ namespace Start
             root.SetActive(false);
             _root = root.transform;
             _resourcer = Object.FindObjectOfType<Data.Resourcer>(true);
-            _shipWorkplaces = Object.FindObjectsOfType<Workplace>(true);
+            _shipWorkplaces = Object.FindObjectOfType<Ship.PlayerShipRefs>(true)?.GetComponentsInChildren<Workplace>(true) ?? new Workplace[0];
 
             GameObject eventSystem = Build.Ui("EventSystem", _root);
             eventSystem.AddComponent<EventSystem>();
@@ -60,7 +59,8 @@ namespace Start
             _hub = root.AddComponent<GUIHub>();
             _overlay = Build.Add<OverlayManager>("OverlayManager", _root);
 
-            BuildTooltipManager();
+            if (!Object.FindObjectsOfType<TooltipManager>(true).Any(m => m.gameObject.scene.name == "DontDestroyOnLoad"))
+                BuildTooltipManager();
             BuildHud();
             BuildCharacterWindow();
             BuildCrewView();
@@ -75,7 +75,6 @@ namespace Start
             BuildGameMenu();
             BuildScore();
             BuildTileTransition();
-            BuildIntro();
             _draggables = Gui.Canvas("DraggableObjectsHolder", _root);
 
             _hub.Set("_rect", (RectTransform)_root)
@@ -109,7 +108,8 @@ namespace Start
             new OverlayWindow().Set("_keyCodes", new[] { key }).Set("_gameModeID", modes).Set("WindowID", id).Set("Window", window)
                 .Set("HideAllOpenedWindows", hideOthers);
 
-        // The pop-up that shows the hovered tooltip.
+        // The pop-up that shows the hovered tooltip (unless the persistent objects hold one for both scenes: the tooltips find
+        // the first one there is, and the menu scene's one goes with the menu).
         private void BuildTooltipManager()
         {
             var manager = Gui.Screen<TooltipManager>("TooltipCanvas", _root, false);

@@ -124,8 +124,8 @@ namespace Game
             FindObjectOfType<ScoreData>().Init();
 
             guiWorldMap.InitCommon(playerShipRefs, _travelSystem, _worldRoot, playerShipInitializer.FlagInfo, questsHolder, captainName, shipName);
-            guiWorldMap.InitRegions(FogRevealedPositions(worldData));
             _travelSystem.LoadStartRegion();
+            guiWorldMap.InitRegions(FogRevealedPositions(worldData));
 
             var crewView = FindObjectOfType<CrewView>(true);
             var gameTimeUI = FindObjectOfType<GameTimeUI>(true);
