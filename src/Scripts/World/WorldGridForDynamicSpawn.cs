@@ -96,8 +96,8 @@ namespace World
 
             Vector2Int cellIndex = new Vector2Int((int)((targetPos.x+halfRegionSize.x)/regionCellSize.x), (int)((halfRegionSize.y - targetPos.z)/regionCellSize.y));
 
-            cellIndex.x = Mathf.Clamp(cellIndex.x, 0, _regionGridCells[regionID].GetLength(0));
-            cellIndex.y = Mathf.Clamp(cellIndex.y, 0, _regionGridCells[regionID].GetLength(1));
+            cellIndex.x = Mathf.Clamp(cellIndex.x, 0, _regionGridCells[regionID].GetLength(0) - 1);
+            cellIndex.y = Mathf.Clamp(cellIndex.y, 0, _regionGridCells[regionID].GetLength(1) - 1);
 
             int maxNeigbsOffset = (int)(maxDistance / regionCellSize.x);
             

@@ -87,7 +87,7 @@ namespace BranoTo
             {
                 int keyStart = text.IndexOf('[');
                 int keyEnd = text.IndexOf(']');
-                _parsedKey = text.Substring(keyStart + 1, keyEnd - 1);
+                _parsedKey = text.Substring(keyStart + 1, keyEnd - keyStart - 1);
                 text = text.Substring(keyEnd + 1, text.Length - keyEnd - 1);
                 spaces += _extraSpacesFromIcon;
             }
@@ -96,7 +96,7 @@ namespace BranoTo
             {
                 int skillCheckStart = text.IndexOf('{');
                 int skillCheckEnd = text.IndexOf('}');
-                string skillCheckText = text.Substring(skillCheckStart + 1, skillCheckEnd - 1);
+                string skillCheckText = text.Substring(skillCheckStart + 1, skillCheckEnd - skillCheckStart - 1);
                 _skillCheckRef.Set(_encounterProcessor, _tooltipRef, skillCheckText);
                 text = text.Substring(skillCheckEnd + 1, text.Length - skillCheckEnd - 1);
                 spaces += _extraSpacesFromSkillCheck;

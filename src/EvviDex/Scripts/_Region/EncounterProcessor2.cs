@@ -294,8 +294,8 @@ namespace Encounters
             _inkEncounterController.BindExternalFunction("backend_give_trait", EncountersSquad.GiveTraitTo);
             _inkEncounterController.BindExternalFunction("deal_damage_to_random_sailors", EncountersSquad.DamageRandomSailors);
             _inkEncounterController.BindExternalFunction("backend_incapacitate_sailors", EncountersSquad.IncapacitateSailors);
-            _inkEncounterController.BindExternalFunction("save_attempts", GetEncounterAttemptsState);
-            _inkEncounterController.BindExternalFunction("load_attempts", SetEncounterAttemptsState);
+            _inkEncounterController.BindExternalFunction("save_attempts", SetEncounterAttemptsState);
+            _inkEncounterController.BindExternalFunction("load_attempts", GetEncounterAttemptsState);
             _inkEncounterController.BindExternalFunction("backend_gain_item", GainItem);
             _inkEncounterController.BindExternalFunction("backend_spend_item", SpendItem);
             _inkEncounterController.BindExternalFunction("check_item_storage", HasItem);
@@ -498,7 +498,7 @@ namespace Encounters
 
         private string HireSailors(string backgroundName, int amount)
         {
-            if (_workersRegistry.AliveWorkers.Count - 1 + 1 >= _workersRegistry.MAX_SAILORS.Value)
+            if (_workersRegistry.AliveWorkers.Count - 1 + amount >= _workersRegistry.MAX_SAILORS.Value)
                 return "Not enough free slots of new sailors!";
 
             _sailorsInitializer.AddNewSailorInGameFromQuest(amount, backgroundName, _interactableObjectsRegistry);

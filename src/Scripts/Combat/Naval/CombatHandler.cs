@@ -205,7 +205,7 @@ namespace Combat.Naval
 			Game.GameMode.Me.SwitchGameMode(
 				IsInCombat.Value
 					? Game.GameModeID.Battle
-					: (Game.GameMode.Me.GameModeID == Game.GameModeID.Battle ? Game.GameModeID.Water : Game.GameMode.Me.GameModeID));
+					: (Game.GameMode.Me.GameModeID == Game.GameModeID.Battle ? Game.GameModeID.Sailing : Game.GameMode.Me.GameModeID));
 		}
 
 		private void CombatStart(bool wasInCombat)

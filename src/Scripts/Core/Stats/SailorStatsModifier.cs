@@ -151,7 +151,7 @@ namespace Stats
                     || sailorStats.Morale.StatParams.States.Length == 0
                     || sailorStats.Morale.StatParams.States[sailorStats.Morale.CurrentStatStateIndex.Value].StateEffects == null
                     || sailorStats.Morale.StatParams.States[sailorStats.Morale.CurrentStatStateIndex.Value].StateEffects.Length == 0)
-                    return;
+                    continue;
                     
                 for (int j = 0; j < sailorStats.Morale.StatParams.States[sailorStats.Morale.CurrentStatStateIndex.Value].StateEffects.Length; j++)
                 {

@@ -29,6 +29,7 @@ namespace Quests
 			_captainExpGain = questParamsScenario._captainExpGain;
 			_questID = questParamsScenario.QuestID;
 			_showNotification = questParamsScenario.ShowNotification;
+			_newSideQuestsOnComplete = questParamsScenario._newSideQuestsOnComplete;
 			
 			_newScenarioQuestsOnComplete = new QuestScenarioID[questParamsScenario._newScenarioQuestsOnComplete.Length];
 			for (int i = 0; i < questParamsScenario._newScenarioQuestsOnComplete.Length; i++)

@@ -727,7 +727,7 @@ namespace WorldMap
                 var posY = positions[i].y;
 
                 float startX = posX - _fogCutoutWidthCached * _fogCutoutAreaMultiplier * 0.5f;
-                float startY = posY - _fogCutoutWidthCached * _fogCutoutAreaMultiplier * 0.5f;
+                float startY = posY - _fogCutoutHeightCached * _fogCutoutAreaMultiplier * 0.5f;
                 float endX = startX + _fogCutoutWidthCached * _fogCutoutAreaMultiplier;
                 float endY = startY + _fogCutoutHeightCached * _fogCutoutAreaMultiplier;
                 
