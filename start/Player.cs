@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -74,9 +75,11 @@ namespace Start
             Frames(1);
         }
 
+        // drag FROM TO; a name with spaces is quoted: drag "Jack Hook" "No worker"
         private void Drag(string arg)
         {
-            string[] names = arg.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            string[] names = Regex.Matches(arg, "\"([^\"]*)\"|(\\S+)")
+                .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
             GameObject from = names.Length > 0 ? Find(names[0]) : null;
             GameObject to = names.Length > 1 ? Find(names[1]) : null;
             if (from == null || to == null)

@@ -351,7 +351,8 @@ namespace Start
             a.WorkplacesExp = Build.Asset<WorkplacesExpData>("WorkplacesExp").Set("_workplacesExp", new List<WorkplaceExp>
             {
                 new WorkplaceExp(WorkplaceID.Riggers, 1), new WorkplaceExp(WorkplaceID.SteeringWheelControlling, 1),
-                new WorkplaceExp(WorkplaceID.CannonLeft1, 2), new WorkplaceExp(WorkplaceID.CannonRight1, 2),
+                new WorkplaceExp(WorkplaceID.CannonLeft1, 2), new WorkplaceExp(WorkplaceID.CannonLeft2, 2), new WorkplaceExp(WorkplaceID.CannonLeft3, 2),
+                new WorkplaceExp(WorkplaceID.CannonRight1, 2), new WorkplaceExp(WorkplaceID.CannonRight2, 2), new WorkplaceExp(WorkplaceID.CannonRight3, 2),
                 new WorkplaceExp(WorkplaceID.Kitchen, 1), new WorkplaceExp(WorkplaceID.Marines, 2),
             });
 
@@ -430,14 +431,16 @@ namespace Start
                     .Set("Description", $"{name}: {workers} place(s).");
             Workplace(WorkplaceID.SteeringWheelControlling, "Helm", "Helmsman", 1, false, SailorAttributeID.Perception, SailorSpecializationID.Helmsman, TaskID.SteerWheel);
             Workplace(WorkplaceID.Riggers, "Riggers", "Rigger", 2, true, SailorAttributeID.Deckhand, SailorSpecializationID.Rigger, TaskID.Paddle_Main_LowerSail, TaskID.Paddle_Fore_LowerSail);
-            Workplace(WorkplaceID.CannonLeft1, "Port gun", "Gunner", 1, true, SailorAttributeID.Marksmanship, SailorSpecializationID.Gunner, TaskID.CannonReloading, TaskID.CannonShoot);
-            Workplace(WorkplaceID.CannonRight1, "Starboard gun", "Gunner", 1, true, SailorAttributeID.Marksmanship, SailorSpecializationID.Gunner, TaskID.CannonReloading, TaskID.CannonShoot);
+            foreach ((WorkplaceID gun, string name) in new[] { (WorkplaceID.CannonLeft1, "Port gun 1"), (WorkplaceID.CannonLeft2, "Port gun 2"),
+                         (WorkplaceID.CannonLeft3, "Port gun 3"), (WorkplaceID.CannonRight1, "Starboard gun 1"), (WorkplaceID.CannonRight2, "Starboard gun 2"),
+                         (WorkplaceID.CannonRight3, "Starboard gun 3") })
+                Workplace(gun, name, "Gunner", 1, true, SailorAttributeID.Marksmanship, SailorSpecializationID.Gunner, TaskID.CannonReloading, TaskID.CannonShoot);
             Workplace(WorkplaceID.Kitchen, "Galley", "Cook", 1, true, SailorAttributeID.Perception, SailorSpecializationID.Cook, TaskID.CookFishSoup, TaskID.CookMeatSoup);
             Workplace(WorkplaceID.BlacksmithStation, "Blacksmith", "Blacksmith", 1, true, SailorAttributeID.Fighter, SailorSpecializationID.Artisan, TaskID.CraftCannonball);
             Workplace(WorkplaceID.Carpentry, "Carpentry", "Carpenter", 1, true, SailorAttributeID.Deckhand, SailorSpecializationID.Artisan, TaskID.RepairHull);
             Workplace(WorkplaceID.ShipMaintenance, "Deck crew", "Deckhand", 1, true, SailorAttributeID.Deckhand, SailorSpecializationID.None, TaskID.Singing);
             Workplace(WorkplaceID.Infirmary, "Infirmary", "Patient", 2, true, SailorAttributeID.None, SailorSpecializationID.None);
-            Workplace(WorkplaceID.Marines, "Landing party", "Forager", 2, true, SailorAttributeID.Fighter, SailorSpecializationID.Soldier);
+            Workplace(WorkplaceID.Marines, "Landing party", "Forager", 5, true, SailorAttributeID.Fighter, SailorSpecializationID.Soldier);
         }
 
         private static CannonAmmo Ammo(InteractableObjectID type)
@@ -455,7 +458,7 @@ namespace Start
             var sails = Build.Asset<ShipSailsData>("PlayerShipSails").Set("_sailsData", ShipAssets.Sails);
             var npcStats = Build.Asset<EnemyShipStatsParams>("ShipStats").Set("_statsParams", ShipAssets.ShipStats.StatsParams);
             return Build.Asset<EntityPreset>("PlayerShipPreset")
-                .Set("_cannonsCount", 2)
+                .Set("_cannonsCount", 6)
                 .Set("_shipStats", new[]
                 {
                     Start(0, SaveSystem.SaveVarKey.ShipStatHull), Start(1, SaveSystem.SaveVarKey.ShipStatGuns), Start(2, SaveSystem.SaveVarKey.ShipStatSailing),

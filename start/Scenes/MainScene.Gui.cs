@@ -1,4 +1,3 @@
-using System.Linq;
 using BranoTo;
 using CaptainSkills;
 using Crew.View;
@@ -59,8 +58,6 @@ namespace Start
             _hub = root.AddComponent<GUIHub>();
             _overlay = Build.Add<OverlayManager>("OverlayManager", _root);
 
-            if (!Object.FindObjectsOfType<TooltipManager>(true).Any(m => m.gameObject.scene.name == "DontDestroyOnLoad"))
-                BuildTooltipManager();
             BuildHud();
             BuildCharacterWindow();
             BuildCrewView();
@@ -107,23 +104,5 @@ namespace Start
         private static OverlayWindow Window(WindowID id, ScreenGUI window, GameModeID modes, bool hideOthers, KeyCode key) =>
             new OverlayWindow().Set("_keyCodes", new[] { key }).Set("_gameModeID", modes).Set("WindowID", id).Set("Window", window)
                 .Set("HideAllOpenedWindows", hideOthers);
-
-        // The pop-up that shows the hovered tooltip (unless the persistent objects hold one for both scenes: the tooltips find
-        // the first one there is, and the menu scene's one goes with the menu).
-        private void BuildTooltipManager()
-        {
-            var manager = Gui.Screen<TooltipManager>("TooltipCanvas", _root, false);
-            Transform visuals = Gui.Rect("TooltipVisuals", manager.transform, 420, 200);
-            GameObject sailor = Build.Ui("SailorGraphics", visuals);
-            manager.Set("_visuals", visuals).Set("_sailorGraphics", sailor)
-                .Set("_headerText", Build.Text("TooltipHeader", visuals))
-                .Set("_bodyText", Build.Text("TooltipBody", visuals))
-                .Set("_lyricalText", Build.Text("TooltipLyrical", visuals))
-                .Set("_offsetFromCursor", new Vector2(20, -20));
-            foreach (string stat in new[] { "Fitness", "Combat", "Perception", "Marksmanship", "Hp", "Loyalty", "Morale" })
-                manager.Set("_" + char.ToLowerInvariant(stat[0]) + stat.Substring(1) + "Value", Build.Text("Tooltip" + stat, sailor.transform));
-            manager.Set("_workplaceText", Build.Text("TooltipWorkplace", sailor.transform));
-            Gui.Fill(manager, sailor.transform);
-        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using CameraControl;
 using CaptainExp;
 using Combat.Naval;
@@ -214,7 +215,7 @@ namespace Start
                 var standByPoints = new List<WorkplaceStandByPoint>();
                 for (int i = 0; i < standBy.Length; i++)
                     standByPoints.Add(Point<WorkplaceStandByPoint>($"StandBy_{i + 1}", workplace.transform, standBy[i],
-                        id == WorkplaceID.CannonLeft1 || id == WorkplaceID.CannonRight1 ? "CannonStandBy" : "StandBy"));
+                        workplace is Cannon ? "CannonStandBy" : "StandBy"));
                 workplace.Set("_workplaceParams", assets.Workplaces[id]).Set("_interactables", points)
                     .Set("_workplaceStandByPoints", standByPoints.ToArray());
                 result[id] = workplace;
@@ -251,11 +252,11 @@ namespace Start
             Place<Infirmary>(WorkplaceID.Infirmary, new Vector3(-1.5f, DeckY, 6f), 0f, new InteractableObject[0],
                 new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f));
             Place<Marines>(WorkplaceID.Marines, new Vector3(1f, DeckY, 6.5f), 0f, new InteractableObject[0],
-                new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f));
+                new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(-1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f));
 
-            foreach ((WorkplaceID id, float side) in new[] { (WorkplaceID.CannonLeft1, -1f), (WorkplaceID.CannonRight1, 1f) })
+            foreach ((WorkplaceID id, float side, float z) in Guns)
             {
-                var cannon = Place<Cannon>(id, new Vector3(2.4f * side, DeckY, -1f), 90f * side,
+                var cannon = Place<Cannon>(id, new Vector3(2.4f * side, DeckY, z), 90f * side,
                     new[] { At<WorkplaceStandByPoint>("GunPlace", new Vector3(0f, 0f, -1f), "Cannon") }, new Vector3(1f, 0f, -1.5f));
                 Transform muzzle = Start.Build.Object("Muzzle", cannon.transform).transform;
                 muzzle.localPosition = new Vector3(0f, 0.5f, 0.5f);
@@ -265,21 +266,27 @@ namespace Start
             return result;
         }
 
-        // The broadside guns: a battery a side, each with one gun, and the ammunition they fire.
+        // The guns on deck, three a side: their workplaces, sides and places along the deck.
+        private static readonly (WorkplaceID Id, float Side, float Z)[] Guns =
+        {
+            (WorkplaceID.CannonLeft1, -1f, -3f), (WorkplaceID.CannonLeft2, -1f, -1f), (WorkplaceID.CannonLeft3, -1f, 1f),
+            (WorkplaceID.CannonRight1, 1f, -3f), (WorkplaceID.CannonRight2, 1f, -1f), (WorkplaceID.CannonRight3, 1f, 1f),
+        };
+
+        // The broadside guns: a battery a side, each with its three guns, and the ammunition they fire.
         private static void BuildGuns(Transform shipRoot, GameData data, Dictionary<WorkplaceID, Workplace> workplaces)
         {
-            CannonsBattery Battery(CannonBatteryShipSideID side, WorkplaceID gun, int slot) =>
-                new CannonsBattery().Set("_cannonBatteryShipSide", side).Set("_shipCannons", new[]
-                {
-                    new ShipCannon().Set("_cannonWorkplace", (Cannon)workplaces[gun]).Set("_equipmentSlotID", slot),
-                });
+            CannonsBattery Battery(CannonBatteryShipSideID side, int firstSlot, params WorkplaceID[] guns) =>
+                new CannonsBattery().Set("_cannonBatteryShipSide", side).Set("_shipCannons", guns.Select((gun, i) =>
+                    new ShipCannon().Set("_cannonWorkplace", (Cannon)workplaces[gun]).Set("_equipmentSlotID", firstSlot + i)).ToArray());
 
             GameObject ship = shipRoot.gameObject;
             ship.AddComponent<PlayerShipCannons>()
                 .Set("_shipTransform", shipRoot).Set("_shipCannonsParams", data.ShipAssets.CannonsParams)
                 .Set("_cannonsBatteries", new List<CannonsBattery>
                 {
-                    Battery(CannonBatteryShipSideID.Left, WorkplaceID.CannonLeft1, 0), Battery(CannonBatteryShipSideID.Right, WorkplaceID.CannonRight1, 1),
+                    Battery(CannonBatteryShipSideID.Left, 0, WorkplaceID.CannonLeft1, WorkplaceID.CannonLeft2, WorkplaceID.CannonLeft3),
+                    Battery(CannonBatteryShipSideID.Right, 3, WorkplaceID.CannonRight1, WorkplaceID.CannonRight2, WorkplaceID.CannonRight3),
                 })
                 .Set("_cannonAmmo", data.ShipAssets.CannonAmmo).Set("_audioFireCommand", ship.AddComponent<AudioSource>());
             ship.AddComponent<PlayerShipShootingController>()

@@ -19,7 +19,7 @@ using Make = Start.Build;
 
 namespace Start
 {
-    // The game scene's systems: time, weather, the world and its regions, travel, encounters, quests, captain
+    // The game scene's systems: the sea, time, weather, the world and its regions, travel, encounters, quests, captain
     // skills, combat bookkeeping, and the SceneEntryPoint that wires them.
     public static partial class MainScene
     {
@@ -32,6 +32,8 @@ namespace Start
             Make.Add<SceneEntryPoint>("SceneEntryPoint")
                 .Set("_worldRoot", worldRoot);
 
+            // The sea (a flat one at height 0) that the ship and loot float on and the encounter screens dim.
+            Make.Add<Crest.OceanRenderer>("Ocean");
             Make.Add<GameTimeManager>("GameTimeManager");
             Make.Add<GameMode>("GameMode");
             Make.Add<WeatherManager>("WeatherManager")

@@ -14,7 +14,7 @@ namespace Start
     public static partial class MenuScene
     {
         // The main menu: its canvas with MainMenu, the main buttons and volume slider, the guidelines panel, the new-game
-        // setup screen (GameSetupUI), the save slots screen (SavesSlotsUI), the menu's tooltip, and the event system.
+        // setup screen (GameSetupUI), the save slots screen (SavesSlotsUI), and the event system.
         static partial void BuildMenu(GameData data)
         {
             Make.Add<EventSystem>("EventSystem");
@@ -46,7 +46,6 @@ namespace Start
 
             GameSetupUI gameSetupUI = BuildGameSetup(t);
             SavesSlotsUI savesSlotsUI = BuildSaveSlots(t);
-            BuildTooltip(t);
 
             mainMenu.Set("_gameSetupUI", gameSetupUI)
                 .Set("_gameScene", new SceneReference { ScenePath = MainScene.Name })
@@ -197,8 +196,8 @@ namespace Start
             tooltip.TooltipData.Body = "This scenario comes with the full game.";
             prefab.AddComponent<PointerInteractableForTooltip>().Set("_tooltip", tooltip);
             var entry = prefab.AddComponent<GUIScenarioEntry>();
-            PersistentClick.Wire(button, entry, nameof(GUIScenarioEntry.OnClick));
-            SiblingName.Add(prefab);
+            button.OnClick(entry, nameof(GUIScenarioEntry.OnClick));
+            GuiIndexedName.Add(entry);
             var icon = Make.AddUi<Image>("ScenarioIcon", prefab.transform);
             TextMeshProUGUI name = Make.Text("ScenarioName", prefab.transform);
             entry.Set("_icon", icon)
@@ -297,38 +296,6 @@ namespace Start
                 .Set("_frame", frame)
                 .Set("_selectedColor", new Color(1f, 0.85f, 0.3f));
             return slot;
-        }
-
-        // The menu's tooltip: header, body and lyrical text near the cursor (the sailor part stays hidden in the menu).
-        private static void BuildTooltip(Transform parent)
-        {
-            GameObject screen = Make.Ui("Tooltip", parent);
-            var canvas = screen.AddComponent<Canvas>();
-            canvas.enabled = false;
-            var manager = screen.AddComponent<TooltipManager>();
-            GameObject visuals = Make.Ui("TooltipVisuals", screen.transform);
-            Transform v = visuals.transform;
-            GameObject sailor = Make.Ui("TooltipSailor", v);
-            Transform s = sailor.transform;
-            sailor.SetActive(false);
-            manager.Set("_canvas", canvas)
-                .Set("VisualsRect", (RectTransform)v)
-                .Set("_headerText", Make.Text("TooltipHeader", v))
-                .Set("_bodyText", Make.Text("TooltipBody", v))
-                .Set("_lyricalText", Make.Text("TooltipLyrical", v))
-                .Set("_sailorGraphics", sailor)
-                .Set("_fitnessValue", Make.Text("TooltipFitness", s))
-                .Set("_combatValue", Make.Text("TooltipCombat", s))
-                .Set("_perceptionValue", Make.Text("TooltipPerception", s))
-                .Set("_marksmanshipValue", Make.Text("TooltipMarksmanship", s))
-                .Set("_hpValue", Make.Text("TooltipHp", s))
-                .Set("_loyaltyValue", Make.Text("TooltipLoyalty", s))
-                .Set("_moraleValue", Make.Text("TooltipMorale", s))
-                .Set("_workplaceText", Make.Text("TooltipWorkplace", s))
-                .Set("_workplaceIcon", Make.AddUi<Image>("TooltipWorkplaceIcon", s))
-                .Set("_workplaceIconDefault", Make.BlankSprite("Workplace"))
-                .Set("_visuals", v)
-                .Set("_offsetFromCursor", new Vector2(16f, -16f));
         }
     }
 }

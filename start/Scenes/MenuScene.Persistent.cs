@@ -12,7 +12,7 @@ namespace Start
     public static partial class MenuScene
     {
         // The persistent object of the menu scene: the save states and save system, the game setup, the data registry
-        // (Resourcer), the new-game initializer, the game mode, the music and the loading screen. Persistent.Awake keeps it
+        // (Resourcer), the new-game initializer, the music, the loading screen and the tooltip. Persistent.Awake keeps it
         // across scene loads; when the menu is loaded again from a game it is still there and is not built twice.
         static partial void BuildPersistent(GameData data)
         {
@@ -40,6 +40,7 @@ namespace Start
             Make.Add<GlobalInitializer>("GlobalInitializer", t);
             BuildAudio(t);
             BuildLoader(t);
+            BuildTooltip(t);
 
             root.SetActive(true);
         }
@@ -97,6 +98,39 @@ namespace Start
                 .Set("_status", status)
                 .Set("_rotatable", (RectTransform)spinner.transform)
                 .Set("_confirmButton", confirm);
+        }
+
+        // The tooltip of both scenes, kept with the persistent objects: header, body and lyrical text near the cursor, and the
+        // sailor part that the game scene's sailor tooltips show.
+        private static void BuildTooltip(Transform parent)
+        {
+            GameObject screen = Make.Ui("Tooltip", parent);
+            var canvas = screen.AddComponent<Canvas>();
+            canvas.enabled = false;
+            var manager = screen.AddComponent<TooltipManager>();
+            GameObject visuals = Make.Ui("TooltipVisuals", screen.transform);
+            Transform v = visuals.transform;
+            GameObject sailor = Make.Ui("TooltipSailor", v);
+            Transform s = sailor.transform;
+            sailor.SetActive(false);
+            manager.Set("_canvas", canvas)
+                .Set("VisualsRect", (RectTransform)v)
+                .Set("_headerText", Make.Text("TooltipHeader", v))
+                .Set("_bodyText", Make.Text("TooltipBody", v))
+                .Set("_lyricalText", Make.Text("TooltipLyrical", v))
+                .Set("_sailorGraphics", sailor)
+                .Set("_fitnessValue", Make.Text("TooltipFitness", s))
+                .Set("_combatValue", Make.Text("TooltipCombat", s))
+                .Set("_perceptionValue", Make.Text("TooltipPerception", s))
+                .Set("_marksmanshipValue", Make.Text("TooltipMarksmanship", s))
+                .Set("_hpValue", Make.Text("TooltipHp", s))
+                .Set("_loyaltyValue", Make.Text("TooltipLoyalty", s))
+                .Set("_moraleValue", Make.Text("TooltipMorale", s))
+                .Set("_workplaceText", Make.Text("TooltipWorkplace", s))
+                .Set("_workplaceIcon", Make.AddUi<Image>("TooltipWorkplaceIcon", s))
+                .Set("_workplaceIconDefault", Make.BlankSprite("Workplace"))
+                .Set("_visuals", v)
+                .Set("_offsetFromCursor", new Vector2(16f, -16f));
         }
     }
 }

@@ -150,6 +150,8 @@ namespace UnityEngine
         public Scene scene => transform.root.gameObject.SceneInternal;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !IsDestroyedInternal && !IsAsset && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        // What GetComponent(s)InChildren/InParent see as active: a prefab asset's objects answer by their own active flags.
+        internal bool ActiveForSearch => !IsDestroyedInternal && _activeSelf && (transform.parent == null || transform.parent.gameObject.ActiveForSearch);
         public bool isStatic { get; set; }
 
         public bool CompareTag(string t) => tag == t;
@@ -259,7 +261,7 @@ namespace UnityEngine
 
         private static void CollectChildren<T>(Transform t, bool includeInactive, List<T> result)
         {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+            if (!includeInactive && !t.gameObject.ActiveForSearch) return;
             result.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.ChildrenInternal.ToArray()) CollectChildren(child, includeInactive, result);
         }
@@ -270,7 +272,7 @@ namespace UnityEngine
         {
             var result = new List<T>();
             for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) result.AddRange(t.gameObject.GetComponents<T>());
+                if (includeInactive || t.gameObject.ActiveForSearch) result.AddRange(t.gameObject.GetComponents<T>());
             return result.ToArray();
         }
 
