@@ -56,6 +56,7 @@ namespace UnityEngine
                 copy.GameObjectInternal = go;
                 if (c is Behaviour b) ((Behaviour)copy).SetEnabledQuiet(b.enabled);
                 go.ComponentsInternal.Add(copy);
+                GameObject.HierarchyVersion++;
                 map[c] = copy;
             }
             foreach (Transform child in st.ChildrenInternal)

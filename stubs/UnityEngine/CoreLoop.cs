@@ -33,13 +33,24 @@ namespace UnityEngine
         {
             bool was = go.activeInHierarchy;
             go.IsAsset = true;
+            GameObject.HierarchyVersion++;
             GameObject.SceneObjects.Remove(go);
             if (was) Lifecycle.ActiveChanged(go, false);
         }
 
-        private static IEnumerable<MonoBehaviour> Behaviours() =>
-            GameObject.SceneObjects.ToArray().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.ComponentsInternal.ToArray()).OfType<MonoBehaviour>();
+        private static MonoBehaviour[] _behaviours;
+        private static int _behavioursVersion = -1;
+
+        private static IEnumerable<MonoBehaviour> Behaviours()
+        {
+            if (_behavioursVersion != GameObject.HierarchyVersion)
+            {
+                _behaviours = GameObject.SceneObjects.ToArray().Where(g => g.activeInHierarchy)
+                    .SelectMany(g => g.ComponentsInternal.ToArray()).OfType<MonoBehaviour>().ToArray();
+                _behavioursVersion = GameObject.HierarchyVersion;
+            }
+            return _behaviours;
+        }
 
         private static void Each(string message, Func<MonoBehaviour, bool> when = null)
         {

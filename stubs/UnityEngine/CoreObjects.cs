@@ -36,6 +36,7 @@ namespace UnityEngine
         internal void RaiseDestroyedInternal()
         {
             IsDestroyedInternal = true;
+            GameObject.HierarchyVersion++;
             Action handler = DestroyedInternal;
             DestroyedInternal = null;
             handler?.Invoke();
@@ -139,6 +140,7 @@ namespace UnityEngine
             ComponentsInternal.Add(t);
             SceneInternal = SceneManager.GetActiveScene();
             SceneObjects.Add(this);
+            HierarchyVersion++;
             foreach (Type type in components)
                 if (type != typeof(Transform) && type != typeof(RectTransform)) AddComponent(type);
         }
@@ -149,20 +151,42 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public Scene scene => transform.root.gameObject.SceneInternal;
         public bool activeSelf => _activeSelf;
-        public bool activeInHierarchy => !IsDestroyedInternal && !IsAsset && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (_activeVersion != HierarchyVersion)
+                {
+                    _active = !IsDestroyedInternal && !IsAsset && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+                    _activeVersion = HierarchyVersion;
+                }
+                return _active;
+            }
+        }
+
+        // Bumped by every change of an active flag, parent, component list, destruction or asset mark: activeInHierarchy and the
+        // engine loop's list of behaviours are worked out again after one.
+        internal static int HierarchyVersion;
+        private int _activeVersion = -1;
+        private bool _active;
         // What GetComponent(s)InChildren/InParent see as active: a prefab asset's objects answer by their own active flags.
         internal bool ActiveForSearch => !IsDestroyedInternal && _activeSelf && (transform.parent == null || transform.parent.gameObject.ActiveForSearch);
         public bool isStatic { get; set; }
 
         public bool CompareTag(string t) => tag == t;
 
-        internal void SetActiveQuiet(bool value) => _activeSelf = value;
+        internal void SetActiveQuiet(bool value)
+        {
+            _activeSelf = value;
+            HierarchyVersion++;
+        }
 
         public void SetActive(bool value)
         {
             if (_activeSelf == value) return;
             bool was = activeInHierarchy;
             _activeSelf = value;
+            HierarchyVersion++;
             bool now = activeInHierarchy;
             if (was != now) Lifecycle.ActiveChanged(this, now);
         }
@@ -183,6 +207,7 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(type, true);
             component.GameObjectInternal = this;
             ComponentsInternal.Add(component);
+            HierarchyVersion++;
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
@@ -293,6 +318,7 @@ namespace UnityEngine
             _parent = t._parent; _localPosition = t._localPosition; _localRotation = t._localRotation; _localScale = t._localScale;
             ChildrenInternal.AddRange(t.ChildrenInternal);
             foreach (Transform c in ChildrenInternal) c._parent = this;
+            GameObject.HierarchyVersion++;
             if (_parent != null) _parent.ChildrenInternal[_parent.ChildrenInternal.IndexOf(t)] = this;
         }
 
@@ -352,7 +378,7 @@ namespace UnityEngine
 
         public void SetParent(Transform p) => SetParent(p, true);
 
-        internal void SetParentQuiet(Transform p) { _parent = p; p.ChildrenInternal.Add(this); }
+        internal void SetParentQuiet(Transform p) { _parent = p; p.ChildrenInternal.Add(this); GameObject.HierarchyVersion++; }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -361,6 +387,7 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             _parent?.ChildrenInternal.Remove(this);
             _parent = p;
+            GameObject.HierarchyVersion++;
             p?.ChildrenInternal.Add(this);
             if (worldPositionStays)
             {
