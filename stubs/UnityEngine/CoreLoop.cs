@@ -52,9 +52,20 @@ namespace UnityEngine
             return _behaviours;
         }
 
+        // The behaviours whose class has the message, worked out again with the list of behaviours.
+        private static readonly Dictionary<string, (int version, MonoBehaviour[] list)> WithMessage = new Dictionary<string, (int, MonoBehaviour[])>();
+
+        private static MonoBehaviour[] Having(string message)
+        {
+            MonoBehaviour[] all = (MonoBehaviour[])Behaviours();
+            if (!WithMessage.TryGetValue(message, out var entry) || entry.version != _behavioursVersion)
+                WithMessage[message] = entry = (_behavioursVersion, all.Where(mb => Lifecycle.Has(mb, message)).ToArray());
+            return entry.list;
+        }
+
         private static void Each(string message, Func<MonoBehaviour, bool> when = null)
         {
-            foreach (MonoBehaviour mb in Behaviours().ToArray())
+            foreach (MonoBehaviour mb in Having(message))
                 if (!mb.IsDestroyedInternal && mb.isActiveAndEnabled && (when == null || when(mb))) Lifecycle.Call(mb, message, null);
         }
 
@@ -225,8 +236,9 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: _waitUntil = Time.time + w.Seconds; return;
                     case IEnumerator nested: _stack.Push(nested); Waiting = null; continue;
-                    case Coroutine c when !c.IsDone: return;
-                    case Coroutine _: continue;
+                    // A coroutine that has already ended lets the waiting one go on at the next frame, not at once: code that
+                    // waits in a loop for a stored coroutine to end (the world map's fog) goes round once a frame, as in Unity.
+                    case Coroutine _: return;
                     case AsyncOperation op when !op.isDone: return;
                     default: return;
                 }
