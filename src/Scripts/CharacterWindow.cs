@@ -201,7 +201,7 @@ public class CharacterWindow : ScreenGUI
 
         _currentSailor = sailor;
 
-        _currentSailorIndex = _workersRegistry.AliveWorkers.IndexOf(_currentSailor.TaskWorker);
+        _currentSailorIndex = _workersRegistry.AllWorkers.IndexOf(_currentSailor.TaskWorker);
         if (_currentSailorIndex < 0) _currentSailorIndex = 0;
 
         OpenCurrentSailorInfo();

@@ -86,7 +86,7 @@ namespace Start
             SailorExpLevels = Build.Asset<SailorExpLevels>("SailorExpLevels").Set("_levels", new[] { 10, 25, 50, 100, 200 });
             SailorSkillsData = Build.Asset<SailorSkillsData>("SailorSkillsData");
             for (var id = SkillID.LessFood; id <= SkillID.DeadeyeKay; id++)
-                SailorSkillsData.Skills.Add(new SkillParams(id));
+                SailorSkillsData.Skills.Add(new SkillParams(id).Set("_tooltipBody", "").Set("_tooltipLyrical", ""));
             SailorSpecializationsData = Build.Asset<SailorSpecializationsData>("SailorSpecializationsData");
             for (var id = SailorSpecializationID.None; id < SailorSpecializationID.Count; id++)
                 SailorSpecializationsData.Specializations.Add(new SpecializationParams(id));
@@ -327,8 +327,8 @@ namespace Start
                 Sail<SailParams_Mizzen>("Sail_Mizzen", 0.6f),
             };
 
-            StatState State(string name, float from, float to) =>
-                new StatState().Set("Name", name).Set("_valueNormalized", new Vector2(from, to)).Set("_stateEffects", new StateEffect[0]);
+            StatState State(string name, float from, float to, params StateEffect[] effects) =>
+                new StatState().Set("Name", name).Set("_valueNormalized", new Vector2(from, to)).Set("_stateEffects", effects);
             T Stat<T>(float max, float start, float critical, float warning, params StatState[] states) where T : StatParams =>
                 Build.Asset<T>(typeof(T).Name).Set("_statName", typeof(T).Name.Replace("StatParams_", "")).Set("_maxValue", max)
                     .Set("_startValue", start).Set("_criticalValue", critical).Set("_warningValue", warning).Set("_states", states)
@@ -344,8 +344,10 @@ namespace Start
             a.SailorStats = Build.Asset<SailorStatsParams>("SailorStats").Set("_statsParams", new StatParams[]
             {
                 Stat<StatParams_Health>(100f, 100f, 25f, 50f, State("Wounded", 0f, 0.5f), State("Healthy", 0.5f, 1f)),
-                Stat<StatParams_Morale>(100f, 100f, 20f, 40f, State("Low", 0f, 0.4f), State("Good", 0.4f, 1f)),
-                Stat<StatParams_Loyalty>(20f, 15f, 5f, 10f, State("Disloyal", 0f, 0.5f), State("Loyal", 0.5f, 1f)),
+                // Low morale costs loyalty every day; a mutinous sailor (loyalty at its critical value) counts towards a mutiny.
+                Stat<StatParams_Morale>(100f, 100f, 20f, 40f,
+                    State("Low", 0f, 0.4f, new StateEffect().Set("_effectID", StateEffectID.LoyaltyChangePerDay).Set("_value", -2f)), State("Good", 0.4f, 1f)),
+                Stat<StatParams_Loyalty>(20f, 15f, 5f, 10f, State("Mutinous", 0f, 0.3f), State("Disloyal", 0.3f, 0.5f), State("Loyal", 0.5f, 1f)),
             });
 
             a.WorkplacesExp = Build.Asset<WorkplacesExpData>("WorkplacesExp").Set("_workplacesExp", new List<WorkplaceExp>
@@ -439,7 +441,7 @@ namespace Start
             Workplace(WorkplaceID.BlacksmithStation, "Blacksmith", "Blacksmith", 1, true, SailorAttributeID.Fighter, SailorSpecializationID.Artisan, TaskID.CraftCannonball);
             Workplace(WorkplaceID.Carpentry, "Carpentry", "Carpenter", 1, true, SailorAttributeID.Deckhand, SailorSpecializationID.Artisan, TaskID.RepairHull);
             Workplace(WorkplaceID.ShipMaintenance, "Deck crew", "Deckhand", 1, true, SailorAttributeID.Deckhand, SailorSpecializationID.None, TaskID.Singing);
-            Workplace(WorkplaceID.Infirmary, "Infirmary", "Patient", 2, true, SailorAttributeID.None, SailorSpecializationID.None);
+            Workplace(WorkplaceID.Infirmary, "Infirmary", "Patient", 6, true, SailorAttributeID.None, SailorSpecializationID.None);
             Workplace(WorkplaceID.Marines, "Landing party", "Forager", 5, true, SailorAttributeID.Fighter, SailorSpecializationID.Soldier);
         }
 

@@ -292,7 +292,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var outerIsles = WorldRegion("OuterIsles", new[]
             {
                 WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
-                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
+                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(1, 8)),
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {

@@ -249,8 +249,9 @@ namespace Start
             Transform capstan = Prop("Capstan", maintenance.transform, new Vector3(0f, 0f, 1f));
             maintenance.Set("_anchorObjects", new AnchorObject[0]).Set("_mopTheDeckPoints", new MopTheDeckPoint[0])
                 .Set("_chains", new CabestanChainMovement[0]).Set("_rotatableRoot", capstan).Set("yAngleDropRaise", new Vector2(0f, 180f));
+            // A bed for each sailor of the crew: every sailor no longer fit is admitted.
             Place<Infirmary>(WorkplaceID.Infirmary, new Vector3(-1.5f, DeckY, 6f), 0f, new InteractableObject[0],
-                new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f));
+                new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f), new Vector3(0f, 0f, -1f), new Vector3(1f, 0f, -1f));
             Place<Marines>(WorkplaceID.Marines, new Vector3(1f, DeckY, 6.5f), 0f, new InteractableObject[0],
                 new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(-1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f));
 

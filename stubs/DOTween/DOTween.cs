@@ -1,5 +1,6 @@
 // Stand-in for DOTween (not served by NuGet here): DOTween.To and ManualUpdate, and the tweens' run over the frame loop.
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -20,6 +21,11 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             return TweenRunner.Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, Lerp.Vec3, Lerp.Vec3Distance));
+        }
+
+        public static int KillAll(bool complete = false)
+        {
+            return TweenRunner.KillAll(complete);
         }
 
         // Advances the tweens set to UpdateType.Manual (only they), by deltaTime, or unscaledDeltaTime for independent ones.
@@ -59,6 +65,15 @@ namespace DG.Tweening
                 }
             }
             Tweens.RemoveAll(t => !t.active);
+        }
+
+        public static int KillAll(bool complete)
+        {
+            Tween[] live = Tweens.Where(t => t.active).ToArray();
+            foreach (Tween tween in live)
+                tween.KillInternal(complete);
+            Tweens.Clear();
+            return live.Length;
         }
 
         public static int Kill(object target, bool complete)

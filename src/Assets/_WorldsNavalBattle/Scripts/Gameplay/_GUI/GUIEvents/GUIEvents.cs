@@ -53,7 +53,7 @@ namespace UIEventsTasks
 
         public void AddEvent( Transform worldTransform, GUIEventID eventID, int v = 0, Vector3 offset = default )
         {
-            if ( v == 0 )
+            if ( v == 0 && eventID != GUIEventID.SailorDead )
                 return;
 
             if ( CombatHandler.IsInCombat.Value )
