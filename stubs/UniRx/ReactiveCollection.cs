@@ -170,21 +170,9 @@ namespace UniRx
                 return;
             }
             isDisposed = true;
-            Complete(ref collectionAdd);
-            Complete(ref collectionRemove);
-            Complete(ref countChanged);
-        }
-
-        private static void Complete<TEvent>(ref Subject<TEvent> subject)
-        {
-            if (subject == null)
-            {
-                return;
-            }
-            Subject<TEvent> s = subject;
-            subject = null;
-            s.OnCompleted();
-            s.Dispose();
+            Subjects.Complete(ref collectionAdd);
+            Subjects.Complete(ref collectionRemove);
+            Subjects.Complete(ref countChanged);
         }
     }
 }

@@ -192,20 +192,8 @@ namespace UniRx
                 return;
             }
             isDisposed = true;
-            Complete(ref dictionaryAdd);
-            Complete(ref dictionaryRemove);
-        }
-
-        private static void Complete<TEvent>(ref Subject<TEvent> subject)
-        {
-            if (subject == null)
-            {
-                return;
-            }
-            Subject<TEvent> s = subject;
-            subject = null;
-            s.OnCompleted();
-            s.Dispose();
+            Subjects.Complete(ref dictionaryAdd);
+            Subjects.Complete(ref dictionaryRemove);
         }
 
         ICollection<TKey> IDictionary<TKey, TValue>.Keys

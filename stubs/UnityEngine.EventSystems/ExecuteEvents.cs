@@ -8,77 +8,18 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        private static readonly EventFunction<IPointerEnterHandler> s_PointerEnterHandler = Execute;
-        private static readonly EventFunction<IPointerExitHandler> s_PointerExitHandler = Execute;
-        private static readonly EventFunction<IPointerDownHandler> s_PointerDownHandler = Execute;
-        private static readonly EventFunction<IPointerUpHandler> s_PointerUpHandler = Execute;
-        private static readonly EventFunction<IPointerClickHandler> s_PointerClickHandler = Execute;
-        private static readonly EventFunction<IBeginDragHandler> s_BeginDragHandler = Execute;
-        private static readonly EventFunction<IDragHandler> s_DragHandler = Execute;
-        private static readonly EventFunction<IEndDragHandler> s_EndDragHandler = Execute;
-        private static readonly EventFunction<IDropHandler> s_DropHandler = Execute;
-        private static readonly EventFunction<IScrollHandler> s_ScrollHandler = Execute;
+        private static PointerEventData Pointer(BaseEventData e) => ValidateEventData<PointerEventData>(e);
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler => s_PointerEnterHandler;
-        public static EventFunction<IPointerExitHandler> pointerExitHandler => s_PointerExitHandler;
-        public static EventFunction<IPointerDownHandler> pointerDownHandler => s_PointerDownHandler;
-        public static EventFunction<IPointerUpHandler> pointerUpHandler => s_PointerUpHandler;
-        public static EventFunction<IPointerClickHandler> pointerClickHandler => s_PointerClickHandler;
-        public static EventFunction<IBeginDragHandler> beginDragHandler => s_BeginDragHandler;
-        public static EventFunction<IDragHandler> dragHandler => s_DragHandler;
-        public static EventFunction<IEndDragHandler> endDragHandler => s_EndDragHandler;
-        public static EventFunction<IDropHandler> dropHandler => s_DropHandler;
-        public static EventFunction<IScrollHandler> scrollHandler => s_ScrollHandler;
-
-        private static void Execute(IPointerEnterHandler handler, BaseEventData eventData)
-        {
-            handler.OnPointerEnter(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IPointerExitHandler handler, BaseEventData eventData)
-        {
-            handler.OnPointerExit(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IPointerDownHandler handler, BaseEventData eventData)
-        {
-            handler.OnPointerDown(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IPointerUpHandler handler, BaseEventData eventData)
-        {
-            handler.OnPointerUp(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IPointerClickHandler handler, BaseEventData eventData)
-        {
-            handler.OnPointerClick(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IBeginDragHandler handler, BaseEventData eventData)
-        {
-            handler.OnBeginDrag(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IDragHandler handler, BaseEventData eventData)
-        {
-            handler.OnDrag(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IEndDragHandler handler, BaseEventData eventData)
-        {
-            handler.OnEndDrag(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IDropHandler handler, BaseEventData eventData)
-        {
-            handler.OnDrop(ValidateEventData<PointerEventData>(eventData));
-        }
-
-        private static void Execute(IScrollHandler handler, BaseEventData eventData)
-        {
-            handler.OnScroll(ValidateEventData<PointerEventData>(eventData));
-        }
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, e) => h.OnPointerEnter(Pointer(e));
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, e) => h.OnPointerExit(Pointer(e));
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, e) => h.OnPointerDown(Pointer(e));
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, e) => h.OnPointerUp(Pointer(e));
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick(Pointer(e));
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, e) => h.OnBeginDrag(Pointer(e));
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag(Pointer(e));
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, e) => h.OnEndDrag(Pointer(e));
+        public static EventFunction<IDropHandler> dropHandler { get; } = (h, e) => h.OnDrop(Pointer(e));
+        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, e) => h.OnScroll(Pointer(e));
 
         public static T ValidateEventData<T>(BaseEventData data) where T : class
         {
