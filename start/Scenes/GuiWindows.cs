@@ -208,6 +208,7 @@ namespace Start
                 var toggle = Build.AddUi<Toggle>(name, settings.transform);
                 toggle.gameObject.AddComponent<GuiCalls>();
                 Build.Text(name + "Label", toggle.transform, label);
+                GuiCheckmark.Add(toggle);
                 settings.Set(field, toggle.OnClick(settings, method));
             }
 

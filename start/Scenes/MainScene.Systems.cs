@@ -34,6 +34,7 @@ namespace Start
 
             // The sea (a flat one at height 0) that the ship and loot float on and the encounter screens dim.
             Make.Add<Crest.OceanRenderer>("Ocean");
+            BuildSettingsTargets();
             Make.Add<GameTimeManager>("GameTimeManager");
             Make.Add<GameMode>("GameMode");
             Make.Add<WeatherManager>("WeatherManager")

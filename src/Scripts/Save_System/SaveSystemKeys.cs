@@ -21,10 +21,7 @@ namespace SaveSystem
 
         public static Dictionary<SaveVarKey, bool> KeysData = new Dictionary<SaveVarKey, bool>
         {
-            {SaveVarKey.PlayerShipLeftRightDraggablePlaces, true},
-            {SaveVarKey.PlayerShipForwardBackwardDraggablePlaces, true},
             {SaveVarKey.PlayerShipPositionZ, true},
-            {SaveVarKey.WorldData, true},
         };
     }
 }

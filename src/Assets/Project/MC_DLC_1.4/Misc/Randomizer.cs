@@ -35,6 +35,7 @@ namespace AlvaNex
             Debug.Log($"Randomizer seed = {v}, step = {forward}");
             
             _randomizer = new System.Random(v);
+            InvokesCount = forward;
 
             for (int i = 0; i < forward; i++)
             {

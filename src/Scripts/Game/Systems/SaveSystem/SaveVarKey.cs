@@ -66,8 +66,6 @@ namespace SaveSystem
         FogRevealedPositionsX = 47,
         FogRevealedPositionsY = 48,
 
-        WorldData = 49,
-
         Settings = 100,
         ShadowsOn = 101,
         OceanSimplify = 102,
@@ -157,8 +155,6 @@ namespace SaveSystem
         RationsCurrentMode = 2029,
         RationsNextFoodIndexToSpend = 2030,
         WorkingCurrentMode = 2031,
-        PlayerShipLeftRightDraggablePlaces = 2032,
-        PlayerShipForwardBackwardDraggablePlaces = 2033,
 
         PlayerWorkplacesIDsWithTasks = 3000,
         PlayerTasksIDs = 3001,

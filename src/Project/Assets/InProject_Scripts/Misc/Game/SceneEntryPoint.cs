@@ -136,6 +136,7 @@ namespace Game
             GUIHub.Me.Init(false, workersRegistry, shipResourcesHolder, resourcer.SailorSkillsData, resourcer.SailorSpecializationsData);
             gameTimeUI.Init(_travelSystem, guiWorldMap, crewView);
             FindObjectOfType<GameMenu>(true).Init(FindObjectOfType<SaveSystemCore>(), gameTimeUI, _travelSystem);
+            FindObjectOfType<SettingsGUI>(true).Init(FindObjectOfType<GameEnvironmentState>().SaveableEntities.OfType<GameEnvironment>().First().Settings);
             FindObjectOfType<GUICompassPanel>(true).Init(weatherManager, playerShipRefs);
             FindObjectOfType<GUITopPanel>(true).Init(playerShipRefs, questsHolder, guiWorldMap);
             FindObjectOfType<GUICaptainJournal>(true).Init(questsHolder, captainExp, captainName, scenario.Name, _captainStory);
