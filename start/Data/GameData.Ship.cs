@@ -157,7 +157,7 @@ namespace Start
                 Resource(InteractableObjectID.IronIngot, 2, 4, materials),
                 Resource(InteractableObjectID.Plank, 2, 2, materials),
                 Resource(InteractableObjectID.Sailcloth, 1, 3, materials),
-                Resource(InteractableObjectID.MeatSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Meat, 1) }),
+                Resource(InteractableObjectID.MeatSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Meat, 1), Use(InteractableObjectID.Fruit, 1) }),
                 Resource(InteractableObjectID.FishSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Fish, 1) }),
                 Resource(InteractableObjectID.Biscuit, 1, 2, food, 20),
                 Resource(InteractableObjectID.Meat, 1, 3, food, 20),
@@ -493,6 +493,7 @@ namespace Start
                     Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.None),
                     Sailor(SailorTypeID.Able, WorkplaceID.CannonLeft1, SailorBackgroundID.Artisan),
                     Sailor(SailorTypeID.Seaman, WorkplaceID.Marines, SailorBackgroundID.None),
+                    Sailor(SailorTypeID.Able, WorkplaceID.None, SailorBackgroundID.Artisan),
                 });
         }
     }

@@ -160,6 +160,7 @@ namespace Start
 
             var taskEntry = Gui.Prefab<WorkplaceGroupTaskGUI>("GroupTask", false);
             taskEntry.Set("_canvasGroup", taskEntry.Add<CanvasGroup>());
+            GuiIndexedName.Add(taskEntry);
             ItemSlot(taskEntry, nameof(WorkplaceGroupTaskGUI.OnClick))
                 .OnHover(taskEntry, nameof(WorkplaceGroupTaskGUI.OnHover), nameof(WorkplaceGroupTaskGUI.UnHover));
             var tasksList = Gui.Prefab<WorkplaceGroupTasksListGUI>("GroupTasks", false);
@@ -170,6 +171,8 @@ namespace Start
             var info = Gui.Prefab<WorkplaceGroupTaskInfo>("GroupTaskInfo", false);
             CanvasGroup infoGroup = info.Add<CanvasGroup>();
             info.Set("_canvasGroup", infoGroup)
+                .Set("_noWorkersProblemRoot", Build.Text("NoWorkersProblem", info.transform, "No free worker").gameObject)
+                .Set("_noResourcesProblemRoot", Build.Text("NoResourcesProblem", info.transform, "Not enough resources").gameObject)
                 .Set("_taskName", Build.Text("GroupTaskName", info.transform)).Set("_taskDescription", Build.Text("GroupTaskDescription", info.transform))
                 .Set("_craftIngredientsInProgress", Enumerable.Range(1, 3).Select(i => Gui.Fill(Build.AddUi<GuiWorkplaceItemInProgress>("Ingredient" + i, info.transform))).ToArray())
                 .Set("_craftIngredientsNames", Enumerable.Range(1, 3).Select(i => Build.Text("IngredientName" + i, info.transform)).ToArray())
@@ -185,7 +188,9 @@ namespace Start
                     ItemSlot(group, nameof(WorkplaceGroupGUI.OnClickLeft))
                         .OnHover(group, nameof(WorkplaceGroupGUI.OnHover), nameof(WorkplaceGroupGUI.UnHover));
                     Build.Text(g.WorkplaceGroupType + "GroupLabel", group.transform, g.WorkplaceGroupType.ToString());
-                    group.Set("_workplaceGroupType", g.WorkplaceGroupType)
+                    Gui.Button(g.WorkplaceGroupType + "GroupLessButton", group.transform, "-").OnClick(group, nameof(WorkplaceGroupGUI.OnClickRight));
+                    Gui.Button(g.WorkplaceGroupType + "GroupCameraButton", group.transform).OnClick(group, nameof(WorkplaceGroupGUI.OnSwitchCameraClick));
+                    group.Set("_workplaceGroupType", g.WorkplaceGroupType).Set("_cameraPointID", CameraControl.CameraPointID.FreeLook)
                         .Set("_taskRepeatTimesText", Build.Text(g.WorkplaceGroupType + "RepeatTimes", group.transform));
                     return Gui.Fill(group);
                 }).ToArray())

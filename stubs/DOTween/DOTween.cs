@@ -27,6 +27,12 @@ namespace DG.Tweening
         {
             TweenRunner.Update(UpdateType.Manual, deltaTime, unscaledDeltaTime);
         }
+
+        // Kills every live tween (complete: jumps them to their end first), as when the player quits.
+        public static int KillAll(bool complete = false)
+        {
+            return TweenRunner.Kill(null, complete, true);
+        }
     }
 
     // Keeps the live tweens and advances each on its update: Normal after the Update calls, Late after LateUpdate,
@@ -61,12 +67,12 @@ namespace DG.Tweening
             Tweens.RemoveAll(t => !t.active);
         }
 
-        public static int Kill(object target, bool complete)
+        public static int Kill(object target, bool complete, bool all = false)
         {
             int killed = 0;
             foreach (Tween tween in Tweens.ToArray())
             {
-                if (tween.active && ReferenceEquals(tween.target, target))
+                if (tween.active && (all || ReferenceEquals(tween.target, target)))
                 {
                     tween.KillInternal(complete);
                     killed++;

@@ -109,7 +109,7 @@ namespace Workplaces
                         _craftIngredientsAmounts[i] = _resourceInCollection.ResourceOptions.ResourcesForCraft[i].Amount;
                         var ingredientsResourceInCollection = resourcesCollection.Resources.FirstOrDefault(t => t.InteractableObjectType == _resourceInCollection.ResourceOptions.ResourcesForCraft[i].ResourceID);
                         _craftIngredientsIcons[i].sprite = ingredientsResourceInCollection.ResourceOptions.Sprite;
-                        _craftIngredientsNames[i].name = ingredientsResourceInCollection.ResourceOptions.Name;
+                        _craftIngredientsNames[i].text = ingredientsResourceInCollection.ResourceOptions.Name;
 
                         shipResourcesHolder.AvailableResources[_resourceInCollection.ResourceOptions.ResourcesForCraft[i].ResourceID].Amount
                             .Subscribe(OnIngredientAmountChange).AddTo(this);
