@@ -58,7 +58,7 @@ namespace Trade
         {
         }
 
-        private void OnShipStartTrade(TradeData traderData, TradeData shipData)
+        public void OnShipStartTrade(TradeData traderData, TradeData shipData)
         {
             Debug.Log("Ship start trade");
             _currentTraderData = traderData;

@@ -25,6 +25,7 @@ namespace Trade
         {
             for (int i = 0; i < tradeData.TradeItems.Count; i++)
             {
+                tradeData.TradeItems[i].SetPrice(FindObjectOfType<Data.Resourcer>().PricesCollection.GetPrice(tradeData.TradeItems[i].Type));
             }
 
             return tradeData;

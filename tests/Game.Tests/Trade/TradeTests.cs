@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Tests.Saves;
+using GameSetup;
+using Interactables;
+using Trade;
+using UnityEngine;
+using Start;
+using Xunit;
+using Host = global::Start;
+
+namespace Game.Tests.Trade
+{
+    public class TradeTests
+    {
+        private static ResourceInSet Goods(InteractableObjectID id, int amount) =>
+            new ResourceInSet().Set("_resourceID", id).Set("_amount", amount);
+
+        private static void Click(TradeBook book, string side, InteractableObjectID type) =>
+            book.transform.Find(side).GetComponentsInChildren<GUITradeItem>().First(i => i.TradeItem.Type == type).OnButtonClick();
+
+        // The trader's data from its TradeConfig_Ship priced from the PricesCollection, the ship's own: buying two kinds of
+        // goods moves them and the gold, selling the reverse, a deal the ship can't pay is refused, hiring moves a sailor.
+        [Fact]
+        public void TradeBookBuysSellsRefusesAndHires()
+        {
+            using var runs = new HostRuns();
+            runs.Boot();
+            runs.NewGameUpToBegin();
+            runs.Begin();
+
+            var config = ScriptableObject.CreateInstance<TradeConfig_Ship>().Set("_resources", new List<ResourceInSet>
+                { Goods(InteractableObjectID.Water, 10), Goods(InteractableObjectID.Rum, 5), Goods(InteractableObjectID.SailorAsInteractable, 2) });
+            var registry = Object.FindObjectOfType<TradePortsRegistry>();
+            TradeData trader = registry.FillPricesInTradeData(config.CreateTradeData());
+            TradeData ship = registry.FillPricesInTradeData(new TradeData(new[]
+                { Goods(InteractableObjectID.Plank, 4), Goods(InteractableObjectID.SailorAsInteractable, 0) }, 100));
+            Assert.Equal(new[] { 2, 15, 20 }, trader.TradeItems.Select(i => i.Price));
+
+            var book = Object.FindObjectOfType<TradeBook>(true);
+            book.OnShipStartTrade(trader, ship);
+            Click(book, "TraderAvailableItemsRoot", InteractableObjectID.Water);
+            Click(book, "TraderAvailableItemsRoot", InteractableObjectID.Rum);
+            runs.Do("click MakeDealButton");
+            Assert.Equal(100 - 2 - 15, ship.Money.Value);
+            Assert.Equal(new[] { 1, 1 }, new[] { InteractableObjectID.Water, InteractableObjectID.Rum }
+                .Select(t => ship.TradeItems.Single(i => i.Type == t).Amount.Value));
+
+            Click(book, "ShipAvailableItemsRoot", InteractableObjectID.Plank);
+            runs.Do("click MakeDealButton");
+            Assert.Equal(83 + 10, ship.Money.Value);
+            Assert.Equal(3, ship.TradeItems.Single(i => i.Type == InteractableObjectID.Plank).Amount.Value);
+            Assert.Equal(1, trader.TradeItems.Single(i => i.Type == InteractableObjectID.Plank).Amount.Value);
+
+            for (int i = 0; i < 5; i++)
+                Click(book, "TraderAvailableItemsRoot", InteractableObjectID.Water);
+            ship.ModifyMoney(-90);
+            runs.Do("click MakeDealButton");
+            Assert.Equal(3, ship.Money.Value);
+            Assert.Equal(1, ship.TradeItems.Single(i => i.Type == InteractableObjectID.Water).Amount.Value);
+            runs.Do("click CancelDealButton");
+            Assert.Equal(9, trader.TradeItems.Single(i => i.Type == InteractableObjectID.Water).Amount.Value);
+
+            ship.ModifyMoney(100);
+            runs.Do("click CrewTabButton", "click HireButton");
+            Assert.Equal(1, ship.TradeItems.Single(i => i.Type == InteractableObjectID.SailorAsInteractable).Amount.Value);
+            Assert.Equal(83, ship.Money.Value);
+            Assert.Empty(runs.Problems);
+        }
+    }
+}
