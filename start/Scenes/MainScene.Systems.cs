@@ -132,6 +132,7 @@ namespace Start
                 Item(ScoreItemData.ItemType.CrewSize, "Crew", 10f),
                 Item(ScoreItemData.ItemType.Gold, "Wealth", 0.1f),
                 Item(ScoreItemData.ItemType.BattlesWon, "Battles won", 50f),
+                Item(ScoreItemData.ItemType.ItemsBoughtFromTrader, "Bought from traders", 5f),
             };
         }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Game.Tests.Saves;
 using GameSetup;
 using Interactables;
@@ -43,6 +44,9 @@ namespace Game.Tests.Trade
             Click(book, "TraderAvailableItemsRoot", InteractableObjectID.Rum);
             runs.Do("click MakeDealButton");
             Assert.Equal(100 - 2 - 15, ship.Money.Value);
+            var scores = (ScoreItemMapped[])typeof(ScoreData).GetField("_scoreItemsMapped", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Object.FindObjectOfType<ScoreData>());
+            Assert.Equal(1, scores.Single(s => s.ScoreItemData.Type == ScoreItemData.ItemType.ItemsBoughtFromTrader).ScoreValue);
             Assert.Equal(new[] { 1, 1 }, new[] { InteractableObjectID.Water, InteractableObjectID.Rum }
                 .Select(t => ship.TradeItems.Single(i => i.Type == t).Amount.Value));
 
