@@ -124,17 +124,18 @@ namespace Start
         private static ResourcesCollectionSO CreateResources()
         {
             ResourceInCollection Resource(InteractableObjectID id, int weight, int price, ResourceTags[] tags,
-                int energy = 0, int hp = 0, int morale = 0, ResourceToUse[] craft = null, ItemAssignmentID[] assignments = null)
+                int energy = 0, int hp = 0, int morale = 0, ResourceToUse[] craft = null, ItemAssignmentID[] assignments = null,
+                EquipmentEffect[] effects = null)
             {
                 var options = new ResourceOptions()
                     .Set("_name", id.ToString()).Set("_description", id.ToString()).Set("_sprite", Build.BlankSprite(id.ToString()))
                     .Set("_tags", new List<ResourceTags>(tags)).Set("_weight", weight).Set("_price", price)
-                    .Set("_isSalvageable", true).Set("_isAbordagable", true).Set("_canTakeInExpedition", energy > 0)
+                    .Set("_isSalvageable", true).Set("_isAbordagable", true).Set("_canTakeInExpedition", energy > 0 || effects != null)
                     .Set("_energyGain", energy).Set("_hpGain", hp).Set("_moraleGain", morale)
                     .Set("_resourcesForCraft", new List<ResourceToUse>(craft ?? new ResourceToUse[0])).Set("_craftDuration", 5);
                 var itemAssignments = new List<ItemAssignmentWrapper>();
                 foreach (ItemAssignmentID assignment in assignments ?? new ItemAssignmentID[0])
-                    itemAssignments.Add(new ItemAssignmentWrapper().Set("_itemAssignmentID", assignment));
+                    itemAssignments.Add(new ItemAssignmentWrapper().Set("_itemAssignmentID", assignment).Set("_equipmentEffects", effects ?? new EquipmentEffect[0]));
                 options.Set("_itemAssignments", itemAssignments.ToArray());
                 return new ResourceInCollection().Set("_nameTech", id.ToString()).Set("_interactableObjectType", id).Set("_resourceOptions", options);
             }
@@ -147,7 +148,9 @@ namespace Start
             var items = new[] { ResourceTags.Items };
             return Build.Asset<ResourcesCollectionSO>("ResourcesCollection").Set("_resources", new List<ResourceInCollection>
             {
-                Resource(InteractableObjectID.Axe, 2, 10, items, craft: new[] { Use(InteractableObjectID.IronIngot, 1), Use(InteractableObjectID.Plank, 1) }),
+                Resource(InteractableObjectID.Axe, 2, 10, items, craft: new[] { Use(InteractableObjectID.IronIngot, 1), Use(InteractableObjectID.Plank, 1) },
+                    assignments: new[] { ItemAssignmentID.SailorInEncounter },
+                    effects: new[] { new EquipmentEffect().Set("_equipmentEffectID", EquipmentEffectID.ENC_CanChopTrees) }),
                 Resource(InteractableObjectID.RoundShot, 1, 2, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 1) }),
                 Resource(InteractableObjectID.ChainShot, 1, 3, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 2) }),
                 Resource(InteractableObjectID.GrapeShot, 1, 3, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 1) }),
@@ -470,7 +473,7 @@ namespace Start
                     Cargo(InteractableObjectID.Water, 20), Cargo(InteractableObjectID.Plank, 20), Cargo(InteractableObjectID.Sailcloth, 10),
                     Cargo(InteractableObjectID.IronIngot, 10), Cargo(InteractableObjectID.RoundShot, 20), Cargo(InteractableObjectID.ChainShot, 10),
                     Cargo(InteractableObjectID.GrapeShot, 10), Cargo(InteractableObjectID.Gold, 100), Cargo(InteractableObjectID.Medicine, 5),
-                    Cargo(InteractableObjectID.Rum, 5),
+                    Cargo(InteractableObjectID.Rum, 5), Cargo(InteractableObjectID.Axe, 2),
                 })
                 .Set("_shipSailsData", sails)
                 .Set("_statsParams", npcStats)

@@ -47,29 +47,43 @@ namespace Start
         public const string NpcShipScenePath = "Assets/Scenes/WorldObjects/NPCShip_Imperial_Patrol_0.unity";
 
         // The encounters' ink source, in the Story stand-in's text format.
-        public const string EncountersStory = @"// The encounters of the Pale Islands. Sailors among 0: the whole squad; sailor -1: each of them.
+        public const string EncountersStory = @"// The encounters of the Pale Islands. Sailors among 20 (the Marines workplace): the landing party; among 0: the whole
+// crew; sailor -1: each of them. A choice's markup: \[icon\] and \{who,action or skill,difficulty\} before its text.
 EXTERNAL save_features_data(v)
 EXTERNAL backend_add_captain_exp(v)
 EXTERNAL backend_add_sailors_exp(among, sailor, exp)
 EXTERNAL backend_change_morale(among, sailor, amount)
+EXTERNAL backend_change_health(among, sailor, amount)
+EXTERNAL backend_get_sailor_names(among, sailor)
+EXTERNAL backend_spend_item(in_squad, item, amount)
+EXTERNAL backend_gain_item(item, amount)
+EXTERNAL backend_generate_new_sailor(background, amount)
 
 === hermit_cove ===
-The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms.
-* [Approach the hut openly]
+The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms, behind a thicket of thorns.
+* [\[talk\]Call out to the hut]
     An old <link=""hermit"">hermit</link> steps out and offers your sailors water.
     ~ save_features_data(3)
     ~ backend_add_captain_exp(20)
     He has watched the imperial patrols for years: they sail the waters to the east.
+* [\[axe\]\{foragers,harvest_wood,4\}Cut a path through the thicket]
+    {backend_get_sailor_names(20, -1)} hack through the thorns with their axes and eat a biscuit on the way.
+    ~ backend_spend_item(true, ""Biscuit"", 1)
+    ~ backend_change_health(20, -1, -10)
+    ~ backend_add_sailors_exp(20, -1, 5)
+    Behind the hut they find fruit trees and fill a sack: {backend_gain_item(""Fruit"", 4)} fruit.
+    ~ save_features_data(3)
+    The startled hermit tells them that the imperial patrols sail the waters to the east.
 * [Wait in the palms until dusk]
     Nobody comes out of the hut. The sailors grow restless and the light fades.
-    ~ backend_change_morale(0, -1, -5)
+    ~ backend_change_morale(20, -1, -5)
 - The party walks back to the boats. # finishEncounter
 -> END
 
 === harbor_the_dying ===
 The lookout spots a castaway clinging to wreckage, more dead than alive.
 * [Haul him aboard]
-    The surgeon does what he can. The man mumbles thanks and falls asleep.
+    The surgeon does what he can. The man mumbles thanks and asks to sign on.{backend_generate_new_sailor(""Beggar"", 1)}
     ~ backend_add_sailors_exp(0, -1, 5)
 * [Sail on]
     The crew watch the wreckage fall behind in silence.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BranoTo;
 using Combat.Naval;
@@ -138,17 +139,22 @@ namespace Start
             button.targetGraphic = choice.Add<Image>();
             button.OnClick(choice, nameof(GUIInkChoice.OnClick))
                 .OnHover(choice, nameof(GUIInkChoice.ToggleHighlight), nameof(GUIInkChoice.ToggleHighlight), true, false);
+            // The skill check's icons (who checks, and the action or skill), and its tooltip with the chance while hovered.
+            var tooltip = Gui.Fill(Build.AddUi<InkSkillCheckTooltip>(prefix + "SkillCheckTooltip", choice.transform), null);
+            var skillCheck = Build.AddUi<InkSkillCheckInChoice>(prefix + "SkillCheck", choice.transform)
+                .Set("_sprites", InkIcons("actor", "foragers", "crew", "best_sailor", "fitness", "combat", "perception", "marksmanship", "harvest_wood"));
+            Gui.Fill(skillCheck).OnHover(tooltip, nameof(InkSkillCheckTooltip.Show), nameof(InkSkillCheckTooltip.Hide));
             choice.Set("_text", text).Set("_canvasGroup", choice.Add<CanvasGroup>())
                 .Set("_textMeshProTooltips", new[] { Gui.Fill(text.gameObject.AddComponent<GUITextMeshProTooltip>()).Set("_text", text) })
                 .Set("_defaultTextColor", Color.white).Set("_selectedTextColor", Color.yellow)
-                .Set("_tooltipRef", Gui.Fill(Build.AddUi<InkSkillCheckTooltip>(prefix + "SkillCheckTooltip", choice.transform), null));
+                .Set("_tooltipRef", tooltip).Set("_skillCheckRef", skillCheck);
             Gui.Fill(choice);
 
             var scroll = Build.AddUi<ScrollRectFix>(prefix + "StoryScroll", t);
             scroll.content = Gui.Rect(prefix + "StoryContent", scroll.transform);
             TextMeshProUGUI past = Build.Text(prefix + "PastStory", scroll.content);
             TextMeshProUGUI current = Build.Text(prefix + "Story", scroll.content);
-            ink.Set("_choicePrefab", choice).Set("_choicesRoot", Gui.Rect(prefix + "Choices", t))
+            ink.Set("_inkIconsKeys", InkIcons("talk", "axe")).Set("_choicePrefab", choice).Set("_choicesRoot", Gui.Rect(prefix + "Choices", t))
                 .Set("_headerText", Build.Text(prefix + "Header", t)).Set("_descriptionText", Build.Text(prefix + "Description", t))
                 .Set("_pastStoryText", past).Set("_currentStoryText", current).Set("_scrollRect", scroll)
                 .Set("_guiTextMeshProTooltips", new[] { past, current }.Select(x => Gui.Fill(x.gameObject.AddComponent<GUITextMeshProTooltip>()).Set("_text", x)).ToArray())
@@ -156,6 +162,10 @@ namespace Start
                 .Set("_completedMarkRef", Build.Text(prefix + "Completed", t, "Completed").gameObject);
             return Gui.Fill(ink);
         }
+
+        // The icons that a choice's markup names, with their tooltips.
+        private static List<InkIconKey> InkIcons(params string[] keys) =>
+            keys.Select(key => new InkIconKey().Set("_key", key).Set("_sprite", Build.BlankSprite(key)).Set("_tooltip", key.Replace('_', ' '))).ToList();
 
         // The ink events that happen at sea (and on the way between regions).
         private void BuildInkEvents() => _inkEvents = Ink(Gui.Screen<GUIInk>("InkEvent", _root, false), "Ink");

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (not served by NuGet here): DOTween.To and ManualUpdate, and the tweens' run over the frame loop.
+// Stand-in for DOTween (not served by NuGet here): DOTween.To, ManualUpdate and KillAll, and the tweens' run over the frame loop.
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -26,6 +26,12 @@ namespace DG.Tweening
         public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
         {
             TweenRunner.Update(UpdateType.Manual, deltaTime, unscaledDeltaTime);
+        }
+
+        // Kills every live tween (complete: jumps them to their end first), as when the player quits.
+        public static int KillAll(bool complete = false)
+        {
+            return TweenRunner.Kill(null, complete, true);
         }
     }
 
@@ -61,12 +67,12 @@ namespace DG.Tweening
             Tweens.RemoveAll(t => !t.active);
         }
 
-        public static int Kill(object target, bool complete)
+        public static int Kill(object target, bool complete, bool all = false)
         {
             int killed = 0;
             foreach (Tween tween in Tweens.ToArray())
             {
-                if (tween.active && ReferenceEquals(tween.target, target))
+                if (tween.active && (all || ReferenceEquals(tween.target, target)))
                 {
                     tween.KillInternal(complete);
                     killed++;

@@ -17,6 +17,7 @@
 //   * {expr} [Choice]      offered only when the expression is true
 //                          The lines after a choice, up to the next choice, gather or knot, are its content.
 //   - text                 a gather: where the flow goes on after a chosen choice's content ("-" alone is fine)
+//   \[ \] \{ \} \# \\       as in ink, a backslash makes the next character plain text (a choice's "\[icon\]" markup)
 // Expressions: integers, decimals, "strings", true, false, calls f(a, ...), (expr), not/! x,
 //   a == b, a != b, a < b, a > b, a <= b, a >= b, a and/&& b, a or/|| b.
 // Not accepted: VAR/CONST/temp variables, stitches, nested choices, glue, conditional/alternative text blocks.
@@ -267,7 +268,7 @@ namespace Ink.Runtime
 
         private string Substitute(string text)
         {
-            if (text.IndexOf('{') < 0) return text;
+            if (text.IndexOf('{') < 0) return Unescape(text);
             var sb = new StringBuilder();
             int i = 0;
             while (i < text.Length)
@@ -278,8 +279,17 @@ namespace Ink.Runtime
                 sb.Append(Show(Evaluate(text.Substring(i + 1, close - i - 1))));
                 i = close + 1;
             }
-            return sb.ToString();
+            return Unescape(sb.ToString());
         }
+
+        // An escaped character is kept as a private-use character until it is output.
+        private const string Escapable = "[]{}#\\";
+
+        private static string Escape(string line) =>
+            Regex.Replace(line, @"\\(.)", m => Escapable.IndexOf(m.Groups[1].Value[0]) is int i && i >= 0 ? ((char)(0xE000 + i)).ToString() : m.Value);
+
+        private static string Unescape(string text) =>
+            Regex.Replace(text, "[\uE000-\uE005]", m => Escapable[m.Value[0] - 0xE000].ToString());
 
         private static int MatchingBrace(string text, int open)
         {
@@ -453,7 +463,7 @@ namespace Ink.Runtime
             string[] lines = source.Replace("\r\n", "\n").Split('\n');
             for (int n = 0; n < lines.Length; n++)
             {
-                string line = StripComment(lines[n]).Trim();
+                string line = Escape(StripComment(lines[n])).Trim();
                 if (line.Length == 0 || line.StartsWith("EXTERNAL ") || line.StartsWith("INCLUDE ")) continue;
                 Match knot = KnotHeader.Match(line);
                 if (knot.Success)
