@@ -218,7 +218,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_terrainSpriteWater", art)
                 .Set("_rotatableRoot", rotatable.transform);
 
-            var zone = WorldInteractZone(root.transform, new Vector3(-200f, 0f, 0f), 120f, spotPrefab);
+            var zone = WorldInteractZone(root.transform, new Vector3(-120f, 0f, 0f), 120f, spotPrefab);
 
             root.AddComponent<Island>()
                 .Set("_worldObjectEncountersData", encounters)
@@ -282,22 +282,24 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var root = Build.Prefab(name);
             root.AddComponent<EnemyShipTriggerZone>()
                 .Set("_npcPrefab", new SceneReference { ScenePath = NpcShipScenePath })
-                .Set("_spawnDistance", 3000f)
+                .Set("_spawnDistance", 2000f)
                 .Set("_borderMax", 2000f);
             return root;
         }
 
         private void CreateWorldScenario(Sprite art)
         {
+            // The ship starts in cell (0, 8) of the first region, a short sail west of the island; a ship from there comes into
+            // the second region in cell (0, 7), just west of the chest and out of the patrol's spawn distance.
             var outerIsles = WorldRegion("OuterIsles", new[]
             {
-                WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
+                WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(1, 8)),
                 WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {
                 WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(10, 8)),
-                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(7, 4)),
+                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(1, 7)),
             });
 
             var mapPreset = Build.Asset<ScenarioMapPreset>("PaleIslandsMap")

@@ -35,7 +35,8 @@ namespace Start
             // The sea (a flat one at height 0) that the ship and loot float on and the encounter screens dim.
             Make.Add<Crest.OceanRenderer>("Ocean");
             BuildSettingsTargets();
-            Make.Add<GameTimeManager>("GameTimeManager");
+            // At travel speed a game day passes in a second: a voyage between regions takes seconds, not minutes.
+            Make.Add<GameTimeManager>("GameTimeManager").Set("_travelSpeedFactor", 720f);
             Make.Add<GameMode>("GameMode");
             Make.Add<WeatherManager>("WeatherManager")
                 .Set("_queueLength", 3)

@@ -536,7 +536,8 @@ namespace UnityEngine
             var co = new Coroutine(this, routine);
             Coroutines.Add(co);
             co.Step();
-            return co;
+            // As Unity: a coroutine that ends in its first step gives no Coroutine back.
+            return co.IsDone ? null : co;
         }
 
         public Coroutine StartCoroutine(string methodName) =>

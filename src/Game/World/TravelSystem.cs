@@ -118,7 +118,7 @@ namespace World
                 {
                     for (int j = 0; j < _possibleEvents.Count; j++)
                     {
-                        if(_possibleEvents[j].MeanHoursToHappen.RollMTTH(AlvaNex.Randomizer.GetRandom))
+                        if((_possibleEvents[j].MeanHoursToHappen / 24f).RollMTTH(AlvaNex.Randomizer.GetRandom))
                             eventsToFire.Add(_possibleEvents[j]);
                     }
                 }
