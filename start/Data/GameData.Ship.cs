@@ -314,17 +314,19 @@ namespace Start
         private void CreateShipAssets()
         {
             ShipPrefabAssets a = ShipAssets;
-            AnimationCurve sailCurve = new AnimationCurve(new Keyframe(0f, -0.5f), new Keyframe(0.9f, 1f), new Keyframe(1.8f, 0.6f));
+            // A sail's power by the angle between the wind (where it blows) and the heading, in hundreds of degrees:
+            // full with the wind astern, less abeam, backwards into the wind. The lower sails give half the speed of all six.
+            AnimationCurve sailCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.9f, 0.8f), new Keyframe(1.8f, -0.5f));
             T Sail<T>(string name, float power) where T : SailParams_Base =>
                 Build.Asset<T>(name).Set("_curve", sailCurve).Set("_maxForwardSpeedFactorOnDeployed", power);
             a.Sails = new SailParams_Base[]
             {
-                Sail<SailParams_Bowsprit>("Sail_Bowsprit", 0.5f),
-                Sail<SailParams_ForeLow>("Sail_ForeLow", 1f),
-                Sail<SailParams_ForeTop>("Sail_ForeTop", 0.8f),
-                Sail<SailParams_MainLow>("Sail_MainLow", 1.2f),
-                Sail<SailParams_MainTop>("Sail_MainTop", 1f),
-                Sail<SailParams_Mizzen>("Sail_Mizzen", 0.6f),
+                Sail<SailParams_Bowsprit>("Sail_Bowsprit", 0.1f),
+                Sail<SailParams_ForeLow>("Sail_ForeLow", 0.2f),
+                Sail<SailParams_ForeTop>("Sail_ForeTop", 0.15f),
+                Sail<SailParams_MainLow>("Sail_MainLow", 0.2f),
+                Sail<SailParams_MainTop>("Sail_MainTop", 0.2f),
+                Sail<SailParams_Mizzen>("Sail_Mizzen", 0.15f),
             };
 
             StatState State(string name, float from, float to) =>

@@ -211,7 +211,10 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var presenterObject = Build.Object("TerrainOnMap", root.transform);
             var rotatable = Build.Object("Rotatable", presenterObject.transform);
             var terrainData = new TerrainData { size = new Vector3(300f, 60f, 300f) };
-            Build.Object("Terrain", rotatable.transform).AddComponent<Terrain>().terrainData = terrainData;
+            var terrain = Build.Object("Terrain", rotatable.transform);
+            terrain.AddComponent<Terrain>().terrainData = terrainData;
+            // The shoals around the island's heart: a ship that runs onto them takes hull damage.
+            terrain.AddComponent<BoxCollider>().size = new Vector3(200f, 20f, 200f);
             var presenter = presenterObject.AddComponent<TerrainOnMapPresenter>()
                 .Set("_defaultTerrainData", terrainData)
                 .Set("_terrainSprite", art)

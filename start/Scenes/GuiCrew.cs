@@ -185,7 +185,9 @@ namespace Start
                     ItemSlot(group, nameof(WorkplaceGroupGUI.OnClickLeft))
                         .OnHover(group, nameof(WorkplaceGroupGUI.OnHover), nameof(WorkplaceGroupGUI.UnHover));
                     Build.Text(g.WorkplaceGroupType + "GroupLabel", group.transform, g.WorkplaceGroupType.ToString());
-                    group.Set("_workplaceGroupType", g.WorkplaceGroupType)
+                    // The group's camera point: the free look over the galley and the forge.
+                    Gui.Button(g.WorkplaceGroupType + "CameraButton", group.transform).OnClick(group, nameof(WorkplaceGroupGUI.OnSwitchCameraClick));
+                    group.Set("_workplaceGroupType", g.WorkplaceGroupType).Set("_cameraPointID", CameraControl.CameraPointID.FreeLook)
                         .Set("_taskRepeatTimesText", Build.Text(g.WorkplaceGroupType + "RepeatTimes", group.transform));
                     return Gui.Fill(group);
                 }).ToArray())

@@ -63,7 +63,7 @@ namespace Start
             Transform t = compass.transform;
             compass.Set("_shipSpeed", Build.Text("ShipSpeedText", t))
                 .Set("_tooltip", Gui.Tooltip("CompassTooltip", t, "Wind",
-                    "Wind: {0}, strength {1}, for {2} more minutes\nNext wind: {3}, strength {4}\nShip speed {5} {6}\n{7}")
+                    "Wind: {0}, strength {1}, for {2} more hours\nNext wind: {3}, strength {4}\nShip speed {5} {6}\n{7}")
                     .OnHover(compass, nameof(GUICompassPanel.OnHover)))
                 .Set("_sailsStateTooltip", Gui.Tooltip("SailsStateTooltip", t, "Sails"))
                 .Set("_noSteeringStatusEffect", Gui.Fill(Build.AddUi<StatusEffect_NoSteering>("SteeringStatus", t)));

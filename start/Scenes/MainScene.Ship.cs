@@ -381,18 +381,25 @@ namespace Start
 
             Transform maneuver = Anchor("CameraPoint_Maneuver", new Vector3(0f, 4f, 0f), new Vector3(25f, 0f, 0f));
             Transform freeLook = Anchor("CameraPoint_FreeLook", new Vector3(0f, 3f, -2f), new Vector3(15f, 0f, 0f));
-            var rails = new CameraVerticalRails { OverrideLimitsSettings = false, Limits = assets.CameraManeuver.Limits }
-                .Set("_back", Anchor("CameraRail_Back", new Vector3(0f, 4f, -7f), Vector3.zero))
-                .Set("_front", Anchor("CameraRail_Front", new Vector3(0f, 4f, 7f), Vector3.zero));
+            // Two rails, the deck's and the masts' (Up and Down switch them): the free look keeps to the rail's pitch.
+            CameraVerticalRails Rail(string name, float y, float minPitch, float maxPitch) =>
+                new CameraVerticalRails
+                    {
+                        Limits = Start.Build.Asset<CameraLimitsSettings>(name + "Limits").Set("_zoomLimit", assets.CameraManeuver.Limits.ZoomLimit)
+                            .Set("_rotationLimit_X", new Vector2(minPitch, maxPitch)).Set("_rotationLimit_Y", assets.CameraManeuver.Limits.RotationLimitY),
+                    }
+                    .Set("_back", Anchor(name + "_Back", new Vector3(0f, y, -7f), Vector3.zero))
+                    .Set("_front", Anchor(name + "_Front", new Vector3(0f, y, 7f), Vector3.zero));
+            var rails = new[] { Rail("CameraRail_Deck", 4f, 5f, 40f), Rail("CameraRail_Masts", 10f, 45f, 80f) };
 
             rig.gameObject.AddComponent<CameraControl.CameraControl>()
                 .Set("_camera", camera).Set("_shipPartsHider", shipRoot.GetComponent<ShipPartsHider>()).Set("_cameraTransform", camera.transform)
                 .Set("ShipParent", shipRoot).Set("WorldParent", worldParent).Set("_root", shipRoot).Set("_lookAt", maneuver)
-                .Set("_sensitivity", 1f).Set("_zoomCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f))
+                .Set("_sensitivity", 1f).Set("_truckSpeed", 90f).Set("_tiltSpeed", 45f).Set("_zoomCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f))
                 .Set("_horizontalRailsYPosition", AnimationCurve.Linear(0f, 0f, 1f, 0f))
                 .Set("_defaultPointID", CameraPointID.Maneuver)
                 .Set("_cameraPoints", new[] { Point("Manoeuvre", assets.CameraManeuver, maneuver), Point("Free look", assets.CameraFreeLook, freeLook) })
-                .Set("_cameraVerticalRails", new[] { rails }).Set("_defaultVerticalLevel", 0)
+                .Set("_cameraVerticalRails", rails).Set("_defaultVerticalLevel", 0)
                 .Set("_questCameraLayerMask", (LayerMask)0);
 
             Transform studio = Start.Build.Object("PortraitStudio", xzRoot).transform;

@@ -85,7 +85,8 @@ namespace Start
             world.AddComponent<WorldGridForDynamicSpawn>();
             world.AddComponent<GridsGenerator>();
 
-            var region = Make.Object("RegionInitializer");
+            // The region's borders stand under the world root, which the floating origin moves with the markers.
+            var region = Make.Object("RegionInitializer", worldRoot);
             region.AddComponent<MapBorders>();
             region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", WorldMapBorderPrefab());
 

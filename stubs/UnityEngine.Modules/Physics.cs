@@ -64,12 +64,13 @@ namespace UnityEngine
             set
             {
                 m_IsKinematic = value;
-                if (value) _pendingVelocityChange = Vector3.zero;
+                if (value) _pendingVelocityChange = _velocity = _angularVelocity = Vector3.zero;
             }
         }
 
-        public Vector3 velocity { get => _velocity; set => _velocity = value; }
-        public Vector3 angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
+        // A kinematic body has no velocity of its own: it keeps none and takes none, as in Unity.
+        public Vector3 velocity { get => _velocity; set { if (!m_IsKinematic) _velocity = value; } }
+        public Vector3 angularVelocity { get => _angularVelocity; set { if (!m_IsKinematic) _angularVelocity = value; } }
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 

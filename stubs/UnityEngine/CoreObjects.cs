@@ -536,7 +536,8 @@ namespace UnityEngine
             var co = new Coroutine(this, routine);
             Coroutines.Add(co);
             co.Step();
-            return co;
+            // As Unity does: a coroutine that ends in its first step leaves nothing to wait for, so the call returns null.
+            return co.IsDone ? null : co;
         }
 
         public Coroutine StartCoroutine(string methodName) =>
