@@ -359,7 +359,7 @@ namespace UnityEngine
             UpdateContacts();
         }
 
-        // Overlapping pairs where one is a trigger get OnTrigger*, other pairs with a moving body get OnCollision*.
+        // Overlapping pairs with a body where one is a trigger get OnTrigger*, other pairs with a moving body get OnCollision*.
         // A pair that stops existing because a collider was disabled, deactivated or destroyed gets no exit message.
         private static void UpdateContacts()
         {
@@ -372,7 +372,7 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     if (a.gameObject == b.gameObject || !bounds[i].Intersects(bounds[j])) continue;
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ra != null && ra == rb) continue;
+                    if (ra != null && ra == rb || ra == null && rb == null) continue;
                     if (!a.isTrigger && !b.isTrigger && !IsMoving(ra) && !IsMoving(rb)) continue;
                     now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
