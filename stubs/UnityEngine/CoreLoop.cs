@@ -33,17 +33,39 @@ namespace UnityEngine
         {
             bool was = go.activeInHierarchy;
             go.IsAsset = true;
+            GameObject.HierarchyVersion++;
             GameObject.SceneObjects.Remove(go);
             if (was) Lifecycle.ActiveChanged(go, false);
         }
 
-        private static IEnumerable<MonoBehaviour> Behaviours() =>
-            GameObject.SceneObjects.ToArray().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.ComponentsInternal.ToArray()).OfType<MonoBehaviour>();
+        private static MonoBehaviour[] _behaviours;
+        private static int _behavioursVersion = -1;
+
+        private static IEnumerable<MonoBehaviour> Behaviours()
+        {
+            if (_behavioursVersion != GameObject.HierarchyVersion)
+            {
+                _behaviours = GameObject.SceneObjects.ToArray().Where(g => g.activeInHierarchy)
+                    .SelectMany(g => g.ComponentsInternal.ToArray()).OfType<MonoBehaviour>().ToArray();
+                _behavioursVersion = GameObject.HierarchyVersion;
+            }
+            return _behaviours;
+        }
+
+        // The behaviours whose class has the message, worked out again with the list of behaviours.
+        private static readonly Dictionary<string, (int version, MonoBehaviour[] list)> WithMessage = new Dictionary<string, (int, MonoBehaviour[])>();
+
+        private static MonoBehaviour[] Having(string message)
+        {
+            MonoBehaviour[] all = (MonoBehaviour[])Behaviours();
+            if (!WithMessage.TryGetValue(message, out var entry) || entry.version != _behavioursVersion)
+                WithMessage[message] = entry = (_behavioursVersion, all.Where(mb => Lifecycle.Has(mb, message)).ToArray());
+            return entry.list;
+        }
 
         private static void Each(string message, Func<MonoBehaviour, bool> when = null)
         {
-            foreach (MonoBehaviour mb in Behaviours().ToArray())
+            foreach (MonoBehaviour mb in Having(message))
                 if (!mb.IsDestroyedInternal && mb.isActiveAndEnabled && (when == null || when(mb))) Lifecycle.Call(mb, message, null);
         }
 
