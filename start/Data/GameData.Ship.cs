@@ -124,17 +124,18 @@ namespace Start
         private static ResourcesCollectionSO CreateResources()
         {
             ResourceInCollection Resource(InteractableObjectID id, int weight, int price, ResourceTags[] tags,
-                int energy = 0, int hp = 0, int morale = 0, ResourceToUse[] craft = null, ItemAssignmentID[] assignments = null)
+                int energy = 0, int hp = 0, int morale = 0, ResourceToUse[] craft = null, ItemAssignmentID[] assignments = null,
+                EquipmentEffect[] effects = null)
             {
                 var options = new ResourceOptions()
                     .Set("_name", id.ToString()).Set("_description", id.ToString()).Set("_sprite", Build.BlankSprite(id.ToString()))
                     .Set("_tags", new List<ResourceTags>(tags)).Set("_weight", weight).Set("_price", price)
-                    .Set("_isSalvageable", true).Set("_isAbordagable", true).Set("_canTakeInExpedition", energy > 0)
+                    .Set("_isSalvageable", true).Set("_isAbordagable", true).Set("_canTakeInExpedition", energy > 0 || effects != null)
                     .Set("_energyGain", energy).Set("_hpGain", hp).Set("_moraleGain", morale)
                     .Set("_resourcesForCraft", new List<ResourceToUse>(craft ?? new ResourceToUse[0])).Set("_craftDuration", 5);
                 var itemAssignments = new List<ItemAssignmentWrapper>();
                 foreach (ItemAssignmentID assignment in assignments ?? new ItemAssignmentID[0])
-                    itemAssignments.Add(new ItemAssignmentWrapper().Set("_itemAssignmentID", assignment));
+                    itemAssignments.Add(new ItemAssignmentWrapper().Set("_itemAssignmentID", assignment).Set("_equipmentEffects", effects ?? new EquipmentEffect[0]));
                 options.Set("_itemAssignments", itemAssignments.ToArray());
                 return new ResourceInCollection().Set("_nameTech", id.ToString()).Set("_interactableObjectType", id).Set("_resourceOptions", options);
             }
@@ -147,7 +148,9 @@ namespace Start
             var items = new[] { ResourceTags.Items };
             return Build.Asset<ResourcesCollectionSO>("ResourcesCollection").Set("_resources", new List<ResourceInCollection>
             {
-                Resource(InteractableObjectID.Axe, 2, 10, items, craft: new[] { Use(InteractableObjectID.IronIngot, 1), Use(InteractableObjectID.Plank, 1) }),
+                Resource(InteractableObjectID.Axe, 2, 10, items, craft: new[] { Use(InteractableObjectID.IronIngot, 1), Use(InteractableObjectID.Plank, 1) },
+                    assignments: new[] { ItemAssignmentID.SailorInEncounter },
+                    effects: new[] { new EquipmentEffect().Set("_equipmentEffectID", EquipmentEffectID.ENC_CanChopTrees) }),
                 Resource(InteractableObjectID.RoundShot, 1, 2, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 1) }),
                 Resource(InteractableObjectID.ChainShot, 1, 3, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 2) }),
                 Resource(InteractableObjectID.GrapeShot, 1, 3, ammo, craft: new[] { Use(InteractableObjectID.IronIngot, 1) }),
@@ -157,7 +160,7 @@ namespace Start
                 Resource(InteractableObjectID.IronIngot, 2, 4, materials),
                 Resource(InteractableObjectID.Plank, 2, 2, materials),
                 Resource(InteractableObjectID.Sailcloth, 1, 3, materials),
-                Resource(InteractableObjectID.MeatSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Meat, 1) }),
+                Resource(InteractableObjectID.MeatSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Meat, 1), Use(InteractableObjectID.Fruit, 1) }),
                 Resource(InteractableObjectID.FishSoup, 1, 4, food, 30, 5, 10, new[] { Use(InteractableObjectID.Fish, 1) }),
                 Resource(InteractableObjectID.Biscuit, 1, 2, food, 20),
                 Resource(InteractableObjectID.Meat, 1, 3, food, 20),
@@ -314,17 +317,19 @@ namespace Start
         private void CreateShipAssets()
         {
             ShipPrefabAssets a = ShipAssets;
-            AnimationCurve sailCurve = new AnimationCurve(new Keyframe(0f, -0.5f), new Keyframe(0.9f, 1f), new Keyframe(1.8f, 0.6f));
+            // A sail's power by the angle between the wind (where it blows) and the heading, in hundreds of degrees:
+            // full with the wind astern, less abeam, backwards into the wind. The lower sails give half the speed of all six.
+            AnimationCurve sailCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.9f, 0.8f), new Keyframe(1.8f, -0.5f));
             T Sail<T>(string name, float power) where T : SailParams_Base =>
                 Build.Asset<T>(name).Set("_curve", sailCurve).Set("_maxForwardSpeedFactorOnDeployed", power);
             a.Sails = new SailParams_Base[]
             {
-                Sail<SailParams_Bowsprit>("Sail_Bowsprit", 0.5f),
-                Sail<SailParams_ForeLow>("Sail_ForeLow", 1f),
-                Sail<SailParams_ForeTop>("Sail_ForeTop", 0.8f),
-                Sail<SailParams_MainLow>("Sail_MainLow", 1.2f),
-                Sail<SailParams_MainTop>("Sail_MainTop", 1f),
-                Sail<SailParams_Mizzen>("Sail_Mizzen", 0.6f),
+                Sail<SailParams_Bowsprit>("Sail_Bowsprit", 0.1f),
+                Sail<SailParams_ForeLow>("Sail_ForeLow", 0.2f),
+                Sail<SailParams_ForeTop>("Sail_ForeTop", 0.15f),
+                Sail<SailParams_MainLow>("Sail_MainLow", 0.2f),
+                Sail<SailParams_MainTop>("Sail_MainTop", 0.2f),
+                Sail<SailParams_Mizzen>("Sail_Mizzen", 0.15f),
             };
 
             StatState State(string name, float from, float to, params StateEffect[] effects) =>
@@ -472,7 +477,7 @@ namespace Start
                     Cargo(InteractableObjectID.Water, 20), Cargo(InteractableObjectID.Plank, 20), Cargo(InteractableObjectID.Sailcloth, 10),
                     Cargo(InteractableObjectID.IronIngot, 10), Cargo(InteractableObjectID.RoundShot, 20), Cargo(InteractableObjectID.ChainShot, 10),
                     Cargo(InteractableObjectID.GrapeShot, 10), Cargo(InteractableObjectID.Gold, 100), Cargo(InteractableObjectID.Medicine, 5),
-                    Cargo(InteractableObjectID.Rum, 5),
+                    Cargo(InteractableObjectID.Rum, 5), Cargo(InteractableObjectID.Axe, 2),
                 })
                 .Set("_shipSailsData", sails)
                 .Set("_statsParams", npcStats)
@@ -495,6 +500,7 @@ namespace Start
                     Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.None),
                     Sailor(SailorTypeID.Able, WorkplaceID.CannonLeft1, SailorBackgroundID.Artisan),
                     Sailor(SailorTypeID.Seaman, WorkplaceID.Marines, SailorBackgroundID.None),
+                    Sailor(SailorTypeID.Able, WorkplaceID.None, SailorBackgroundID.Artisan),
                 });
         }
     }

@@ -47,29 +47,43 @@ namespace Start
         public const string NpcShipScenePath = "Assets/Scenes/WorldObjects/NPCShip_Imperial_Patrol_0.unity";
 
         // The encounters' ink source, in the Story stand-in's text format.
-        public const string EncountersStory = @"// The encounters of the Pale Islands. Sailors among 0: the whole squad; sailor -1: each of them.
+        public const string EncountersStory = @"// The encounters of the Pale Islands. Sailors among 20 (the Marines workplace): the landing party; among 0: the whole
+// crew; sailor -1: each of them. A choice's markup: \[icon\] and \{who,action or skill,difficulty\} before its text.
 EXTERNAL save_features_data(v)
 EXTERNAL backend_add_captain_exp(v)
 EXTERNAL backend_add_sailors_exp(among, sailor, exp)
 EXTERNAL backend_change_morale(among, sailor, amount)
+EXTERNAL backend_change_health(among, sailor, amount)
+EXTERNAL backend_get_sailor_names(among, sailor)
+EXTERNAL backend_spend_item(in_squad, item, amount)
+EXTERNAL backend_gain_item(item, amount)
+EXTERNAL backend_generate_new_sailor(background, amount)
 
 === hermit_cove ===
-The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms.
-* [Approach the hut openly]
+The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms, behind a thicket of thorns.
+* [\[talk\]Call out to the hut]
     An old <link=""hermit"">hermit</link> steps out and offers your sailors water.
     ~ save_features_data(3)
     ~ backend_add_captain_exp(20)
     He has watched the imperial patrols for years: they sail the waters to the east.
+* [\[axe\]\{foragers,harvest_wood,4\}Cut a path through the thicket]
+    {backend_get_sailor_names(20, -1)} hack through the thorns with their axes and eat a biscuit on the way.
+    ~ backend_spend_item(true, ""Biscuit"", 1)
+    ~ backend_change_health(20, -1, -10)
+    ~ backend_add_sailors_exp(20, -1, 5)
+    Behind the hut they find fruit trees and fill a sack: {backend_gain_item(""Fruit"", 4)} fruit.
+    ~ save_features_data(3)
+    The startled hermit tells them that the imperial patrols sail the waters to the east.
 * [Wait in the palms until dusk]
     Nobody comes out of the hut. The sailors grow restless and the light fades.
-    ~ backend_change_morale(0, -1, -5)
+    ~ backend_change_morale(20, -1, -5)
 - The party walks back to the boats. # finishEncounter
 -> END
 
 === harbor_the_dying ===
 The lookout spots a castaway clinging to wreckage, more dead than alive.
 * [Haul him aboard]
-    The surgeon does what he can. The man mumbles thanks and falls asleep.
+    The surgeon does what he can. The man mumbles thanks and asks to sign on.{backend_generate_new_sailor(""Beggar"", 1)}
     ~ backend_add_sailors_exp(0, -1, 5)
 * [Sail on]
     The crew watch the wreckage fall behind in silence.
@@ -211,14 +225,17 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var presenterObject = Build.Object("TerrainOnMap", root.transform);
             var rotatable = Build.Object("Rotatable", presenterObject.transform);
             var terrainData = new TerrainData { size = new Vector3(300f, 60f, 300f) };
-            Build.Object("Terrain", rotatable.transform).AddComponent<Terrain>().terrainData = terrainData;
+            var terrain = Build.Object("Terrain", rotatable.transform);
+            terrain.AddComponent<Terrain>().terrainData = terrainData;
+            // The shoals around the island's heart: a ship that runs onto them takes hull damage.
+            terrain.AddComponent<BoxCollider>().size = new Vector3(200f, 20f, 200f);
             var presenter = presenterObject.AddComponent<TerrainOnMapPresenter>()
                 .Set("_defaultTerrainData", terrainData)
                 .Set("_terrainSprite", art)
                 .Set("_terrainSpriteWater", art)
                 .Set("_rotatableRoot", rotatable.transform);
 
-            var zone = WorldInteractZone(root.transform, new Vector3(-200f, 0f, 0f), 120f, spotPrefab);
+            var zone = WorldInteractZone(root.transform, new Vector3(-120f, 0f, 0f), 120f, spotPrefab);
 
             root.AddComponent<Island>()
                 .Set("_worldObjectEncountersData", encounters)
@@ -282,22 +299,24 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var root = Build.Prefab(name);
             root.AddComponent<EnemyShipTriggerZone>()
                 .Set("_npcPrefab", new SceneReference { ScenePath = NpcShipScenePath })
-                .Set("_spawnDistance", 3000f)
+                .Set("_spawnDistance", 2000f)
                 .Set("_borderMax", 2000f);
             return root;
         }
 
         private void CreateWorldScenario(Sprite art)
         {
+            // The ship starts in cell (0, 8) of the first region, a short sail west of the island; a ship from there comes into
+            // the second region in cell (0, 7), just west of the chest and out of the patrol's spawn distance.
             var outerIsles = WorldRegion("OuterIsles", new[]
             {
-                WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
-                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(1, 8)),
+                WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(1, 8)),
+                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {
                 WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(10, 8)),
-                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(7, 4)),
+                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(1, 7)),
             });
 
             var mapPreset = Build.Asset<ScenarioMapPreset>("PaleIslandsMap")

@@ -34,7 +34,9 @@ namespace Start
 
             // The sea (a flat one at height 0) that the ship and loot float on and the encounter screens dim.
             Make.Add<Crest.OceanRenderer>("Ocean");
-            Make.Add<GameTimeManager>("GameTimeManager");
+            BuildSettingsTargets();
+            // At travel speed a game day passes in a second: a voyage between regions takes seconds, not minutes.
+            Make.Add<GameTimeManager>("GameTimeManager").Set("_travelSpeedFactor", 720f);
             Make.Add<GameMode>("GameMode");
             Make.Add<WeatherManager>("WeatherManager")
                 .Set("_queueLength", 3)
@@ -85,7 +87,8 @@ namespace Start
             world.AddComponent<WorldGridForDynamicSpawn>();
             world.AddComponent<GridsGenerator>();
 
-            var region = Make.Object("RegionInitializer");
+            // The region's borders stand under the world root, which the floating origin moves with the markers.
+            var region = Make.Object("RegionInitializer", worldRoot);
             region.AddComponent<MapBorders>();
             region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", WorldMapBorderPrefab());
 
@@ -131,6 +134,7 @@ namespace Start
                 Item(ScoreItemData.ItemType.CrewSize, "Crew", 10f),
                 Item(ScoreItemData.ItemType.Gold, "Wealth", 0.1f),
                 Item(ScoreItemData.ItemType.BattlesWon, "Battles won", 50f),
+                Item(ScoreItemData.ItemType.ItemsBoughtFromTrader, "Bought from traders", 5f),
             };
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for DOTween (not served by NuGet here): DOTween.To and ManualUpdate, and the tweens' run over the frame loop.
+// Stand-in for DOTween (not served by NuGet here): DOTween.To, ManualUpdate and KillAll, and the tweens' run over the frame loop.
 using System.Collections.Generic;
-using System.Linq;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -23,15 +22,16 @@ namespace DG.Tweening
             return TweenRunner.Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, Lerp.Vec3, Lerp.Vec3Distance));
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            return TweenRunner.KillAll(complete);
-        }
-
         // Advances the tweens set to UpdateType.Manual (only they), by deltaTime, or unscaledDeltaTime for independent ones.
         public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
         {
             TweenRunner.Update(UpdateType.Manual, deltaTime, unscaledDeltaTime);
+        }
+
+        // Kills every live tween (complete: jumps them to their end first), as when the player quits.
+        public static int KillAll(bool complete = false)
+        {
+            return TweenRunner.Kill(null, complete, true);
         }
     }
 
@@ -67,21 +67,12 @@ namespace DG.Tweening
             Tweens.RemoveAll(t => !t.active);
         }
 
-        public static int KillAll(bool complete)
-        {
-            Tween[] live = Tweens.Where(t => t.active).ToArray();
-            foreach (Tween tween in live)
-                tween.KillInternal(complete);
-            Tweens.Clear();
-            return live.Length;
-        }
-
-        public static int Kill(object target, bool complete)
+        public static int Kill(object target, bool complete, bool all = false)
         {
             int killed = 0;
             foreach (Tween tween in Tweens.ToArray())
             {
-                if (tween.active && ReferenceEquals(tween.target, target))
+                if (tween.active && (all || ReferenceEquals(tween.target, target)))
                 {
                     tween.KillInternal(complete);
                     killed++;

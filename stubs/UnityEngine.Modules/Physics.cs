@@ -64,12 +64,13 @@ namespace UnityEngine
             set
             {
                 m_IsKinematic = value;
-                if (value) _pendingVelocityChange = Vector3.zero;
+                if (value) _pendingVelocityChange = _velocity = _angularVelocity = Vector3.zero;
             }
         }
 
-        public Vector3 velocity { get => _velocity; set => _velocity = value; }
-        public Vector3 angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
+        // A kinematic body has no velocity of its own: it keeps none and takes none, as in Unity.
+        public Vector3 velocity { get => _velocity; set { if (!m_IsKinematic) _velocity = value; } }
+        public Vector3 angularVelocity { get => _angularVelocity; set { if (!m_IsKinematic) _angularVelocity = value; } }
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
@@ -358,7 +359,7 @@ namespace UnityEngine
             UpdateContacts();
         }
 
-        // Overlapping pairs where one is a trigger get OnTrigger*, other pairs with a moving body get OnCollision*.
+        // Overlapping pairs with a body where one is a trigger get OnTrigger*, other pairs with a moving body get OnCollision*.
         // A pair that stops existing because a collider was disabled, deactivated or destroyed gets no exit message.
         private static void UpdateContacts()
         {
@@ -371,7 +372,7 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     if (a.gameObject == b.gameObject || !bounds[i].Intersects(bounds[j])) continue;
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ra != null && ra == rb) continue;
+                    if (ra != null && ra == rb || ra == null && rb == null) continue;
                     if (!a.isTrigger && !b.isTrigger && !IsMoving(ra) && !IsMoving(rb)) continue;
                     now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }

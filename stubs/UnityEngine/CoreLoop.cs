@@ -236,9 +236,7 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: _waitUntil = Time.time + w.Seconds; return;
                     case IEnumerator nested: _stack.Push(nested); Waiting = null; continue;
-                    // A coroutine that has already ended lets the waiting one go on at the next frame, not at once: code that
-                    // waits in a loop for a stored coroutine to end (the world map's fog) goes round once a frame, as in Unity.
-                    case Coroutine _: return;
+                    case Coroutine _: return; // a finished one too: Unity resumes on the next frame
                     case AsyncOperation op when !op.isDone: return;
                     default: return;
                 }

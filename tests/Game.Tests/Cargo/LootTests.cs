@@ -1,37 +1,37 @@
 using System.Linq;
-using Game.Tests.Start;
-using Interactables;
+using Game.Tests.Crew;
 using POILoot;
+using ShipResources;
 using World;
 using Xunit;
-using Host = global::Start;
 
 namespace Game.Tests.Cargo
 {
     public class LootTests
     {
-        // Under full sail the ship reaches the barrel that floats ahead; in its zone the marker's interact button clicks the
-        // loot box, which goes, and one of the barrel's resources comes into the hold.
+        // Under full sail and the helm to port, the ship reaches the barrel that floats to the north-east; in its zone the
+        // marker's interact button clicks the loot box, which goes, and one of the barrel's resources comes into the hold.
         [Fact]
         public void ABarrelReachedUnderSailPaysItsContentsIntoTheHold()
         {
-            using var game = new NewGame();
+            using var game = new SailingGame();
+            var hold = game.Get<ShipResourcesHolder>();
             LootBox barrel = UnityEngine.Object.FindObjectsOfType<LootBox>().Single();
-            var before = game.Hold.AvailableResources.ToDictionary(r => r.Key, r => r.Value.Amount.Value);
 
-            foreach (string line in new[] { "click SpeedX3Button", "key W", "key W", "key W" })
-                game.Player.Do(line);
-            for (int frame = 0; frame < 1500 && !game.Screen().Contains("InteractButtonText: Interact"); frame += 10)
-                Host.Player.Frames(10);
-            game.Player.Do("click InteractButton");
+            game.Do("key W", "key W", "key W", "wait 100", "hold A 44");
+            Assert.True(game.Until(() => UnityEngine.Vector3.Distance(game.Ship.EntityTransform.position, barrel.transform.position) < 25f, 1500));
+            // The island's marker is on screen too, its button off out of its zone: the barrel's is the one on.
+            UnityEngine.UI.Button interact = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(b => b.name == "InteractButton" && b.IsInteractable());
+            var before = hold.AvailableResources.ToDictionary(r => r.Key, r => r.Value.Amount.Value);
+            game.Do($"click {interact.transform.parent.parent.name}/InteractPanel/InteractButton");
 
             Assert.False(barrel.gameObject.activeSelf);
-            var gained = game.Hold.AvailableResources.Where(r => r.Value.Amount.Value != before[r.Key])
+            var gained = hold.AvailableResources.Where(r => r.Value.Amount.Value != before[r.Key])
                 .Select(r => (r.Key, r.Value.Amount.Value - before[r.Key])).ToList();
             var (kind, amount) = Assert.Single(gained);
             POILootResourceData inBarrel = UnityEngine.Object.FindObjectOfType<Data.Resourcer>().LootData.ResourcesInBarrel.Single(r => r.ResourceID == kind);
             Assert.InRange(amount, inBarrel.AmountMinMax.x, inBarrel.AmountMinMax.y);
-            Assert.True(game.Problems.Count == 0, string.Join("\n", game.Problems));
+            Assert.Equal("", game.Problems);
         }
     }
 }

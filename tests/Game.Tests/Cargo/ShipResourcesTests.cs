@@ -1,6 +1,7 @@
 using System.Linq;
-using Game.Tests.Start;
+using Game.Tests.Crew;
 using Interactables;
+using ShipResources;
 using Xunit;
 
 namespace Game.Tests.Cargo
@@ -12,26 +13,28 @@ namespace Game.Tests.Cargo
         [Fact]
         public void TheHoldAddsAndTakesResourcesWithTheirWeight_AndItsWindowListsThemByTag()
         {
-            using var game = new NewGame();
-            var hold = game.Hold;
+            using var game = new SailingGame();
+            var hold = game.Get<ShipResourcesHolder>();
             int food = hold.TotalFoodAmount.Value;
             float weight = hold.ResourcesWeight;
 
             hold.AddResource(InteractableObjectID.Meat, 10);
             Assert.Equal(food + 10, hold.TotalFoodAmount.Value);
             Assert.Equal(weight + 10 * hold.AvailableResources[InteractableObjectID.Meat].ResourceOptions.Weight, hold.ResourcesWeight);
-            Assert.Equal(5, hold.TakeResource(InteractableObjectID.Rum, 8));
+            int rum = hold.GetAmountOfResource(InteractableObjectID.Rum);
+            Assert.Equal(rum, hold.TakeResource(InteractableObjectID.Rum, rum + 3));
             Assert.Equal(0, hold.TakeResource(InteractableObjectID.Rum, 1));
-            Assert.Equal(0, hold.TakeResource(InteractableObjectID.Axe, 1));
+            InteractableObjectID none = hold.AvailableResources.First(r => r.Value.Amount.Value == 0).Key;
+            Assert.Equal(0, hold.TakeResource(none, 1));
 
-            game.Player.Do("key I");
-            game.Player.Do("click FilterFoodButton");
-            var names = game.Screen().Where(l => l.StartsWith("ResourceName: ")).Select(l => l.Substring(14)).ToList();
-            Assert.Equal(new[] { "Biscuit", "Meat", "Fish", "Water" }.OrderBy(n => n), names.OrderBy(n => n));
+            game.Do("key I", "click FilterFoodButton");
+            var names = game.Screen().Where(l => l.StartsWith("ResourceName: ")).Select(l => l.Substring(14)).OrderBy(n => n);
+            Assert.Equal(hold.AvailableResources.Where(r => r.Value.Amount.Value > 0 && r.Value.ResourceOptions.Tags.Contains(ResourceTags.Food))
+                .Select(r => r.Key.ToString()).OrderBy(n => n), names);
             Assert.Contains($"ResourceAmount: {hold.GetAmountOfResource(InteractableObjectID.Meat)}", game.Screen());
             Assert.Contains($"CapacityText: {(int)System.Math.Ceiling(hold.ResourcesWeight / 100)}/{hold.Capacity.Value / 100}", game.Screen());
-            Assert.Contains("GoldAmount: 100", game.Screen());
-            Assert.True(game.Problems.Count == 0, string.Join("\n", game.Problems));
+            Assert.Contains($"GoldAmount: {hold.GetAmountOfResource(InteractableObjectID.Gold)}", game.Screen());
+            Assert.Equal("", game.Problems);
         }
     }
 }

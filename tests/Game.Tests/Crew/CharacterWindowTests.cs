@@ -1,6 +1,7 @@
 using System.Linq;
-using Game.Tests.Start;
 using Interactables;
+using Sailors;
+using ShipResources;
 using Stats;
 using UnityEngine.UI;
 using Xunit;
@@ -15,26 +16,27 @@ namespace Game.Tests.Crew
         [Fact]
         public void RumFromTheCardRaisesASailorsMoraleUntilTheHoldHasNoneLeft()
         {
-            using var game = new NewGame();
-            SailorStats jack = game.Sailor("Jack Hook").SailorStats;
-            jack.ModifyStatValue(StatID.Morale, -90);
-            game.Hold.TakeResource(InteractableObjectID.Rum, 3);
-            game.Player.Do("key C");
-            game.Player.Do("click Jack Hook");
-            Assert.Contains("SailorName: Jack Hook", game.Screen());
+            using var game = new SailingGame();
+            var hold = game.Get<ShipResourcesHolder>();
+            Sailor rigger = game.Get<Workplaces.WorkplacesRegistry>().GetWorkplaceByID(Workplaces.WorkplaceID.Riggers).WorkersAssigned[0].Value.Sailor;
+            SailorStats stats = rigger.SailorStats;
+            stats.ModifyStatValue(StatID.Morale, -90);
+            hold.TakeResource(InteractableObjectID.Rum, hold.GetAmountOfResource(InteractableObjectID.Rum) - 2);
+            game.Do("key C", $"click {rigger.Name}");
+            Assert.Contains($"SailorName: {rigger.Name}", game.Screen());
 
-            game.Player.Do("click GiveRumButton");
-            Assert.Equal(35f, jack.Morale.ValueFLOAT.Value, 0.5f);
-            game.Player.Do("click GiveRumButton");
-            Assert.Equal(60f, jack.Morale.ValueFLOAT.Value, 0.5f);
-            Assert.Equal(0, game.Hold.GetAmountOfResource(InteractableObjectID.Rum));
+            game.Do("click GiveRumButton");
+            Assert.Equal(35f, stats.Morale.ValueFLOAT.Value, 0.5f);
+            game.Do("click GiveRumButton");
+            Assert.Equal(60f, stats.Morale.ValueFLOAT.Value, 0.5f);
+            Assert.Equal(0, hold.GetAmountOfResource(InteractableObjectID.Rum));
 
             Button rum = Host.Player.Find("GiveRumButton").GetComponent<Button>();
             Assert.False(rum.interactable);
             Assert.Equal("You have 0 rum", rum.GetComponent<Tooltip>().TooltipData.LyricalText);
             UnityEngine.Object.FindObjectOfType<CharacterWindow>().GiveSailorRum();
-            Assert.Equal(60f, jack.Morale.ValueFLOAT.Value, 0.5f);
-            Assert.Empty(game.Problems);
+            Assert.Equal(60f, stats.Morale.ValueFLOAT.Value, 0.5f);
+            Assert.Equal("", game.Problems);
         }
 
         // The cards step through the whole crew, the dead ones too: the next card after a sailor's is the next sailor's, also
@@ -42,22 +44,20 @@ namespace Game.Tests.Crew
         [Fact]
         public void TheNextCardAfterADeadSailorIsTheNextSailorsInTheCrew()
         {
-            using var game = new NewGame();
-            var crew = game.Crew.AllWorkers.Select(w => w.Sailor).ToList();
-            Sailor dead = crew[2], opened = crew[3];
+            using var game = new SailingGame();
+            var crew = game.Get<WorkersRegistry>();
+            var sailors = crew.AllWorkers.Select(w => w.Sailor).ToList();
+            Sailor dead = sailors[2], opened = sailors[3];
             dead.SailorStats.TotallyKill(SailorDamagedFrom.NotCured);
-            for (int frame = 0; frame < 300 && game.Crew.AliveWorkers.Contains(dead.TaskWorker); frame++)
-                Host.Player.Frames(1);
-            Assert.DoesNotContain(dead.TaskWorker, game.Crew.AliveWorkers);
+            Assert.True(game.Until(() => !crew.AliveWorkers.Contains(dead.TaskWorker), 300));
 
             GUIHub.Me.ShowCharacterWindow(opened);
-            game.Player.Do("click NextSailorButton");
-            Assert.Contains($"SailorName: {crew[4].Name}", game.Screen());
-            game.Player.Do("click PreviousSailorButton");
-            game.Player.Do("click PreviousSailorButton");
+            game.Do("click NextSailorButton");
+            Assert.Contains($"SailorName: {sailors[4].Name}", game.Screen());
+            game.Do("click PreviousSailorButton", "click PreviousSailorButton");
             Assert.Contains($"SailorName: {dead.Name}", game.Screen());
             Assert.Contains("Occupation: Dead", game.Screen());
-            Assert.Empty(game.Problems);
+            Assert.Equal("", game.Problems);
         }
     }
 }

@@ -1,7 +1,8 @@
 using System.Linq;
-using Game.Tests.Start;
 using Interactables;
 using Rations;
+using Ship;
+using ShipResources;
 using Stats;
 using WorkingMode;
 using Xunit;
@@ -18,29 +19,30 @@ namespace Game.Tests.Crew
         [Fact]
         public void WithoutFoodHealthFallsEachDay_TheFullRationHoldsIt_AndHardWorkCostsMore()
         {
-            using var game = new NewGame();
-            var ration = game.Ship.Get<RationOnShip>();
-            SailorStats jack = game.Sailor("Jack Hook").SailorStats;
-            jack.ModifyStatValue(StatID.Health, -40);
-            int food = game.Hold.TotalFoodAmount.Value;
+            using var game = new SailingGame();
+            var ration = game.Get<RationOnShip>();
+            var hold = game.Get<ShipResourcesHolder>();
+            SailorStats sailor = game.Get<Sailors.WorkersRegistry>().AliveWorkers.Last().Sailor.SailorStats;
+            sailor.ModifyStatValue(StatID.Health, 100 - sailor.Health.ValueFLOAT.Value - 40);
+            int food = hold.TotalFoodAmount.Value;
 
             Assert.Equal(RationModeID.Standard, ration.CurrentRationMode.Value);
             PassDays(1);
-            Assert.Equal(60f, jack.Health.ValueFLOAT.Value, 0.5f);
-            Assert.True(game.Hold.TotalFoodAmount.Value < food);
+            Assert.Equal(60f, sailor.Health.ValueFLOAT.Value, 0.5f);
+            Assert.True(hold.TotalFoodAmount.Value < food);
 
-            foreach (InteractableObjectID kind in game.Hold.FoodResourcesAmount.Keys.ToList())
-                game.Hold.TakeResource(kind, game.Hold.GetAmountOfResource(kind));
+            foreach (InteractableObjectID kind in hold.FoodResourcesAmount.Keys.ToList())
+                hold.TakeResource(kind, hold.GetAmountOfResource(kind));
             Assert.Equal(RationModeID.Hunger, ration.CurrentRationMode.Value);
             PassDays(2);
-            Assert.Equal(40f, jack.Health.ValueFLOAT.Value, 0.5f);
+            Assert.Equal(40f, sailor.Health.ValueFLOAT.Value, 0.5f);
 
-            game.Player.Do("click WorkingModeButton");
-            Assert.Equal(WorkingModeID.Hard, game.Ship.Get<WorkingModeOnShip>().CurrentWorkingMode.Value);
-            Assert.Equal(15f, game.Ship.Get<Ship.PlayerShipMotor>().TurnSpeedBonus_WorkingMode);
+            game.Do("click WorkingModeButton");
+            Assert.Equal(WorkingModeID.Hard, game.Get<WorkingModeOnShip>().CurrentWorkingMode.Value);
+            Assert.Equal(15f, game.Get<PlayerShipMotor>().TurnSpeedBonus_WorkingMode);
             PassDays(1);
-            Assert.Equal(25f, jack.Health.ValueFLOAT.Value, 0.5f);
-            Assert.True(game.Problems.Count == 0, string.Join("\n", game.Problems));
+            Assert.Equal(25f, sailor.Health.ValueFLOAT.Value, 0.5f);
+            Assert.Equal("", game.Problems);
         }
 
         // Low morale costs every sailor loyalty each day, also those after a sailor whose morale state has no daily effect
@@ -49,8 +51,8 @@ namespace Game.Tests.Crew
         [Fact]
         public void LowMoraleCostsEverySailorLoyaltyEachDay_AndAMutinousCrewStartsTheMutinyEncounter()
         {
-            using var game = new NewGame();
-            var registry = game.Ship.Get<SailorStatsRegistry>();
+            using var game = new SailingGame();
+            var registry = game.Get<SailorStatsRegistry>();
             var sailors = Enumerable.Range(0, registry.SailorStatsCount).Select(registry.GetSailorStats)
                 .Where(s => s.Sailor.SailorRankID != SailorRankID.Captain).ToList();
             SailorStats content = sailors.Last();
@@ -66,11 +68,11 @@ namespace Game.Tests.Crew
 
             foreach (SailorStats sailor in sailors)
                 sailor.ModifyStatValue(StatID.Loyalty, -20);
-            Assert.Equal(100, UnityEngine.Object.FindObjectOfType<PlayerMutiny>().MutinyChanceDisplay);
+            Assert.Equal(100, game.Get<PlayerMutiny>().MutinyChanceDisplay);
             PassDays(1);
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
             Assert.Contains("InkHeader: Harbor the dying", game.Screen());
-            Assert.True(game.Problems.Count == 0, string.Join("\n", game.Problems));
+            Assert.Equal("", game.Problems);
         }
     }
 }
