@@ -10,11 +10,13 @@ namespace Start
             data.CreateShipData();
             data.CreateWorldData();
             data.CreateMenuData();
+            data.CreateTutorialData();
             return data;
         }
 
         partial void CreateShipData();
         partial void CreateWorldData();
         partial void CreateMenuData();
+        partial void CreateTutorialData();
     }
 }

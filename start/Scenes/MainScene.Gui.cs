@@ -72,6 +72,7 @@ namespace Start
             BuildGameMenu();
             BuildScore();
             BuildTileTransition();
+            BuildTutorialPointers();
             _draggables = Gui.Canvas("DraggableObjectsHolder", _root);
 
             _hub.Set("_rect", (RectTransform)_root)

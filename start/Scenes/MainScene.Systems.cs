@@ -59,7 +59,7 @@ namespace Start
             Make.Add<CaptainSkillsHolder>("CaptainSkillsHolder");
             Make.Add<EmpiresFury>("EmpiresFury")
                 .Set("_numberOfLevelsInTier", 3)
-                .Set("_levelStepsInTiers", new ushort[] { 10, 20, 40 });
+                .Set("_levelStepsInTiers", new ushort[] { 10, 20, 40, 80 });
             Make.Add<ShipCombatDamageDealer>("ShipCombatDamageDealer");
             Make.Add<ScoreData>("ScoreData").Set("_scoreItems", SystemsScoreItems());
             Make.Add<TradePortsRegistry>("TradePortsRegistry");
@@ -85,7 +85,7 @@ namespace Start
             world.AddComponent<WorldGridForDynamicSpawn>();
             world.AddComponent<GridsGenerator>();
 
-            var region = Make.Object("RegionInitializer");
+            var region = Make.Object("RegionInitializer", worldRoot);
             region.AddComponent<MapBorders>();
             region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", WorldMapBorderPrefab());
 

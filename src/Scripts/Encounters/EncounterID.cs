@@ -4,5 +4,7 @@ namespace Encounters
     {
         SCENARIO,
         Encounter_9_HARBOR_THE_DYING,
+        Encounter_TTR_WATCHTOWER,
+        Encounter_TTR_REEF,
     }
 }

@@ -40,7 +40,7 @@ namespace UITutorial
 
         public void Deactivate()
         {
-            _tweenerX.Kill();
+            _tweenerPos.Kill();
             _tweenerY.Kill();
 
             _rect.sizeDelta.Set(_defaultWidth, _defaultHeight);

@@ -65,8 +65,6 @@ namespace Game
             playerShipInitializer.SetData(playerShipSave);
 
             var questsHolder = FindObjectOfType<QuestsHolder>();
-            questsHolder.Init(commonPlayerData, resourcer);
-            QuestsAccessor.Init(questsHolder);
 
             var captainExp = playerShipRefs.Get<CaptainExp.CaptainExp>();
             var captainSkillsHolder = FindObjectOfType<CaptainSkillsHolder>();
@@ -85,6 +83,10 @@ namespace Game
 
             var shipName = playerShipSave.ShipData.ShipName.Value;
             var captainName = playerShipSave.SailorsData.CaptainName.Value;
+            // The journal lists each quest as it is added: it listens before the quests load (after the captain's experience).
+            FindObjectOfType<GUICaptainJournal>(true).Init(questsHolder, captainExp, captainName, scenario.Name, _captainStory);
+            questsHolder.Init(commonPlayerData, resourcer);
+            QuestsAccessor.Init(questsHolder);
             var workersRegistry = playerShipRefs.Get<WorkersRegistry>();
             var workplacesRegistry = playerShipRefs.Get<WorkplacesRegistry>();
             var shipResourcesHolder = playerShipRefs.Get<ShipResourcesHolder>();
@@ -134,11 +136,11 @@ namespace Game
             var crewView = FindObjectOfType<CrewView>(true);
             var gameTimeUI = FindObjectOfType<GameTimeUI>(true);
             GUIHub.Me.Init(false, workersRegistry, shipResourcesHolder, resourcer.SailorSkillsData, resourcer.SailorSpecializationsData);
+            GUIHub.Me.SpawnTutorialPointers(questsHolder);
             gameTimeUI.Init(_travelSystem, guiWorldMap, crewView);
             FindObjectOfType<GameMenu>(true).Init(FindObjectOfType<SaveSystemCore>(), gameTimeUI, _travelSystem);
             FindObjectOfType<GUICompassPanel>(true).Init(weatherManager, playerShipRefs);
             FindObjectOfType<GUITopPanel>(true).Init(playerShipRefs, questsHolder, guiWorldMap);
-            FindObjectOfType<GUICaptainJournal>(true).Init(questsHolder, captainExp, captainName, scenario.Name, _captainStory);
             FindObjectOfType<GUICaptainSkills>(true).Init(captainSkillsHolder);
             FindObjectOfType<OverlayManager>(true).Init(_travelSystem);
             crewView.Init(playerShipSave.SailorsData, playerShipRefs, encounterProcessor, guiEncounters);
