@@ -16,7 +16,7 @@ namespace Game.Tests.Travel
         public void ANewWorldPlacesEachRegionsObjectsInTheirCellsAndGivesTheIslandItsEncounters()
         {
             var data = Host.GameData.Create();
-            var scenario = data.Scenarios.Single(s => s.IsAvailableInDemo);
+            var scenario = data.Scenarios.Single(s => s.Name == "The Pale Islands");
             var regions = scenario.ScenarioMapPreset.ScenarioRegions;
             AlvaNex.Randomizer.SetSeed(12345);
 
