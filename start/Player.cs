@@ -42,6 +42,8 @@ namespace Start
                 case "unhover": Pointer(arg, (go, e) => ExecuteEvents.Execute(go, e, ExecuteEvents.pointerExitHandler)); break;
                 case "drag": Drag(arg); break;
                 case "key": Key(arg); break;
+                case "hold": Hold(arg); break;
+                case "orbit": Orbit(arg); break;
                 case "type": Type(arg); break;
                 case "wait": Frames(int.Parse(arg)); break;
                 case "print": Print(); break;
@@ -106,6 +108,37 @@ namespace Start
             Input.PressKey(key);
             Frames(1);
             Input.ReleaseKey(key);
+            Frames(1);
+        }
+
+        // hold KEYCODE N: keeps the key down for N frames (the helm's A and D).
+        private void Hold(string arg)
+        {
+            string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2 || !Enum.TryParse(parts[0], true, out KeyCode key) || !int.TryParse(parts[1], out int frames))
+            {
+                _out.WriteLine($"? hold needs a key and a number of frames: {arg}");
+                return;
+            }
+            Input.PressKey(key);
+            Frames(frames);
+            Input.ReleaseKey(key);
+            Frames(1);
+        }
+
+        // orbit DX DY: drags with the right mouse button held, by DX and DY pixels over ten frames.
+        private static void Orbit(string arg)
+        {
+            float[] d = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                .Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Input.PressKey(KeyCode.Mouse1);
+            for (int i = 0; i < 10; i++)
+            {
+                Frames(1);
+                Input.mousePosition += new Vector3(d[0] / 10f, d[1] / 10f, 0f);
+            }
+            Frames(1);
+            Input.ReleaseKey(KeyCode.Mouse1);
             Frames(1);
         }
 

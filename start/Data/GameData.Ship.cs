@@ -241,7 +241,7 @@ namespace Start
                 new ShipTargetsGroup().Set("_tag", tag).Set("_targetableFrom", from);
 
             var armory = new ShipTargetInfo(ShipTargetID.Armory)
-                .Set("_relatedStatsType", new[] { StatID.ShipHull, StatID.ShipGuns })
+                .Set("_relatedStatsType", new[] { StatID.ShipGuns })
                 .Set("_damageFromRoundshot", 10f).Set("_damageFromGrapeshot", 2f).Set("_damageFromChainshot", 4f)
                 .Set("_damageFromRoundshotToHull", HullDamage.Medium).Set("_damageFromGrapeshotToHull", HullDamage.Low)
                 .Set("_damageFromChainshotToHull", HullDamage.Low);
@@ -443,57 +443,66 @@ namespace Start
             Workplace(WorkplaceID.Marines, "Landing party", "Forager", 5, true, SailorAttributeID.Fighter, SailorSpecializationID.Soldier);
         }
 
+        // The layer of the boxes that shots hit (ShipTarget).
+        public const int ShipTargetLayer = 9;
+
         private static CannonAmmo Ammo(InteractableObjectID type)
         {
             GameObject shot = Build.Prefab(type + "Shot", typeof(ShotShipAmmo));
+            shot.AddComponent<SphereCollider>().isTrigger = true;
+            shot.GetComponent<ShotShipAmmo>().Set("_shipTargetLayers", (LayerMask)(1 << ShipTargetLayer));
             return new CannonAmmo().Set("_type", type).Set("_prefab", shot).Set("_ammoSprite", Build.BlankSprite(type.ToString()));
         }
 
-        private EntityPreset CreatePlayerShipPreset()
-        {
-            StartShipStat Start(int index, SaveSystem.SaveVarKey key) =>
-                new StartShipStat().Set("_stat", (StatParams)ShipAssets.ShipStats.StatsParams[index]).Set("_key", key).Set("_valueOnStartNormalized", 1f);
-            ResourceInSet Cargo(InteractableObjectID id, int amount) => new ResourceInSet().Set("_resourceID", id).Set("_amount", amount);
+        private EntityPreset CreatePlayerShipPreset() =>
+            ShipPreset("PlayerShipPreset", 1f,
+                Cargo(InteractableObjectID.Biscuit, 20), Cargo(InteractableObjectID.Fish, 15), Cargo(InteractableObjectID.Meat, 10),
+                Cargo(InteractableObjectID.Water, 20), Cargo(InteractableObjectID.Plank, 20), Cargo(InteractableObjectID.Sailcloth, 10),
+                Cargo(InteractableObjectID.IronIngot, 10), Cargo(InteractableObjectID.RoundShot, 20), Cargo(InteractableObjectID.ChainShot, 10),
+                Cargo(InteractableObjectID.Gold, 100), Cargo(InteractableObjectID.Medicine, 5), Cargo(InteractableObjectID.Rum, 5));
 
-            var sails = Build.Asset<ShipSailsData>("PlayerShipSails").Set("_sailsData", ShipAssets.Sails);
-            var npcStats = Build.Asset<EnemyShipStatsParams>("ShipStats").Set("_statsParams", ShipAssets.ShipStats.StatsParams);
-            return Build.Asset<EntityPreset>("PlayerShipPreset")
+        // A ship of six guns and six sails: its hull on start (a share of the most), the other stats whole, and its cargo.
+        private EntityPreset ShipPreset(string name, float hullOnStart, params ResourceInSet[] cargo)
+        {
+            StartShipStat Start(int index, SaveSystem.SaveVarKey key, float normalized) =>
+                new StartShipStat().Set("_stat", (StatParams)ShipAssets.ShipStats.StatsParams[index]).Set("_key", key).Set("_valueOnStartNormalized", normalized);
+
+            var sails = Build.Asset<ShipSailsData>(name + "Sails").Set("_sailsData", ShipAssets.Sails);
+            var npcStats = Build.Asset<EnemyShipStatsParams>(name + "Stats").Set("_statsParams", ShipAssets.ShipStats.StatsParams);
+            return Build.Asset<EntityPreset>(name)
                 .Set("_cannonsCount", 6)
                 .Set("_shipStats", new[]
                 {
-                    Start(0, SaveSystem.SaveVarKey.ShipStatHull), Start(1, SaveSystem.SaveVarKey.ShipStatGuns), Start(2, SaveSystem.SaveVarKey.ShipStatSailing),
+                    Start(0, SaveSystem.SaveVarKey.ShipStatHull, hullOnStart), Start(1, SaveSystem.SaveVarKey.ShipStatGuns, 1f),
+                    Start(2, SaveSystem.SaveVarKey.ShipStatSailing, 1f),
                 })
                 .Set("_baseCapacity", 400)
-                .Set("_resourcesOnStart", new List<ResourceInSet>
-                {
-                    Cargo(InteractableObjectID.Biscuit, 20), Cargo(InteractableObjectID.Fish, 15), Cargo(InteractableObjectID.Meat, 10),
-                    Cargo(InteractableObjectID.Water, 20), Cargo(InteractableObjectID.Plank, 20), Cargo(InteractableObjectID.Sailcloth, 10),
-                    Cargo(InteractableObjectID.IronIngot, 10), Cargo(InteractableObjectID.RoundShot, 20), Cargo(InteractableObjectID.ChainShot, 10),
-                    Cargo(InteractableObjectID.GrapeShot, 10), Cargo(InteractableObjectID.Gold, 100), Cargo(InteractableObjectID.Medicine, 5),
-                    Cargo(InteractableObjectID.Rum, 5),
-                })
+                .Set("_resourcesOnStart", new List<ResourceInSet>(cargo))
                 .Set("_shipSailsData", sails)
                 .Set("_statsParams", npcStats)
                 .Set("_captainXPGainOnKill", 10f)
                 .Set("_sailorXPGainOnKill", 5f);
         }
 
-        private static CrewPreset CreateCrewPreset()
-        {
-            SailorPresetWrap Sailor(SailorTypeID type, WorkplaceID workplace, SailorBackgroundID background) =>
-                new SailorPresetWrap(type, workplace, background);
-            return Build.Asset<CrewPreset>("SmallCrew")
-                .Set("_name", "A small crew")
+        private static ResourceInSet Cargo(InteractableObjectID id, int amount) => new ResourceInSet().Set("_resourceID", id).Set("_amount", amount);
+
+        private static CrewPreset CreateCrewPreset() =>
+            Crew("SmallCrew", "A small crew",
+                Sailor(SailorTypeID.Able, WorkplaceID.None, SailorBackgroundID.Artisan),
+                Sailor(SailorTypeID.Able, WorkplaceID.SteeringWheelControlling, SailorBackgroundID.Artisan),
+                Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.Beggar),
+                Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.None),
+                Sailor(SailorTypeID.Able, WorkplaceID.CannonLeft1, SailorBackgroundID.Artisan),
+                Sailor(SailorTypeID.Seaman, WorkplaceID.Marines, SailorBackgroundID.None));
+
+        // A crew on the main deck; the first sailor is the captain.
+        private static CrewPreset Crew(string asset, string name, params SailorPresetWrap[] sailors) =>
+            Build.Asset<CrewPreset>(asset)
+                .Set("_name", name)
                 .Set("_spawnGridID", EldaTro.GridID.MainDeck)
-                .Set("_sailors", new List<SailorPresetWrap>
-                {
-                    Sailor(SailorTypeID.Able, WorkplaceID.None, SailorBackgroundID.Artisan),
-                    Sailor(SailorTypeID.Able, WorkplaceID.SteeringWheelControlling, SailorBackgroundID.Artisan),
-                    Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.Beggar),
-                    Sailor(SailorTypeID.Seaman, WorkplaceID.Riggers, SailorBackgroundID.None),
-                    Sailor(SailorTypeID.Able, WorkplaceID.CannonLeft1, SailorBackgroundID.Artisan),
-                    Sailor(SailorTypeID.Seaman, WorkplaceID.Marines, SailorBackgroundID.None),
-                });
-        }
+                .Set("_sailors", new List<SailorPresetWrap>(sailors));
+
+        private static SailorPresetWrap Sailor(SailorTypeID type, WorkplaceID workplace, SailorBackgroundID background) =>
+            new SailorPresetWrap(type, workplace, background);
     }
 }

@@ -282,7 +282,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             var root = Build.Prefab(name);
             root.AddComponent<EnemyShipTriggerZone>()
                 .Set("_npcPrefab", new SceneReference { ScenePath = NpcShipScenePath })
-                .Set("_spawnDistance", 3000f)
+                .Set("_spawnDistance", 700f)
                 .Set("_borderMax", 2000f);
             return root;
         }
@@ -293,10 +293,11 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             {
                 WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(6, 8)),
                 WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
+                // Off the course from the start to the island: a battle only for a ship that turns toward it.
+                WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(1, 11)),
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {
-                WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(10, 8)),
                 WorldOnGrid(WorldObjectID.Chest, new Vector2Int(7, 4)),
             });
 

@@ -8,12 +8,16 @@ namespace Start
         {
             var data = new GameData();
             data.CreateShipData();
+            data.CreateNpcShipPresets();
             data.CreateWorldData();
             data.CreateMenuData();
+            data.CreateNpcShipPrefab();
             return data;
         }
 
         partial void CreateShipData();
+        partial void CreateNpcShipPresets();
+        partial void CreateNpcShipPrefab();
         partial void CreateWorldData();
         partial void CreateMenuData();
     }

@@ -37,11 +37,51 @@ namespace Start
 
         static partial void BuildPlayerShip(GameData data)
         {
+            GameData.ShipPrefabAssets assets = data.ShipAssets;
+
+            GameObject root = Start.Build.Object("PlayerShip");
+            root.SetActive(false);
+            ShipParts ship = BuildShip<PlayerShipRefs>(root, data);
+            Transform shipRoot = ship.ShipRoot, xzRoot = ship.XZRoot;
+            root.AddComponent<PlayerShipInitializer>();
+            AddShipSystems(root, data);
+            ship.Body.AddComponent<ShipRefForTrigger>().Set("_shipRefs", ship.Refs);
+
+            BuildMotor(shipRoot, data);
+            shipRoot.gameObject.AddComponent<PlayerShipFlagSetter>().Set("_flagRenderers", new Renderer[] { ship.Flag.GetComponent<MeshRenderer>() });
+            shipRoot.gameObject.AddComponent<ShipPartsHider>()
+                .Set("_partsToHide", new Renderer[] { xzRoot.Find("CabinRoof").GetComponent<MeshRenderer>() })
+                .Set("_gridsInsideShip", new GridID[0]);
+            BuildGuns<PlayerShipCannons>(shipRoot, data, ship.Workplaces).Set("_audioFireCommand", shipRoot.gameObject.AddComponent<AudioSource>());
+            shipRoot.gameObject.AddComponent<PlayerShipShootingController>()
+                .Set("_shipTargetsInfo", data.ShipTargetsInfo).Set("_ammoTypesSO", assets.CannonAmmo)
+                .Set("_systemToAttack", StatID.ShipHull).Set("_ammoTypeToAttack", InteractableObjectID.RoundShot)
+                .Set("_ammoSprite", assets.CannonAmmo.CannonAmmo[0].AmmoSprite);
+            BuildCargo(root, xzRoot);
+            Camera camera = BuildCamera(root, shipRoot, xzRoot, assets);
+            camera.tag = "MainCamera";
+            root.SetActive(true);
+
+            // The scene's entry point looks at the world through the ship's camera.
+            Object.FindObjectOfType<Game.SceneEntryPoint>(true)?.Set("_camera", camera);
+        }
+
+        // What the player's ship and the NPC ships have alike.
+        private class ShipParts
+        {
+            public ShipRefs Refs;
+            public Transform ShipRoot, XZRoot, Flag;
+            public GameObject Body;
+            public Dictionary<WorkplaceID, Workplace> Workplaces;
+        }
+
+        // A ship on its refs root: the roots the refs name, the crew's systems, the deck with its props, sails and
+        // workplaces, the physics body, buoyancy, the targets enemy gunners aim at and the crew's prefabs.
+        private static ShipParts BuildShip<TRefs>(GameObject root, GameData data) where TRefs : ShipRefs
+        {
             GameData.ShipPrefabAssets assets = _shipAssets = data.ShipAssets;
 
             // The refs root stays at the origin; ShipRoot is moved by the motor after the physics body ShipBody.
-            GameObject root = Start.Build.Object("PlayerShip");
-            root.SetActive(false);
             Transform shipRoot = Start.Build.Object("ShipRoot", root.transform).transform;
             Transform eventsRoot = Start.Build.Object("EventsWorldRoot", shipRoot).transform;
             Transform xzRoot = Start.Build.Object("XZRotatableRoot", shipRoot).transform;
@@ -50,39 +90,26 @@ namespace Start
             var entityName = Start.Build.Add<TextMeshPro>("EntityName", shipRoot);
             entityName.transform.localPosition = new Vector3(0f, 12f, 0f);
 
-            var refs = root.AddComponent<PlayerShipRefs>()
+            var refs = root.AddComponent<TRefs>()
                 .Set("_entityTransform", shipRoot).Set("_eventsWorldRoot", eventsRoot).Set("_xzRotatableRoot", xzRoot)
                 .Set("_sailorsRoot", sailorsRoot).Set("_entityName", entityName);
-            root.AddComponent<PlayerShipInitializer>();
-            AddShipSystems(root, data);
+            AddCrewSystems(root, assets);
 
             BuildDeck(xzRoot, assets);
-            BuildBody(root, refs);
-            BuildMotor(shipRoot, data);
+            GameObject body = BuildBody(root);
             Transform flag = BuildDeckProps(xzRoot);
-            shipRoot.gameObject.AddComponent<PlayerShipFlagSetter>().Set("_flagRenderers", new Renderer[] { flag.GetComponent<MeshRenderer>() });
-            shipRoot.gameObject.AddComponent<ShipPartsHider>()
-                .Set("_partsToHide", new Renderer[] { xzRoot.Find("CabinRoof").GetComponent<MeshRenderer>() })
-                .Set("_gridsInsideShip", new GridID[0]);
             var sailsGroups = BuildSails(xzRoot);
             var workplaces = BuildWorkplaces(xzRoot, assets, sailsGroups);
-            BuildGuns(shipRoot, data, workplaces);
             BuildBuoyancy(shipRoot);
             BuildTargets(shipRoot);
-            BuildCargo(root, xzRoot);
-            Camera camera = BuildCamera(root, shipRoot, xzRoot, assets);
+            BuildPortraitStudio(root, xzRoot);
             BuildSailors(root, data);
-            camera.tag = "MainCamera";
-            root.SetActive(true);
-
-            // The scene's entry point looks at the world through the ship's camera.
-            Object.FindObjectOfType<Game.SceneEntryPoint>(true)?.Set("_camera", camera);
+            return new ShipParts { Refs = refs, ShipRoot = shipRoot, XZRoot = xzRoot, Flag = flag, Body = body, Workplaces = workplaces };
         }
 
-        // The systems the ship's refs find among its children: registries, tasks, crew, cargo, rations, orders, stats.
-        private static void AddShipSystems(GameObject root, GameData data)
+        // The systems every ship's refs find among its children: registries, tasks, crew, cargo, equipment, pathfinding.
+        private static void AddCrewSystems(GameObject root, GameData.ShipPrefabAssets assets)
         {
-            GameData.ShipPrefabAssets assets = data.ShipAssets;
             root.AddComponent<InteractableObjectsRegistry>();
             root.AddComponent<WorkplacesRegistry>();
             root.AddComponent<WorkersRegistry>();
@@ -91,23 +118,29 @@ namespace Start
             root.AddComponent<TasksForLoafersCreator>();
             root.AddComponent<SailorStatsRegistry>();
             root.AddComponent<SailorStatsModifier>().Set("_workplacesExpData", assets.WorkplacesExp);
-            root.AddComponent<SailorsTraitsModifier>();
-            root.AddComponent<CaptainExp.CaptainExp>();
             root.AddComponent<EntityEquipment>();
             root.AddComponent<EntityEquipmentEffectsApplier>();
-            root.AddComponent<WorkingModeOnShip>();
-            root.AddComponent<RationOnShip>();
             root.AddComponent<ShipResourcesHolder>();
-            root.AddComponent<LootSelector>();
-            root.AddComponent<PlayerCombatOrders>().Set("_combatAbilitiesHolder", assets.CombatOrders);
             root.AddComponent<CombatWorkplacesController>();
-            root.AddComponent<PlayerShipStats>().Set("_shipStatsParams", (EntityStatsParams)assets.ShipStats);
-            root.AddComponent<PlayerShipStatsModifier>();
             root.AddComponent<PathfindingManager>();
             root.AddComponent<PathfindingMultithreading>();
+            root.AddComponent<SailorsAnimationsHolder>().Animations = assets.SailorAnimations;
+        }
+
+        // The player ship's own systems: traits, captain, working modes, rations, loot, orders, stats, the world's parts.
+        private static void AddShipSystems(GameObject root, GameData data)
+        {
+            GameData.ShipPrefabAssets assets = data.ShipAssets;
+            root.AddComponent<SailorsTraitsModifier>();
+            root.AddComponent<CaptainExp.CaptainExp>();
+            root.AddComponent<WorkingModeOnShip>();
+            root.AddComponent<RationOnShip>();
+            root.AddComponent<LootSelector>();
+            root.AddComponent<PlayerCombatOrders>().Set("_combatAbilitiesHolder", assets.CombatOrders);
+            root.AddComponent<PlayerShipStats>().Set("_shipStatsParams", (EntityStatsParams)assets.ShipStats);
+            root.AddComponent<PlayerShipStatsModifier>();
             AddWorldPartsToPlayerShip(data, root.transform);
             root.AddComponent<ShipInteractor>();
-            root.AddComponent<SailorsAnimationsHolder>().Animations = assets.SailorAnimations;
         }
 
         // The main deck: a 6 x 16 grid of 1 m walkable nodes at deck height.
@@ -126,7 +159,7 @@ namespace Start
         }
 
         // The physics body that the motor pushes; its collider is the one world triggers see.
-        private static void BuildBody(GameObject root, PlayerShipRefs refs)
+        private static GameObject BuildBody(GameObject root)
         {
             GameObject body = Start.Build.Object("ShipBody", root.transform);
             var rigidbody = body.AddComponent<Rigidbody>();
@@ -137,8 +170,8 @@ namespace Start
             collider.radius = 3f;
             collider.height = 16f;
             collider.direction = 2;
-            body.AddComponent<ShipRefForTrigger>().Set("_shipRefs", refs);
             body.AddComponent<ShipCollisionChecker>();
+            return body;
         }
 
         private static void BuildMotor(Transform shipRoot, GameData data)
@@ -274,25 +307,20 @@ namespace Start
         };
 
         // The broadside guns: a battery a side, each with its three guns, and the ammunition they fire.
-        private static void BuildGuns(Transform shipRoot, GameData data, Dictionary<WorkplaceID, Workplace> workplaces)
+        private static T BuildGuns<T>(Transform shipRoot, GameData data, Dictionary<WorkplaceID, Workplace> workplaces) where T : ShipCannons
         {
             CannonsBattery Battery(CannonBatteryShipSideID side, int firstSlot, params WorkplaceID[] guns) =>
                 new CannonsBattery().Set("_cannonBatteryShipSide", side).Set("_shipCannons", guns.Select((gun, i) =>
                     new ShipCannon().Set("_cannonWorkplace", (Cannon)workplaces[gun]).Set("_equipmentSlotID", firstSlot + i)).ToArray());
 
-            GameObject ship = shipRoot.gameObject;
-            ship.AddComponent<PlayerShipCannons>()
+            return shipRoot.gameObject.AddComponent<T>()
                 .Set("_shipTransform", shipRoot).Set("_shipCannonsParams", data.ShipAssets.CannonsParams)
                 .Set("_cannonsBatteries", new List<CannonsBattery>
                 {
                     Battery(CannonBatteryShipSideID.Left, 0, WorkplaceID.CannonLeft1, WorkplaceID.CannonLeft2, WorkplaceID.CannonLeft3),
                     Battery(CannonBatteryShipSideID.Right, 3, WorkplaceID.CannonRight1, WorkplaceID.CannonRight2, WorkplaceID.CannonRight3),
                 })
-                .Set("_cannonAmmo", data.ShipAssets.CannonAmmo).Set("_audioFireCommand", ship.AddComponent<AudioSource>());
-            ship.AddComponent<PlayerShipShootingController>()
-                .Set("_shipTargetsInfo", data.ShipTargetsInfo).Set("_ammoTypesSO", data.ShipAssets.CannonAmmo)
-                .Set("_systemToAttack", StatID.ShipHull).Set("_ammoTypeToAttack", InteractableObjectID.RoundShot)
-                .Set("_ammoSprite", data.ShipAssets.CannonAmmo.CannonAmmo[0].AmmoSprite);
+                .Set("_cannonAmmo", data.ShipAssets.CannonAmmo);
         }
 
         // Buoyancy: water sampled at the bow, stern, sides and middle; pitch, roll and height follow it.
@@ -324,21 +352,25 @@ namespace Start
             return settings;
         }
 
-        // What enemy gunners aim at: the hull, the guns and the sails.
+        // What enemy gunners aim at, and the boxes their shots hit: the hull, the guns and the sails.
         private static void BuildTargets(Transform shipRoot)
         {
-            ShipTarget Target(string name, ShipTargetTagsID tags, Vector3 position)
+            ShipTarget Target(string name, ShipTargetTagsID tags, Vector3 position, Vector3 size)
             {
                 var target = Start.Build.Add<ShipTarget>(name, shipRoot).Set("_shipTargetID", ShipTargetID.Armory).Set("_shipTargetTagsID", tags);
                 target.transform.localPosition = position;
+                target.gameObject.layer = GameData.ShipTargetLayer;
+                var box = target.gameObject.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.size = size;
                 return target;
             }
 
             shipRoot.gameObject.AddComponent<ShipTargetsCollection>().Set("_shipTargets", new[]
             {
-                Target("Target_Hull", ShipTargetTagsID.Hull, new Vector3(0f, 1f, 0f)),
-                Target("Target_Guns", ShipTargetTagsID.Guns, new Vector3(0f, 1.5f, -1f)),
-                Target("Target_Sails", ShipTargetTagsID.Sails, new Vector3(0f, 7f, 1f)),
+                Target("Target_Hull", ShipTargetTagsID.Hull, new Vector3(0f, 1f, 0f), new Vector3(6f, 4f, 16f)),
+                Target("Target_Guns", ShipTargetTagsID.Guns, new Vector3(0f, 1.5f, -1f), new Vector3(6f, 2f, 8f)),
+                Target("Target_Sails", ShipTargetTagsID.Sails, new Vector3(0f, 7f, 1f), new Vector3(6f, 8f, 12f)),
             });
         }
 
@@ -358,7 +390,7 @@ namespace Start
             Visualiser(InteractableObjectID.Plank, new Vector3(2f, DeckY, 4.5f), 10);
         }
 
-        // The ship's camera rig: the manoeuvre and free look points, rails along the deck, and the portrait corner.
+        // The ship's camera rig: the manoeuvre and free look points and the rails along the deck.
         private static Camera BuildCamera(GameObject root, Transform shipRoot, Transform xzRoot, GameData.ShipPrefabAssets assets)
         {
             Transform worldParent = Start.Build.Object("CameraWorldParent", root.transform).transform;
@@ -388,13 +420,18 @@ namespace Start
             rig.gameObject.AddComponent<CameraControl.CameraControl>()
                 .Set("_camera", camera).Set("_shipPartsHider", shipRoot.GetComponent<ShipPartsHider>()).Set("_cameraTransform", camera.transform)
                 .Set("ShipParent", shipRoot).Set("WorldParent", worldParent).Set("_root", shipRoot).Set("_lookAt", maneuver)
-                .Set("_sensitivity", 1f).Set("_zoomCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f))
+                .Set("_sensitivity", 1f).Set("_truckSpeed", 90f).Set("_tiltSpeed", 45f).Set("_zoomCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f))
                 .Set("_horizontalRailsYPosition", AnimationCurve.Linear(0f, 0f, 1f, 0f))
                 .Set("_defaultPointID", CameraPointID.Maneuver)
                 .Set("_cameraPoints", new[] { Point("Manoeuvre", assets.CameraManeuver, maneuver), Point("Free look", assets.CameraFreeLook, freeLook) })
                 .Set("_cameraVerticalRails", new[] { rails }).Set("_defaultVerticalLevel", 0)
                 .Set("_questCameraLayerMask", (LayerMask)0);
+            return camera;
+        }
 
+        // The corner where the crew's portraits are taken, each sailor standing on the photo point.
+        private static void BuildPortraitStudio(GameObject root, Transform xzRoot)
+        {
             Transform studio = Start.Build.Object("PortraitStudio", xzRoot).transform;
             studio.localPosition = new Vector3(0f, DeckY, 0f);
             Transform photoPoint = Start.Build.Object("PhotoPoint", studio).transform;
@@ -402,7 +439,6 @@ namespace Start
             portraitCamera.transform.localPosition = new Vector3(0f, 1.6f, 1.2f);
             portraitCamera.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
             root.AddComponent<GenerateSailorsPortraits>().Set("_camera", portraitCamera).Set("_photoPoint", photoPoint);
-            return camera;
         }
 
         // The crew: the initializer with the captain, sailor and dead sailor prefabs that it instantiates.
@@ -426,6 +462,7 @@ namespace Start
             sailor.AddComponent<SailorStats>().Set("_sailorStatsParams", assets.SailorStats);
             sailor.AddComponent<SailorTraits>();
             sailor.AddComponent<SailorAttributes>();
+            sailor.AddComponent<PointerInteractable>();
             sailor.AddComponent<SailorAsInteractable>().Set("_gridID", GridID.MainDeck).Set("_interactableObjectData", assets.Interactables["Sailor"]);
 
             Transform visual = Start.Build.Object("Model", sailor.transform).transform;

@@ -214,8 +214,7 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: _waitUntil = Time.time + w.Seconds; return;
                     case IEnumerator nested: _stack.Push(nested); Waiting = null; continue;
-                    case Coroutine c when !c.IsDone: return;
-                    case Coroutine _: continue;
+                    case Coroutine _: return; // a finished one too: Unity resumes on the next frame
                     case AsyncOperation op when !op.isDone: return;
                     default: return;
                 }

@@ -138,6 +138,7 @@ namespace ShipShooting
             _shipCombatDamageDealer = FindObjectOfType<ShipCombatDamageDealer>();
             _shipResourcesHolder = shipRefs.Get<ShipResourcesHolder>();
             _combatHandler = combatHandler;
+            _isShootTriggered = !(shipRefs is PlayerShipRefs);
             if(shipRefs is PlayerShipRefs) _workingModeOnShip = shipRefs.Get<WorkingMode.WorkingModeOnShip>();
             InitCannons(_resourcer.ResourcesCollection);
 

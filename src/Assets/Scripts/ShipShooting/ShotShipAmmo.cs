@@ -10,6 +10,7 @@ namespace ShipShooting
     public class ShotShipAmmo : MonoBehaviour
     {
         [SerializeField] private float _maxFlightTime = 15f;
+        [SerializeField] private LayerMask _shipTargetLayers = Physics.DefaultRaycastLayers;
 
         private ShipAmmoParams _ammoParams;
         private Action<InteractableObjectID, GameObject> _returnToPool;
@@ -52,7 +53,17 @@ namespace ShipShooting
 
             float deltaTime = MonoSingleton<GameTimeManager>.Me.DeltaTime;
             _velocity.y += _gravity * deltaTime;
-            transform.position += _velocity * deltaTime;
+            Vector3 step = _velocity * deltaTime;
+            // A fast shot can pass a target between two frames: the first target on this frame's way is hit.
+            if (Physics.Raycast(transform.position, step, out RaycastHit hit, step.magnitude, _shipTargetLayers, QueryTriggerInteraction.Collide)
+                && IsEnemyTarget(hit.collider.GetComponent<ShipTarget>()))
+            {
+                HitShipTarget(hit.collider.GetComponent<ShipTarget>());
+                ReturnToPool();
+                return;
+            }
+
+            transform.position += step;
             if (_velocity != Vector3.zero)
             {
                 transform.forward = _velocity.normalized;

@@ -163,7 +163,6 @@ namespace Combat.Naval
 
             damageToHull = isCrit ? damageToHull * 2f : damageToHull;
             damageToHull *= DamageModificatorFromOrder();
-            enemyShipStats.GetStat(StatID.ShipHull).ModifyValue(damageToHull, false);
 
             CombatStatistics stats = CombatHandler.GetCombatStatisticsShooter(shipTarget.EntityRefs);
             if (stats != null)
@@ -214,6 +213,7 @@ namespace Combat.Naval
                     }
                 }
             }
+            enemyShipStats.GetStat(StatID.ShipHull).ModifyValue(damageToHull, false);
 
             if (!_accumulatedDamagesByTargets.ContainsKey(shipTarget.EntityRefs))
                 _accumulatedDamagesByTargets.Add(shipTarget.EntityRefs, new AccumulatedDamages());
