@@ -8,13 +8,17 @@ namespace Start
         {
             var data = new GameData();
             data.CreateShipData();
+            data.CreateNpcShipPresets();
             data.CreateWorldData();
             data.CreateMenuData();
             data.CreateTutorialData();
+            data.CreateNpcShipPrefab();
             return data;
         }
 
         partial void CreateShipData();
+        partial void CreateNpcShipPresets();
+        partial void CreateNpcShipPrefab();
         partial void CreateWorldData();
         partial void CreateMenuData();
         partial void CreateTutorialData();
