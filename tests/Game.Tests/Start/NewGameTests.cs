@@ -63,6 +63,7 @@ namespace Game.Tests.Start
             {
                 Application.logMessageReceived -= log;
                 Environment.SetEnvironmentVariable("HOME", userHome);
+                DG.Tweening.DOTween.KillAll();
                 foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null && !before.Contains(t.gameObject)))
                     UnityEngine.Object.Destroy(root.gameObject);
                 EngineLoop.Frame();
