@@ -73,6 +73,7 @@ namespace Start
             BuildScore();
             BuildTileTransition();
             BuildTrade();
+            BuildTutorialPointers();
             _draggables = Gui.Canvas("DraggableObjectsHolder", _root);
 
             _hub.Set("_rect", (RectTransform)_root)

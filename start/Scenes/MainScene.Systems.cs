@@ -61,7 +61,7 @@ namespace Start
             Make.Add<CaptainSkillsHolder>("CaptainSkillsHolder");
             Make.Add<EmpiresFury>("EmpiresFury")
                 .Set("_numberOfLevelsInTier", 3)
-                .Set("_levelStepsInTiers", new ushort[] { 10, 20, 40 });
+                .Set("_levelStepsInTiers", new ushort[] { 10, 20, 40, 80 });
             Make.Add<ShipCombatDamageDealer>("ShipCombatDamageDealer");
             Make.Add<ScoreData>("ScoreData").Set("_scoreItems", SystemsScoreItems());
             Make.Add<TradePortsRegistry>("TradePortsRegistry");

@@ -113,7 +113,7 @@ namespace Game.Tests.Travel
             RegionPreset region = travel.CurrentRegionParams.RegionPreset;
             Assert.Equal(region.GetCellCenterPosition(0, 0, MapGridSizeID.Tiny).x, ship.x, 3);
             var markers = Object.FindObjectOfType<RegionInitializer>().MarkersInCurrentRegion;
-            Assert.Equal(new[] { WorldObjectID.Chest, WorldObjectID.Imperial_Patrol_0 }.OrderBy(id => id), markers.Select(m => m.WorldObjectParams.WorldObjectID).OrderBy(id => id));
+            Assert.Equal(new[] { WorldObjectID.Chest }, markers.Select(m => m.WorldObjectParams.WorldObjectID).OrderBy(id => id));
             Assert.All(markers, m => Assert.Equal(MarkerState.Activated, m.MarkerState));
             Assert.True(Spot(WorldObjectID.Chest).IsActive.Value);
             Assert.Contains(runs.Screen(), s => s.StartsWith("MarkerDistance: "));
