@@ -30,7 +30,11 @@ namespace Start
                 Sailor(SailorTypeID.Able, WorkplaceID.CannonRight1, SailorBackgroundID.None));
         }
 
-        // After the world's data: the prefab's marker spot is the world's enemy ship spot.
-        partial void CreateNpcShipPrefab() => NpcShipPrefab = MainScene.NpcShipPrefab(this);
+        // After the world's data: the prefabs' marker spots are the world's ship spots; the trader's ship has its own scene.
+        partial void CreateNpcShipPrefab()
+        {
+            NpcShipPrefab = MainScene.NpcShipPrefab<NPCShipRefs>(this, "NPCShip", EnemyShipMarkerSpot);
+            WorldObjectScenes[TraderShipScenePath] = MainScene.NpcShipPrefab<TraderShipRefs>(this, "TraderShip", TraderShipMarkerSpot);
+        }
     }
 }

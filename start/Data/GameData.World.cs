@@ -171,6 +171,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_shipPreset", NpcShipPreset)
                 .Set("_crewPreset", NpcCrewPreset);
             WorldObjectsData.Ships.Add(patrolParams);
+            WorldObjectsData.Ships.Add(TraderShip(art));
         }
 
         private T WorldObjectScene<T>(T worldObjectParams, WorldObject prefab, string sceneName) where T : WorldObjectParams
@@ -314,6 +315,8 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
                 // Off the course from the start to the island: a battle only for a ship that turns toward it.
                 WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(1, 11)),
+                // Three cells to port of the start, out of the other courses: a trader's ship that sells, buys and hires.
+                WorldOnGrid(WorldObjectID.TradeShip_0, new Vector2Int(0, 5)),
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {

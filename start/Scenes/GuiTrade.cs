@@ -1,4 +1,5 @@
 using Trade;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace Start
@@ -11,6 +12,7 @@ namespace Start
         {
             var item = Gui.Prefab<GUITradeItem>("GUITradeItem", false);
             item.Add<GuiCalls>();
+            item.Add<GuiTradeItemName>();
             Gui.Button("TradeItemButton", item.transform).OnClick(item, nameof(GUITradeItem.OnButtonClick));
             Gui.Fill(item);
 
@@ -25,5 +27,11 @@ namespace Start
             book.Set("_guiTradeItemPrefab", item).Set("_cancelDealButton", cancel.gameObject).Set("_hireButton", hire);
             Gui.Fill(book);
         }
+    }
+
+    // Names each item of the trading screen after its goods ("Water"), so that the player can click one by name.
+    public class GuiTradeItemName : MonoBehaviour
+    {
+        private void Start() => name = GetComponent<GUITradeItem>().TradeItem.Type.ToString();
     }
 }

@@ -7,14 +7,14 @@ using UnityEngine;
 
 namespace Start
 {
-    // The NPC ship that an enemy patrol's trigger zone spawns from its scene: the parts every ship has, with the AI's
-    // helm, sails, motor and course, its guns and gunner, its orders, and what the trigger zone and CombatHandler ask for.
+    // The NPC ship that an enemy patrol's (or a trader's) trigger zone spawns from its scene: the parts every ship has, with
+    // the AI's helm, sails, motor and course, its guns and gunner, its orders, and what the trigger zone and CombatHandler ask for.
     public static partial class MainScene
     {
-        public static GameObject NpcShipPrefab(GameData data)
+        public static GameObject NpcShipPrefab<TRefs>(GameData data, string name, World.MarkerSpot markerSpot) where TRefs : NPCShipRefs
         {
-            GameObject root = Start.Build.Prefab("NPCShip");
-            ShipParts ship = BuildShip<NPCShipRefs>(root, data);
+            GameObject root = Start.Build.Prefab(name);
+            ShipParts ship = BuildShip<TRefs>(root, data);
             GameObject shipRoot = ship.ShipRoot.gameObject;
 
             // CombatHandler.ConfirmEndBattle removes a sunk ship from its initializer's parent: the refs root.
@@ -24,7 +24,7 @@ namespace Start
             root.AddComponent<EnemyCombatOrders>().Set("_combatAbilitiesHolder", data.ShipAssets.CombatOrders);
             root.AddComponent<AICombatOrdersController>();
             root.AddComponent<ExperienceGainOnKill>();
-            root.AddComponent<DynamicMarkerSpotSpawnParams>().Set("_markerSpotPrefab", data.EnemyShipMarkerSpot).Set("_followTransform", ship.ShipRoot);
+            root.AddComponent<DynamicMarkerSpotSpawnParams>().Set("_markerSpotPrefab", markerSpot).Set("_followTransform", ship.ShipRoot);
 
             shipRoot.AddComponent<AIRudder>().Set("_rotateSpeed", 1f).Set("_drag", 1f).Set("_warmupTime", 1f)
                 .Set("_warmupCurve", AnimationCurve.Linear(0f, 0.5f, 1f, 1f));

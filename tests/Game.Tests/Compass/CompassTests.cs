@@ -19,7 +19,7 @@ namespace Game.Tests.Compass
             Assert.Equal("0", Sea.Text("ShipSpeedText"));
             Assert.StartsWith("Anchored", Tooltip("SailsStateTooltip"));
 
-            Sea.Do("key W", "wait 60");
+            Sea.Do("key W", "wait 90");
             float heading = Sea.Ship.EntityTransform.eulerAngles.y;
             Assert.Equal(0f, Mathf.DeltaAngle(heading, Host.Player.Find("Compass/Compass").transform.localEulerAngles.z), 1);
             Assert.Equal(0f, Mathf.DeltaAngle(-(int)wind.Angle, Host.Player.Find("WindAngleRect").transform.localEulerAngles.z), 1);

@@ -84,7 +84,7 @@ namespace Game.Tests.NavalCombat
         // loader that spawns the objects around the player: its trigger zone spawns the NPC ship when the ship comes near.
         public Patrol Patrol(float distance, float bearing)
         {
-            WorldObjectMarker region = UnityEngine.Object.FindObjectOfType<RegionInitializer>().Ships[0];
+            WorldObjectMarker region = UnityEngine.Object.FindObjectOfType<RegionInitializer>().Ships.First(s => s.WorldObjectParams.WorldObjectID == WorldObjectID.Imperial_Patrol_0);
             Vector3 at = Ship.EntityTransform.position + Quaternion.Euler(0f, bearing, 0f) * Ship.EntityTransform.forward * distance;
             var data = new MarkerData(region.WorldObjectParams, at, Quaternion.identity, Vector3.zero, QuestScenarioID.None,
                 region.transform.parent, _patrols++, -1, false, false);

@@ -4,6 +4,7 @@ using System.Reflection;
 using Game.Tests.Saves;
 using GameSetup;
 using Interactables;
+using ShipResources;
 using Trade;
 using UnityEngine;
 using Start;
@@ -69,6 +70,30 @@ namespace Game.Tests.Trade
             runs.Do("click CrewTabButton", "click HireButton");
             Assert.Equal(1, ship.TradeItems.Single(i => i.Type == InteractableObjectID.SailorAsInteractable).Amount.Value);
             Assert.Equal(83, ship.Money.Value);
+            Assert.Empty(runs.Problems);
+        }
+
+        // From the start: sailing to the trader's ship in the first region, its interact zone's StartTrade opens the trade with
+        // the ship's cargo and gold; a deal that buys water and rum moves them into the real cargo and the gold out of it.
+        [Fact]
+        public void MeetingTheTraderShipOpensTheTradeAndADealMovesGoodsAndGoldIntoTheCargo()
+        {
+            using var runs = new HostRuns();
+            runs.Boot();
+            runs.NewGameUpToBegin();
+            runs.Begin();
+            var cargo = Object.FindObjectOfType<Ship.PlayerShipRefs>().Get<ShipResourcesHolder>();
+            int Amount(InteractableObjectID id) => cargo.GetAmountOfResource(id);
+            var before = new[] { Amount(InteractableObjectID.Water), Amount(InteractableObjectID.Rum), Amount(InteractableObjectID.Gold) };
+
+            runs.Do("click SpeedX3Button", "key W", "key W", "key W", "wait 30", "hold A 100", "wait 630", "key S", "key S", "key S", "wait 60",
+                "click MarkerSpot_1/InteractPanel/InteractButton");
+            Assert.Contains($"ShipBalanceText: {before[2]}", runs.Screen());
+            Assert.Contains("TraderBalanceText: 2000", runs.Screen());
+
+            runs.Do("click TraderAvailableItemsRoot/Water/TradeItemButton", "click TraderAvailableItemsRoot/Rum/TradeItemButton", "click MakeDealButton");
+            Assert.Equal(new[] { before[0] + 1, before[1] + 1, before[2] - 2 - 15 },
+                new[] { Amount(InteractableObjectID.Water), Amount(InteractableObjectID.Rum), Amount(InteractableObjectID.Gold) });
             Assert.Empty(runs.Problems);
         }
     }

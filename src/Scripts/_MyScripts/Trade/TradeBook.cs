@@ -51,11 +51,15 @@ namespace Trade
         {
             base.Awake();
 
+            _shipInteractor = FindObjectOfType<ShipInteractor>();
+            _shipInteractor.OnShipStartTrade += OnShipStartTrade;
+
             _currentDealBalance.Subscribe(x => _dealBalanceText.text = x.ToString()).AddTo(this);
         }
 
         private void OnDestroy()
         {
+            _shipInteractor.OnShipStartTrade -= OnShipStartTrade;
         }
 
         public void OnShipStartTrade(TradeData traderData, TradeData shipData)
@@ -99,6 +103,9 @@ namespace Trade
 
             _currentShipData.ModifyMoney(-sailorItemTrader.Price);
             _currentTraderData.ModifyMoney(sailorItemTrader.Price);
+
+            _currentShipData.OnDeal();
+            _currentTraderData.OnDeal();
             
             CheckHireButtonAvailability();
         }

@@ -12,6 +12,9 @@ namespace World
         private float _checkForShipStopPeriodCum;
         [SerializeField] private MarkerSpot _markerSpotPrefab;
         [SerializeField] private Transform _markerSpotTransform;
+        [SerializeField] private InteractZoneAction _action;
+
+        public InteractZoneAction Action => _action;
 
         protected bool _doCheckingForShipStop;
         private bool _doCheckForShipStayInZone;

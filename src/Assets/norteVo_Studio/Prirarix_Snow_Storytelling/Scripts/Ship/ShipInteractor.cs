@@ -1,7 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Encounters;
 using GUIMarkerSpots;
+using Initializers;
+using Interactables;
 using Quests;
+using ShipResources;
+using Trade;
 using UniRx;
 using UnityEngine;
 using Workplaces;
@@ -12,6 +18,8 @@ namespace Ship
     public class ShipInteractor : MonoBehaviour
     {
         public ReactiveProperty<bool> CurrentObjectWasInteracted { get; private set; } = new ReactiveProperty<bool>();
+
+        public event Action<TradeData, TradeData> OnShipStartTrade = delegate { };
 
         private EncounterProcessor _encounterProcessor;
         private WorldObjectMarker _currentWorldObjectMarker;
@@ -89,6 +97,45 @@ namespace Ship
             {
                 lootBox.OnClick();
             }
+
+            if (_currentWorldObjectMarker.WorldObject.Value is WorldObjectWithEncounterData { InteractZone: { Action: StartTrade startTrade } })
+            {
+                _playerShipMotor.ForceStop();
+                OnShipStartTrade(FindObjectOfType<TradePortsRegistry>().FillPricesInTradeData(startTrade.TradeConfig.CreateTradeData()), CreateShipTradeData());
+            }
+        }
+
+        // The ship's side of a trade: its cargo and crew, its gold as the money; a deal changes them by what it moved.
+        private TradeData CreateShipTradeData()
+        {
+            var cargo = _playerShipRefs.Get<ShipResourcesHolder>();
+            var data = new TradeData(new GameSetup.ResourceInSet[0], cargo.GetAmountOfResource(InteractableObjectID.Gold));
+            foreach (var resource in cargo.AvailableResources.Where(r => r.Key != InteractableObjectID.Gold && r.Value.Amount.Value > 0))
+            {
+                data.AddTradeItem(new TradeItem(resource.Key, resource.Value.Amount.Value));
+            }
+            data.AddTradeItem(new TradeItem(InteractableObjectID.SailorAsInteractable, _playerWorkersRegistry.AliveWorkers.Count));
+            FindObjectOfType<TradePortsRegistry>().FillPricesInTradeData(data);
+
+            var amounts = data.TradeItems.ToDictionary(t => t.Type, t => t.Amount.Value);
+            amounts[InteractableObjectID.Gold] = data.Money.Value;
+            data.OnDealCallback = d =>
+            {
+                foreach (var type in amounts.Keys.Union(d.TradeItems.Select(t => t.Type)).ToList())
+                {
+                    int amount = type == InteractableObjectID.Gold ? d.Money.Value : d.TradeItems.FirstOrDefault(t => t.Type == type)?.Amount.Value ?? 0;
+                    int change = amount - (amounts.TryGetValue(type, out int before) ? before : 0);
+                    amounts[type] = amount;
+
+                    if (type == InteractableObjectID.SailorAsInteractable && change > 0)
+                        _playerShipRefs.Get<SailorsInitializer>().AddNewSailorInGameFromQuest(change, "random", _playerShipRefs.Get<InteractableObjectsRegistry>());
+                    else if (type != InteractableObjectID.SailorAsInteractable && change > 0)
+                        cargo.AddResource(type, change);
+                    else if (type != InteractableObjectID.SailorAsInteractable && change < 0)
+                        cargo.TakeResource(type, -change);
+                }
+            };
+            return data;
         }
     }
 }
