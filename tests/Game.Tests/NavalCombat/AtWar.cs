@@ -1,64 +1,51 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Combat.Naval;
 using Game;
+using Game.Tests.Saves;
 using Pathfinding;
 using Quests;
 using Ship;
 using ShipShooting;
 using Stats;
 using UnityEngine;
-using UnityEngine.UI;
 using World;
 using Xunit;
 using Host = global::Start;
 
 namespace Game.Tests.NavalCombat
 {
-    // A new game at sea for the naval combat jobs: the host boots once and plays a new game to sailing (intro skipped),
+    // A new game at sea for the naval combat jobs: the host boots once and plays a new game to sailing (the intro clicked through),
     // the port gunner moves to a starboard gun and the view turns to starboard and up, as the example does. Each test
     // meets its own patrol (Patrol), placed as the region places its markers; at the end everything built is removed.
     public sealed class AtWar : IDisposable
     {
-        private readonly string _home = Path.Combine(Path.GetTempPath(), "at-war-test-" + Guid.NewGuid().ToString("N"));
-        private readonly string _userHome = Environment.GetEnvironmentVariable("HOME");
-        private readonly HashSet<GameObject> _before;
+        private readonly HostRuns _runs = new HostRuns();
         private short _patrols = 1000;
 
         public AtWar()
         {
-            Directory.CreateDirectory(Path.Combine(_home, "Documents"));
-            _before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject));
-            Environment.SetEnvironmentVariable("HOME", _home);
-            Application.logMessageReceived += Log;
-            Host.Program.Boot();
-            Do("click NewGameButton", "click ScenarioEntry_1", "type SeedInput 12345", "type ShipNameInput Flying Fish", "click StartGameButton");
-            Button begin = Host.Player.Find("ConfirmLoadButton").GetComponent<Button>();
-            for (int frame = 0; frame < 300 && !begin.interactable; frame++)
-                Host.Player.Frames(1);
-            Do("click ConfirmLoadButton", "click IntroSkipAll", "key C", "drag \"Sam Hawkins/Portrait\" \"RightCannons/No worker/Portrait\"", "key C",
-                "orbit 960 0", "orbit 0 300", "wait 10");
+            _runs.Boot();
+            _runs.NewGameUpToBegin();
+            _runs.Begin();
+            Do("key C", "drag \"Sam Hawkins/Portrait\" \"RightCannons/No worker/Portrait\"", "key C", "orbit 960 0", "orbit 0 300", "wait 10");
             Ship = UnityEngine.Object.FindObjectOfType<PlayerShipRefs>();
         }
 
-        public Host.Player Player { get; } = new Host.Player(TextWriter.Null);
-        public List<string> Problems { get; } = new List<string>();
-        public List<string> Logs { get; } = new List<string>();
+        public List<string> Problems => _runs.Problems;
+        public List<string> Logs => _runs.Logs;
         public PlayerShipRefs Ship { get; }
         public PlayerShipCannons Cannons => Ship.Get<PlayerShipCannons>();
         public CombatHandler Combat => UnityEngine.Object.FindObjectOfType<CombatHandler>();
         public Stat Hull => Ship.Get<ShipStats>().GetStat(StatID.ShipHull);
 
-        public void Do(params string[] lines)
-        {
-            foreach (string line in lines)
-                Player.Do(line);
-        }
+        public void Do(params string[] lines) => _runs.Do(lines);
+
+        public List<string> Screen() => _runs.Screen();
 
         // The screen's text of one UI object, as `print` shows it.
-        public string Text(string name) => Player.Screen().FirstOrDefault(t => t.StartsWith(name + ": "))?.Substring(name.Length + 2);
+        public string Text(string name) => _runs.Screen().FirstOrDefault(t => t.StartsWith(name + ": "))?.Substring(name.Length + 2);
 
         // Runs frames until the condition holds (at most the given number).
         public bool Until(Func<bool> condition, int frames)
@@ -101,22 +88,7 @@ namespace Game.Tests.NavalCombat
             return patrol;
         }
 
-        private void Log(string text, string stack, LogType type)
-        {
-            Logs.Add(text);
-            if (type == LogType.Exception || type == LogType.Error || type == LogType.Assert)
-                Problems.Add($"{type}: {text}");
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            Environment.SetEnvironmentVariable("HOME", _userHome);
-            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null && !_before.Contains(t.gameObject)))
-                UnityEngine.Object.Destroy(root.gameObject);
-            EngineLoop.Frame();
-            Directory.Delete(_home, true);
-        }
+        public void Dispose() => _runs.Dispose();
     }
 
     // A test's patrol: its marker, trigger zone and NPC ship; leaving it ends its battle and removes them.

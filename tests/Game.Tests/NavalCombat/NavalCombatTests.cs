@@ -110,8 +110,8 @@ namespace Game.Tests.NavalCombat
 
             // The damage dealt shows over the enemy ship a moment later.
             _war.Do("wait 10");
-            Assert.Contains("WorldEventText: -9 hull", _war.Player.Screen());
-            Assert.Contains("WorldEventText: -9 guns hp", _war.Player.Screen());
+            Assert.Contains("WorldEventText: -9 hull", _war.Screen());
+            Assert.Contains("WorldEventText: -9 guns hp", _war.Screen());
 
             // The Empire's Fury, a tier up, makes the enemy's shots hit harder.
             var fury = Object.FindObjectOfType<EmpiresFury>();

@@ -29,6 +29,9 @@ namespace Game.Tests.Saves
 
         public List<string> Problems { get; } = new List<string>();
 
+        // Every line logged, as the host's log shows it.
+        public List<string> Logs { get; } = new List<string>();
+
         public string GameFolder => Path.Combine(_home, "Documents", Application.productName);
 
         public string SavesFolder => Path.Combine(GameFolder, "Saves");
@@ -83,6 +86,7 @@ namespace Game.Tests.Saves
 
         private void Log(string text, string stack, LogType type)
         {
+            Logs.Add(text);
             if (type == LogType.Exception || type == LogType.Error || type == LogType.Assert)
                 Problems.Add($"{type}: {text}");
         }
