@@ -22,8 +22,8 @@ namespace Game.Tests.Endgame
             // After the fade, the score tells how the game ended; its button goes back to the main menu.
             global::Start.Player.Frames(90);
             Assert.True(HostGame.Find<GUIScore>().IsActive);
-            Assert.Contains("ScoreHeader: Defeat", game.Player.Screen());
-            Assert.Contains("ScoreDescription: Your ship sank in the Pale Islands.", game.Player.Screen());
+            Assert.Contains("ScoreHeader: Defeat", game.Screen());
+            Assert.Contains("ScoreDescription: Your ship sank in the Pale Islands.", game.Screen());
             game.Do("click ScoreMainMenuButton", "wait 10");
             Assert.NotNull(Object.FindObjectOfType<MainMenu>());
             Assert.Null(Object.FindObjectOfType<PlayerShipRefs>());
@@ -41,8 +41,8 @@ namespace Game.Tests.Endgame
             HostGame.Find<PlayerShipRefs>().Get<PlayerShipMotor>().JumpToWorldPos(new Vector3(2395f, 0f, 0f));
             global::Start.Player.Frames(90);
             Assert.Equal(GameModeID.EndGameScreen, GameMode.Me.GameModeID);
-            Assert.Contains("ScoreHeader: Victory!", game.Player.Screen());
-            Assert.Contains("ScoreDescription: You leave the Pale Islands with what you came for.", game.Player.Screen());
+            Assert.Contains("ScoreHeader: Victory!", game.Screen());
+            Assert.Contains("ScoreDescription: You leave the Pale Islands with what you came for.", game.Screen());
             Assert.Empty(game.Problems);
         }
     }

@@ -51,7 +51,7 @@ namespace Game.Tests.Gui
             Input.mousePosition = new Vector3(500f, 450f, 0f);
             global::Start.Player.Frames(1);
             Assert.Equal(new Vector3(200f, 50f, 0f), tooltip.VisualsRect.position - first);
-            Assert.Contains("TooltipHeader: ShipHull 100/100", game.Player.Screen());
+            Assert.Contains("TooltipHeader: ShipHull 100/100", game.Screen());
             game.Do("unhover HullTooltip");
             Assert.Empty(game.Problems);
         }

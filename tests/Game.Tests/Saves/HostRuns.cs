@@ -56,13 +56,19 @@ namespace Game.Tests.Saves
         public void NewGameUpToBegin() =>
             Do("click NewGameButton", "click ScenarioEntry_1", "type SeedInput 12345", "type ShipNameInput Flying Fish", "click StartGameButton");
 
-        // Waits for the game scene to be wired and clicks Begin; a new game's intro is clicked through.
-        public void Begin()
+        // Waits for the game scene to be wired and clicks Begin.
+        public void Load()
         {
             Button begin = Host.Player.Find("ConfirmLoadButton").GetComponent<Button>();
             for (int frame = 0; frame < 300 && !begin.interactable; frame++)
                 Host.Player.Frames(1);
             Do("click ConfirmLoadButton");
+        }
+
+        // Load, and a new game's intro is clicked through.
+        public void Begin()
+        {
+            Load();
             for (int slide = 0; slide < 20 && GameMode.Me.GameModeID == GameModeID.Intro; slide++)
                 Do("click IntroContinue");
         }

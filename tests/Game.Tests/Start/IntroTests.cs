@@ -10,12 +10,12 @@ namespace Game.Tests.Start
         {
             using var game = new HostGame(1);
             Assert.Equal(GameModeID.Intro, GameMode.Me.GameModeID);
-            Assert.Contains("IntroText: Storms took the cargo, and the creditors took the rest.", game.Player.Screen());
+            Assert.Contains("IntroText: Storms took the cargo, and the creditors took the rest.", game.Screen());
             game.Do("key Space");
-            Assert.Contains("IntroText: One ship was left, and a crew that stayed.", game.Player.Screen());
+            Assert.Contains("IntroText: One ship was left, and a crew that stayed.", game.Screen());
             game.Do("click IntroSkipAll");
             Assert.Equal(GameModeID.Sailing, GameMode.Me.GameModeID);
-            Assert.DoesNotContain(game.Player.Screen(), line => line.StartsWith("IntroText"));
+            Assert.DoesNotContain(game.Screen(), line => line.StartsWith("IntroText"));
             Assert.Empty(game.Problems);
         }
     }
