@@ -29,6 +29,9 @@ namespace Game.Tests.Saves
 
         public List<string> Problems { get; } = new List<string>();
 
+        // Every line logged, as the host's log shows it.
+        public List<string> Logs { get; } = new List<string>();
+
         public string GameFolder => Path.Combine(_home, "Documents", Application.productName);
 
         public string SavesFolder => Path.Combine(GameFolder, "Saves");
@@ -53,13 +56,19 @@ namespace Game.Tests.Saves
         public void NewGameUpToBegin() =>
             Do("click NewGameButton", "click ScenarioEntry_1", "type SeedInput 12345", "type ShipNameInput Flying Fish", "click StartGameButton");
 
-        // Waits for the game scene to be wired and clicks Begin; a new game's intro is clicked through.
-        public void Begin()
+        // Waits for the game scene to be wired and clicks Begin.
+        public void Load()
         {
             Button begin = Host.Player.Find("ConfirmLoadButton").GetComponent<Button>();
             for (int frame = 0; frame < 300 && !begin.interactable; frame++)
                 Host.Player.Frames(1);
             Do("click ConfirmLoadButton");
+        }
+
+        // Load, and a new game's intro is clicked through.
+        public void Begin()
+        {
+            Load();
             for (int slide = 0; slide < 20 && GameMode.Me.GameModeID == GameModeID.Intro; slide++)
                 Do("click IntroContinue");
         }
@@ -83,6 +92,7 @@ namespace Game.Tests.Saves
 
         private void Log(string text, string stack, LogType type)
         {
+            Logs.Add(text);
             if (type == LogType.Exception || type == LogType.Error || type == LogType.Assert)
                 Problems.Add($"{type}: {text}");
         }
