@@ -70,6 +70,10 @@ namespace Game.Tests.Trade
             runs.Do("click CrewTabButton", "click HireButton");
             Assert.Equal(1, ship.TradeItems.Single(i => i.Type == InteractableObjectID.SailorAsInteractable).Amount.Value);
             Assert.Equal(83, ship.Money.Value);
+            // The trader's second sailor; with none left the hire button is off and a third click hires nobody.
+            runs.Do("click HireButton", "click HireButton");
+            Assert.Equal(2, ship.TradeItems.Single(i => i.Type == InteractableObjectID.SailorAsInteractable).Amount.Value);
+            Assert.Equal(63, ship.Money.Value);
             Assert.Empty(runs.Problems);
         }
 

@@ -112,6 +112,8 @@ namespace Trade
 
         private void CheckHireButtonAvailability()
         {
+            var sailorItemTrader = _currentTraderData.TradeItems.FirstOrDefault(t => t.Type == Interactables.InteractableObjectID.SailorAsInteractable);
+            _hireButton.interactable = sailorItemTrader != null && sailorItemTrader.Amount.Value > 0 && _currentShipData.Money.Value >= sailorItemTrader.Price;
         }
 
         private void ApplyDataToUI(TradeData data, TradeBookSide side)
