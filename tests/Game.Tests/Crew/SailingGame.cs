@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Game.Tests.Saves;
 using Ship;
 using UnityEngine;
@@ -35,13 +34,7 @@ namespace Game.Tests.Crew
         // The screen: a "name: text" line for each text the player sees.
         public List<string> Screen() => _runs.Screen();
 
-        // Runs frames until the condition holds, at most the given number; tells whether it holds.
-        public bool Until(Func<bool> condition, int frames)
-        {
-            for (int frame = 0; frame < frames && !condition(); frame++)
-                global::Start.Player.Frames(1);
-            return condition();
-        }
+        public bool Until(Func<bool> condition, int frames) => _runs.Until(condition, frames);
 
         public void Dispose() => _runs.Dispose();
     }

@@ -44,16 +44,9 @@ namespace Game.Tests.NavalCombat
 
         public List<string> Screen() => _runs.Screen();
 
-        // The screen's text of one UI object, as `print` shows it.
-        public string Text(string name) => _runs.Screen().FirstOrDefault(t => t.StartsWith(name + ": "))?.Substring(name.Length + 2);
+        public string Text(string name) => _runs.Text(name);
 
-        // Runs frames until the condition holds (at most the given number).
-        public bool Until(Func<bool> condition, int frames)
-        {
-            for (int i = 0; i < frames && !condition(); i++)
-                Host.Player.Frames(1);
-            return condition();
-        }
+        public bool Until(Func<bool> condition, int frames) => _runs.Until(condition, frames);
 
         // Each test starts out of battle at three times the speed, the sails down and the hull whole.
         public void Ready()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Game;
 using Game.Tests.Saves;
 using Ship;
@@ -34,8 +33,7 @@ namespace Game.Tests.Sailing
 
         public void Do(params string[] lines) => _runs.Do(lines);
 
-        // The screen's text of one UI object, as `print` shows it.
-        public string Text(string name) => _runs.Screen().FirstOrDefault(t => t.StartsWith(name + ": "))?.Substring(name.Length + 2);
+        public string Text(string name) => _runs.Text(name);
 
         // Each test starts in play at normal speed with the sails down, in the manoeuvre view.
         public void Ready()

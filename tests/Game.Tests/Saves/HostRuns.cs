@@ -52,6 +52,17 @@ namespace Game.Tests.Saves
 
         public List<string> Screen() => _player.Screen();
 
+        // The screen's text of one UI object, as `print` shows it.
+        public string Text(string name) => Screen().FirstOrDefault(t => t.StartsWith(name + ": "))?.Substring(name.Length + 2);
+
+        // Runs frames until the condition holds, at most the given number; tells whether it holds.
+        public bool Until(Func<bool> condition, int frames)
+        {
+            for (int frame = 0; frame < frames && !condition(); frame++)
+                Host.Player.Frames(1);
+            return condition();
+        }
+
         // From the main menu: the setup screen, then the loading screen, up to the click that begins play.
         public void NewGameUpToBegin() =>
             Do("click NewGameButton", "click ScenarioEntry_1", "type SeedInput 12345", "type ShipNameInput Flying Fish", "click StartGameButton");
