@@ -101,7 +101,8 @@ namespace Ship
             if (_currentWorldObjectMarker.WorldObject.Value is WorldObjectWithEncounterData { InteractZone: { Action: StartTrade startTrade } })
             {
                 _playerShipMotor.ForceStop();
-                OnShipStartTrade(FindObjectOfType<TradePortsRegistry>().FillPricesInTradeData(startTrade.TradeConfig.CreateTradeData()), CreateShipTradeData());
+                var prices = FindObjectOfType<TradePortsRegistry>();
+                OnShipStartTrade(prices.FillPricesInTradeData(startTrade.TradeConfig.CreateTradeData()), prices.FillPricesInTradeData(CreateShipTradeData()));
             }
         }
 
@@ -115,7 +116,6 @@ namespace Ship
                 data.AddTradeItem(new TradeItem(resource.Key, resource.Value.Amount.Value));
             }
             data.AddTradeItem(new TradeItem(InteractableObjectID.SailorAsInteractable, _playerWorkersRegistry.AliveWorkers.Count));
-            FindObjectOfType<TradePortsRegistry>().FillPricesInTradeData(data);
 
             var amounts = data.TradeItems.ToDictionary(t => t.Type, t => t.Amount.Value);
             amounts[InteractableObjectID.Gold] = data.Money.Value;
@@ -127,11 +127,14 @@ namespace Ship
                     int change = amount - (amounts.TryGetValue(type, out int before) ? before : 0);
                     amounts[type] = amount;
 
-                    if (type == InteractableObjectID.SailorAsInteractable && change > 0)
-                        _playerShipRefs.Get<SailorsInitializer>().AddNewSailorInGameFromQuest(change, "random", _playerShipRefs.Get<InteractableObjectsRegistry>());
-                    else if (type != InteractableObjectID.SailorAsInteractable && change > 0)
+                    if (type == InteractableObjectID.SailorAsInteractable)
+                    {
+                        if (change > 0)
+                            _playerShipRefs.Get<SailorsInitializer>().AddNewSailorInGameFromQuest(change, "random", _playerShipRefs.Get<InteractableObjectsRegistry>());
+                    }
+                    else if (change > 0)
                         cargo.AddResource(type, change);
-                    else if (type != InteractableObjectID.SailorAsInteractable && change < 0)
+                    else if (change < 0)
                         cargo.TakeResource(type, -change);
                 }
             };
