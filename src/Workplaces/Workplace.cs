@@ -484,6 +484,10 @@ namespace Workplaces
                 {
                     UpdateSummaryWorkersAttribute();
                 }).AddTo(_workersDisposables[worker.Sailor.UniqueID]);
+                worker.Sailor.SailorStats.SailorSpecializationParams.Subscribe(x =>
+                {
+                    UpdateSummaryWorkersAttribute();
+                }).AddTo(_workersDisposables[worker.Sailor.UniqueID]);
             }
 
             UpdateSummaryWorkersAttribute();

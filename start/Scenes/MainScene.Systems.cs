@@ -123,13 +123,12 @@ namespace Start
                 item.Type = type;
                 item.DisplayLabel = label;
                 item.DescriptionText = label;
-                item.ValueCurve = AnimationCurve.Linear(0f, 0f, 1000f, 1000f * pointsPerUnit);
+                item.ValueCurve = AnimationCurve.Linear(0f, 0f, 100000f, 100000f * pointsPerUnit);
                 return item;
             }
 
             return new[]
             {
-                Item(ScoreItemData.ItemType.Victory, "Victory", 100f),
                 Item(ScoreItemData.ItemType.DaysPassed, "Days at sea", 1f),
                 Item(ScoreItemData.ItemType.CrewSize, "Crew", 10f),
                 Item(ScoreItemData.ItemType.Gold, "Wealth", 0.1f),

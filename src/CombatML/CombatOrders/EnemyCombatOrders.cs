@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ship;
 using UniRx;
 using UnityEngine;
@@ -38,6 +39,11 @@ namespace Combat.Naval
 
         public void AddOrderIconsForGUI()
         {
+            Transform enemyOrdersHolder = FindObjectsOfType<GUIEnemyHull>().First(t => t.EntityRefs == _shipRefs).OrdersPanel;
+            foreach (OrderWithParams orderWithParams in _ordersWithParams)
+            {
+                CreateButtonForAbility(orderWithParams.OrderParams, orderWithParams.CombatOrder, enemyOrdersHolder);
+            }
         }
 
         private void CreateButtonForAbility(CombatOrderParams combatAbilityParam, CombatOrder order, Transform enemyOrdersHolder)

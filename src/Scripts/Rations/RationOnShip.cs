@@ -84,6 +84,7 @@ namespace Rations
             _shipResourcesHolder.TotalFoodAmount.Subscribe(OnTotalFoodAmountChanged).AddTo(this);
 
             _nextFoodIndexToSpend = shipData.RationsNextFoodIndexToSpend.Value;
+            CurrentRationDelta.Value = (int)shipData.RationsCurrentDelta.Value;
             RecalcTargetRationDelta();
 
             GameTimeManager.OnMinutesPassed += OnMinutesPassed;

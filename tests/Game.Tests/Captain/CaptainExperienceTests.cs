@@ -37,5 +37,25 @@ namespace Game.Tests.Captain
             Assert.True(ship.Get<PlayerShipMotor>().TurnSpeed.Value > turnSpeed);
             Assert.Empty(game.Problems);
         }
+
+        [Fact]
+        public void TheCaptainsSpeedSkillAndARiggersSpecializationRaiseTheShipsSpeedAtOnce()
+        {
+            using var game = new HostGame(2);
+            game.Do("click IntroSkipAll", "hover TutorialQuestBack");
+            var sails = HostGame.Find<PlayerShipRefs>().Get<PlayerShipSails>();
+            float speed = sails.MaxSpeedBonusFromSkills;
+
+            // The skill's bonus reaches the ship's speed with no change among the riggers.
+            game.Do("key J", "click CaptainSkillsButton", "click Ship_Speed_BoostButton");
+            Assert.Equal(speed + 0.05f, sails.MaxSpeedBonusFromSkills, 3);
+
+            // A rigger made a rigger by specialization, as his card does it, counts his fitness twice.
+            var rigger = sails.RiggersWorkplace.WorkersAssigned.First(w => w.Value).Value.Sailor;
+            rigger.SailorStats.ApplySpecializationID(Stats.SailorSpecializationID.Rigger);
+            rigger.SailorAttributes.Recalculate();
+            Assert.Equal(speed + 0.05f + rigger.SailorAttributes.Fitness.Value * 0.01f, sails.MaxSpeedBonusFromSkills, 3);
+            Assert.Empty(game.Problems);
+        }
     }
 }

@@ -69,6 +69,7 @@ namespace Game.Tests.Crew
             foreach (SailorStats sailor in sailors)
                 sailor.ModifyStatValue(StatID.Loyalty, -20);
             Assert.Equal(100, game.Get<PlayerMutiny>().MutinyChanceDisplay);
+            Assert.Contains($"LoyaltyText: 0/{sailors.Count}", game.Screen());
             PassDays(1);
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
             Assert.Contains("InkHeader: Harbor the dying", game.Screen());

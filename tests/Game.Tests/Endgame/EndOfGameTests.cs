@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Start;
 using Quests;
 using Ship;
@@ -27,6 +28,26 @@ namespace Game.Tests.Endgame
             game.Do("click ScoreMainMenuButton", "wait 10");
             Assert.NotNull(Object.FindObjectOfType<MainMenu>());
             Assert.Null(Object.FindObjectOfType<PlayerShipRefs>());
+            Assert.Empty(game.Problems);
+        }
+
+        [Fact]
+        public void TheScoreShowsEachItemOfTheGameAndTheirSumAsTheTotal()
+        {
+            using var game = new HostGame(1);
+            game.Do("click IntroSkipAll");
+            var ship = HostGame.Find<PlayerShipRefs>();
+            HostGame.Find<PlayerShipRefs>().Get<PlayerShipStatsModifier>().ModifyHull(-100f);
+            global::Start.Player.Frames(90);
+
+            // The crew counts 10 a sailor, the wealth (gold and the hold's worth) a tenth; the total sums every item's points.
+            var screen = game.Screen();
+            int crew = ship.Get<Sailors.WorkersRegistry>().AliveWorkers.Count;
+            Assert.Contains($"LabelText: Crew ({crew})", screen);
+            Assert.Contains($"ScoreText: {crew * 10}", screen);
+            int total = screen.Where(l => l.StartsWith("ScoreText: ")).Sum(l => int.Parse(l.Substring("ScoreText: ".Length)));
+            Assert.True(total > crew * 10);
+            Assert.Contains($"ScoreTotal: {total}", screen);
             Assert.Empty(game.Problems);
         }
 

@@ -25,6 +25,8 @@ namespace Game.Tests.Saves
             // The day ends (as the days of an encounter pass): the new day saves the game to the first slot.
             GameTimeManager.Me.ForceMinutes(GameTime.MinutesInDay - GameTimeManager.Me.GameTime.Hour * GameTime.MinutesInHour);
             Assert.True(File.Exists(Path.Combine(runs.SavesFolder, "Slot_1.sav")));
+            // Half way to the next meal of the ration.
+            GameTimeManager.Me.ForceMinutes(90);
 
             // The port gunner goes to a starboard gun; Save in the game menu, then back to the main menu (which saves too).
             runs.Do("key C", "drag \"Sam Hawkins/Portrait\" \"RightCannons/No worker/Portrait\"", "key C", "key Escape", "click SaveButton");
@@ -74,13 +76,14 @@ namespace Game.Tests.Saves
                 $"day {time.Day} {time.HourString}",
                 $"region {Object.FindObjectOfType<TravelSystem>().CurrentRegionID.Value}",
                 $"ship {ship.EntityName.text}",
+                $"ration {ship.Get<Rations.RationOnShip>().CurrentRationMode.Value}, {ship.Get<Rations.RationOnShip>().CurrentRationDelta.Value} minutes since the meal",
             };
             foreach (var worker in ship.Get<WorkersRegistry>().AllWorkers)
             {
                 var sailor = worker.Sailor;
                 var stats = sailor.SailorStats;
                 lines.Add($"{sailor.Name} at {(worker.CurrentWorkplace.Value ? worker.CurrentWorkplace.Value.WorkplaceParams.WorkplaceID.ToString() : "none")}");
-                lines.Add($"{sailor.Name}: id {sailor.UniqueID}, level {stats.CurrentLevel.Value}, exp {stats.CurrentExp.Value}, " +
+                lines.Add($"{sailor.Name}: id {sailor.UniqueID}, level {stats.CurrentLevel.Value}, exp {stats.CurrentExp.Value:0.00}, " +
                           $"health {stats.GetStat(StatID.Health).ValueFLOAT.Value:0.0}, morale {stats.GetStat(StatID.Morale).ValueFLOAT.Value:0.0}, " +
                           $"loyalty {stats.GetStat(StatID.Loyalty).ValueFLOAT.Value:0.0}, background {sailor.BackgroundParams.SailorBackgroundID}, " +
                           $"traits {string.Join(" ", sailor.SailorTraits.Traits.Select(t => t.TraitParams.TraitID))}");

@@ -82,12 +82,14 @@ namespace Ship
             speedBoost.ReceivedState.Subscribe(x =>
             {
                 ShipSpeedBonusToWorkerSkillsFromCaptainSkill = speedBoost.BonusShipSpeed;
+                if (RiggersWorkplace) UpdateSummarySkill(RiggersWorkplace.SummaryWorkersAttributes.Value);
             }).AddTo(this);
 
             var betterManeuverSkill = captainSkills.CaptainSkills.Find(t => t is CaptainSkills.BetterOrder_Maneuver) as CaptainSkills.BetterOrder_Maneuver;
             betterManeuverSkill.ReceivedState.Subscribe(x =>
             {
                 ShipSpeedBonusFromManeuverBetter = betterManeuverSkill.BonusShipSpeed;
+                if (RiggersWorkplace) UpdateSummarySkill(RiggersWorkplace.SummaryWorkersAttributes.Value);
             }).AddTo(this);
 
             _isInitialized = true;
@@ -107,6 +109,7 @@ namespace Ship
             order.IsActive.Subscribe(x =>
             {
                 ShipSpeedBonusFromManeuver = x ? 3 + ShipSpeedBonusFromManeuverBetter : 0;
+                if (RiggersWorkplace) UpdateSummarySkill(RiggersWorkplace.SummaryWorkersAttributes.Value);
             }).AddTo(this);
         }
 

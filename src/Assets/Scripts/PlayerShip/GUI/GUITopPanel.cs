@@ -150,6 +150,7 @@ public class GUITopPanel : ScreenGUI
 
         SailorStats.OnSailorChangeCondition += OnSailorConditionStateChanged;
         SailorStats.OnSailorChangeConditionWarning += OnSailorConditionStateChanged;
+        SailorStats.OnSailorLoyaltyChange += OnSailorConditionStateChanged;
 
         OnSailorConditionStateChanged(null, false);
 
@@ -168,6 +169,7 @@ public class GUITopPanel : ScreenGUI
     {
         SailorStats.OnSailorChangeCondition -= OnSailorConditionStateChanged;
         SailorStats.OnSailorChangeConditionWarning -= OnSailorConditionStateChanged;
+        SailorStats.OnSailorLoyaltyChange -= OnSailorConditionStateChanged;
     }
 
     private void OnSailorConditionStateChanged(Sailor sailor, bool v)

@@ -35,7 +35,13 @@ public class GUIScore : ScreenGUI
     }
     public void SetScoreData(ScoreItemMapped[] scoreItems)
     {
-
+        foreach (ScoreItemMapped scoreItem in scoreItems)
+        {
+            GUIScoreItem guiScoreItem = Instantiate(_guiScoreItemPrefab, _guiScoreItemsRoot);
+            guiScoreItem.Init(scoreItem.ScoreItemData.DisplayLabel, scoreItem.ScoreValue, scoreItem.GetScore());
+            _guiScoreItems.Add(guiScoreItem);
+        }
+        _score.text = CalculateTotalScore(scoreItems).ToString();
     }
     private int CalculateTotalScore(ScoreItemMapped[] scoreItems)
     {

@@ -22,12 +22,14 @@ namespace Combat.Naval
         [SerializeField] private CanvasGroup _boardingCG;
         [SerializeField] private Color _colorSelection;
         [SerializeField] private Color _colorSelectionAndShooting;
+        [SerializeField] private Transform _ordersPanel;
         
         private CameraControl.CameraControl _cameraControl;
         private Stat _hullStat;
         private Sprite _defaultSpriteHull;
 
         public EntityRefs EntityRefs { get; private set; }
+        public Transform OrdersPanel => _ordersPanel;
         
         public void Init(EntityRefs entityRefs, CameraControl.CameraControl cameraControl)
         {
