@@ -60,19 +60,20 @@ namespace Start
                 EngineLoop.Frame();
         }
 
-        public static GameObject Find(string name) =>
+        // The active object of that name; the pointer and typing reach only one on a shown screen.
+        public static GameObject Find(string name, bool shown = false) =>
             UnityEngine.Object.FindObjectsOfType<Transform>()
                 .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.name == name || Path(g.transform).EndsWith("/" + name));
+                .FirstOrDefault(g => (g.name == name || Path(g.transform).EndsWith("/" + name)) && (!shown || Visible(g.transform)));
 
         private static string Path(Transform t) => t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
 
         private void Pointer(string name, Action<GameObject, PointerEventData> send)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, true);
             if (go == null)
             {
-                _out.WriteLine($"? no active object named {name}");
+                _out.WriteLine($"? no shown object named {name}");
                 return;
             }
             send(go, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go });
@@ -84,11 +85,11 @@ namespace Start
         {
             string[] names = Regex.Matches(arg, "\"([^\"]*)\"|(\\S+)")
                 .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
-            GameObject from = names.Length > 0 ? Find(names[0]) : null;
-            GameObject to = names.Length > 1 ? Find(names[1]) : null;
+            GameObject from = names.Length > 0 ? Find(names[0], true) : null;
+            GameObject to = names.Length > 1 ? Find(names[1], true) : null;
             if (from == null || to == null)
             {
-                _out.WriteLine($"? drag needs two active objects: {arg}");
+                _out.WriteLine($"? drag needs two shown objects: {arg}");
                 return;
             }
             var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerDrag = from };
@@ -166,10 +167,10 @@ namespace Start
         private void Type(string arg)
         {
             string[] parts = arg.Split(' ', 2);
-            TMP_InputField field = Find(parts[0])?.GetComponent<TMP_InputField>();
+            TMP_InputField field = Find(parts[0], true)?.GetComponent<TMP_InputField>();
             if (field == null)
             {
-                _out.WriteLine($"? no input field named {parts[0]}");
+                _out.WriteLine($"? no shown input field named {parts[0]}");
                 return;
             }
             field.text = parts.Length > 1 ? parts[1] : "";

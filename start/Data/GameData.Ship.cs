@@ -248,8 +248,11 @@ namespace Start
                 .Set("_damageFromRoundshot", 10f).Set("_damageFromGrapeshot", 2f).Set("_damageFromChainshot", 4f)
                 .Set("_damageFromRoundshotToHull", HullDamage.Medium).Set("_damageFromGrapeshotToHull", HullDamage.Low)
                 .Set("_damageFromChainshotToHull", HullDamage.Low);
+            // Every shot that hits takes its damage off the hull; a box's related stats take it too.
+            var hull = new ShipTargetInfo(ShipTargetIDOf(ShipTargetTagsID.Hull)).Set("_relatedStatsType", new StatID[0]);
+            var sails = new ShipTargetInfo(ShipTargetIDOf(ShipTargetTagsID.Sails)).Set("_relatedStatsType", new[] { StatID.Sailing });
             return Build.Asset<ShipTargetsInfo>("ShipTargetsInfo")
-                .Set("_shipTargetsParams", new List<ShipTargetInfo> { armory })
+                .Set("_shipTargetsParams", new List<ShipTargetInfo> { armory, hull, sails })
                 .Set("_shipTargetsGroups", new List<ShipTargetsGroup>
                 {
                     Group(ShipTargetTagsID.Hull, InteractableObjectID.RoundShot),
@@ -352,7 +355,7 @@ namespace Start
                 // Low morale costs loyalty every day; a mutinous sailor (loyalty at its critical value) counts towards a mutiny.
                 Stat<StatParams_Morale>(100f, 100f, 20f, 40f,
                     State("Low", 0f, 0.4f, new StateEffect().Set("_effectID", StateEffectID.LoyaltyChangePerDay).Set("_value", -2f)), State("Good", 0.4f, 1f)),
-                Stat<StatParams_Loyalty>(20f, 15f, 5f, 10f, State("Mutinous", 0f, 0.3f), State("Disloyal", 0.3f, 0.5f), State("Loyal", 0.5f, 1f)),
+                Stat<StatParams_Loyalty>(20f, 15f, 10f, 10f, State("Mutinous", 0f, 0.3f), State("Disloyal", 0.3f, 0.5f), State("Loyal", 0.5f, 1f)),
             });
 
             a.WorkplacesExp = Build.Asset<WorkplacesExpData>("WorkplacesExp").Set("_workplacesExp", new List<WorkplaceExp>
@@ -452,6 +455,9 @@ namespace Start
 
         // The layer of the boxes that shots hit (ShipTarget).
         public const int ShipTargetLayer = 9;
+
+        // The game's ShipTargetID names only the armory, the guns' box; the hull's and the sails' boxes take their tags' numbers.
+        public static ShipTargetID ShipTargetIDOf(ShipTargetTagsID tag) => tag == ShipTargetTagsID.Guns ? ShipTargetID.Armory : (ShipTargetID)tag;
 
         private static CannonAmmo Ammo(InteractableObjectID type)
         {

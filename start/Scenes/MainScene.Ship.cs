@@ -358,7 +358,7 @@ namespace Start
         {
             ShipTarget Target(string name, ShipTargetTagsID tags, Vector3 position, Vector3 size)
             {
-                var target = Start.Build.Add<ShipTarget>(name, shipRoot).Set("_shipTargetID", ShipTargetID.Armory).Set("_shipTargetTagsID", tags);
+                var target = Start.Build.Add<ShipTarget>(name, shipRoot).Set("_shipTargetID", GameData.ShipTargetIDOf(tags)).Set("_shipTargetTagsID", tags);
                 target.transform.localPosition = position;
                 target.gameObject.layer = GameData.ShipTargetLayer;
                 var box = target.gameObject.AddComponent<BoxCollider>();
@@ -412,7 +412,7 @@ namespace Start
                 new CameraPoint { DisplayName = name, Settings = settings }
                     .Set("_transformPoint", anchor).Set("_renderersToHide", new Renderer[0]).Set("_collidersToHide", new Collider[0]);
 
-            Transform maneuver = Anchor("CameraPoint_Maneuver", new Vector3(0f, 4f, 0f), new Vector3(25f, 0f, 0f));
+            Transform maneuver = Anchor("CameraPoint_Maneuver", new Vector3(0f, 10f, 0f), new Vector3(25f, 0f, 0f));
             Transform freeLook = Anchor("CameraPoint_FreeLook", new Vector3(0f, 3f, -2f), new Vector3(15f, 0f, 0f));
             // Two rails, the deck's and the masts' (Up and Down switch them): the free look keeps to the rail's pitch.
             CameraVerticalRails Rail(string name, float y, float minPitch, float maxPitch) =>

@@ -133,7 +133,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.LogException(e);
+                Debug.LogWarning("DOTween safe mode: " + e.Message);
             }
             active = false;
             return false;
@@ -172,8 +172,8 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                // DOTween's safe mode: a tween whose target fails is killed, and the game goes on.
-                Debug.LogException(e);
+                // DOTween's safe mode: a tween whose target fails is killed with a warning, and the game goes on.
+                Debug.LogWarning("DOTween safe mode: " + e.Message);
                 active = false;
             }
         }
@@ -190,7 +190,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.LogException(e);
+                Debug.LogWarning("DOTween safe mode: " + e.Message);
             }
         }
     }

@@ -26,8 +26,8 @@ namespace Game.Tests.NavalCombat
             war.Ready();
         }
 
-        private static ShipTarget HullTarget(EntityRefs ship) =>
-            ship.Get<ShipTargetsCollection>().ShipTargets.First(t => t.ShipTargetTagsID == ShipTargetTagsID.Hull);
+        private static ShipTarget HullTarget(EntityRefs ship, ShipTargetTagsID box = ShipTargetTagsID.Hull) =>
+            ship.Get<ShipTargetsCollection>().ShipTargets.First(t => t.ShipTargetTagsID == box);
 
         [Fact]
         public void APatrolAheadSpawnsItsShipAndSailingTowardItStartsTheBattle()
@@ -42,11 +42,15 @@ namespace Game.Tests.NavalCombat
             _war.Do("key W", "key W");
             Assert.True(_war.Until(() => patrol.InBattle, 300), "No battle");
 
-            // The battle: its mode, the combat panel, the enemy's hull block, and the starting order.
+            // The battle: its mode, the combat panel, the enemy's hull block with an icon for each of its orders, and the starting order.
             Assert.Equal(GameModeID.Battle, GameMode.Me.GameModeID);
             int roundShot = _war.Ship.Get<ShipResourcesHolder>().GetAmountOfResource(InteractableObjectID.RoundShot);
             Assert.Equal(roundShot.ToString(), _war.Text("AmmoLeftText"));
-            Assert.Equal(patrol.Npc, Object.FindObjectsOfType<GUIEnemyHull>().Single().EntityRefs);
+            GUIEnemyHull enemyBlock = Object.FindObjectsOfType<GUIEnemyHull>().Single();
+            Assert.Equal(patrol.Npc, enemyBlock.EntityRefs);
+            int enemyOrders = patrol.Npc.Get<CombatOrders>().CombatOrdersDictionary.Count;
+            Assert.True(enemyOrders > 0);
+            Assert.Equal(enemyOrders, enemyBlock.OrdersPanel.GetComponentsInChildren<ActivateCombatOrderButton>(true).Length);
             Assert.True(_war.Ship.Get<CombatOrders>().CombatOrdersDictionary[CombatOrderID.Maneuver].IsActive.Value);
             _war.Do("key S", "key S");
             Assert.Empty(_war.Problems);
@@ -93,24 +97,29 @@ namespace Game.Tests.NavalCombat
             ShipStats enemy = patrol.Npc.Get<ShipStats>();
             float hull = patrol.Hull.ValueFLOAT.Value, guns = enemy.GetStat(StatID.ShipGuns).ValueFLOAT.Value;
 
-            // The armory target takes the shot's damage on the hull and on its system, the guns; a crit twice over.
-            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 3f, false), HullTarget(patrol.Npc));
+            // The guns' box (the armory) takes the shot's damage on the hull and on its system, the guns; a crit twice over.
+            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 3f, false), HullTarget(patrol.Npc, ShipTargetTagsID.Guns));
             Assert.Equal(hull - 3f, patrol.Hull.ValueFLOAT.Value, 3);
             Assert.Equal(guns - 3f, enemy.GetStat(StatID.ShipGuns).ValueFLOAT.Value, 3);
-            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 3f, true), HullTarget(patrol.Npc));
+            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 3f, true), HullTarget(patrol.Npc, ShipTargetTagsID.Guns));
             Assert.Equal(hull - 9f, patrol.Hull.ValueFLOAT.Value, 3);
             dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.GrapeShot, _war.Ship, 3f, true), HullTarget(patrol.Npc));
             Assert.Equal(hull - 9f, patrol.Hull.ValueFLOAT.Value, 3);
+            // The sails' box takes it on the sails; chain shot only on the hull, as the game's damage dealer counts it.
+            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 2f, false), HullTarget(patrol.Npc, ShipTargetTagsID.Sails));
+            dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.ChainShot, _war.Ship, 1f, false), HullTarget(patrol.Npc, ShipTargetTagsID.Sails));
+            Assert.Equal((hull - 12f, 98f, guns - 9f), (patrol.Hull.ValueFLOAT.Value, enemy.GetStat(StatID.Sailing).ValueFLOAT.Value, enemy.GetStat(StatID.ShipGuns).ValueFLOAT.Value));
 
             CombatStatistics statistics = _war.Combat.GetCombatStatisticsShooter(patrol.Npc);
-            Assert.Equal(9f, statistics.DamageDealt_Hull, 3);
+            Assert.Equal(12f, statistics.DamageDealt_Hull, 3);
             Assert.Equal(9f, statistics.DamageDealt_Guns, 3);
-            Assert.Equal(2, statistics.HitsCount);
+            Assert.Equal(2f, statistics.DamageDealt_Sails, 3);
+            Assert.Equal(4, statistics.HitsCount);
             Assert.Equal(1, statistics.HitsCriticalCount);
 
             // The damage dealt shows over the enemy ship a moment later.
             _war.Do("wait 10");
-            Assert.Contains("WorldEventText: -9 hull", _war.Screen());
+            Assert.Contains("WorldEventText: -12 hull", _war.Screen());
             Assert.Contains("WorldEventText: -9 guns hp", _war.Screen());
 
             // The Empire's Fury, a tier up, makes the enemy's shots hit harder.
@@ -124,7 +133,7 @@ namespace Game.Tests.NavalCombat
             // The hit that sinks the enemy counts in the post-battle statistics, shown as it sinks.
             dealer.OnAmmoHitShip(new ShipAmmoParams(InteractableObjectID.RoundShot, _war.Ship, 50f, false), HullTarget(patrol.Npc));
             Assert.False(patrol.InBattle);
-            Assert.Equal("59", _war.Text("PlayerDealtDamage_Hull"));
+            Assert.Equal("62", _war.Text("PlayerDealtDamage_Hull"));
             _war.Do("click PostCombatOkayButton");
             Assert.Empty(_war.Problems);
         }
