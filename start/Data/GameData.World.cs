@@ -31,8 +31,8 @@ namespace Start
         public LootData LootData;
         public PricesCollection PricesCollection;
 
-        // The event of travels, boardings and mutinies (one encounter of its own).
-        public WorldObjectEncountersData CrewEventData;
+        // The events of travels, boardings and mutinies (one encounter each).
+        public WorldObjectEncountersData CrewEventData, BoardingEventData, MutinyEventData;
 
         // The NPC ship that the patrol's trigger zone spawns, and its preset and crew: ships are the ship part's.
         public GameObject NpcShipPrefab;
@@ -58,6 +58,14 @@ EXTERNAL backend_get_sailor_names(among, sailor)
 EXTERNAL backend_spend_item(in_squad, item, amount)
 EXTERNAL backend_gain_item(item, amount)
 EXTERNAL backend_generate_new_sailor(background, amount)
+EXTERNAL boarding_get_ship_speed()
+EXTERNAL boarding_get_ship_distance()
+EXTERNAL boarding_has_grapeshot_in_guns()
+EXTERNAL backend_boarding_set_enemy_sailors_sleft(amount)
+EXTERNAL backend_get_disloyal_sailors_amount()
+EXTERNAL backend_set_all_sailors_as_actors_based_on_loyalty(is_loyal)
+EXTERNAL backend_kill_sailors(among, sailor, action, amount)
+EXTERNAL backend_change_loyalty(among, sailor, amount)
 
 === hermit_cove ===
 The landing party follows a trail into a quiet cove. Smoke rises from a hut among the palms, behind a thicket of thorns.
@@ -90,6 +98,30 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
     ~ backend_change_morale(0, -1, -5)
 - The ship sails on. # finishEncounter
 -> END
+
+=== boarding ===
+The ship closes in at {boarding_get_ship_speed()} knots; at {boarding_get_ship_distance()} m the grappling hooks fly.
+* {boarding_has_grapeshot_in_guns()} [Sweep her deck with grapeshot, then board]
+    The grapeshot clears her deck and the boarders meet little resistance.
+    ~ backend_boarding_set_enemy_sailors_sleft(3)
+* [Board her with cutlasses]
+    The fight on her deck is hard and bloody.
+    ~ backend_change_health(0, -1, -10)
+    ~ backend_boarding_set_enemy_sailors_sleft(2)
+- The enemy strikes her colours; her last sailors jump into the water. # finishEncounter
+-> END
+
+=== mutiny ===
+The disloyal sailors gather at the mainmast and refuse their orders; {backend_get_disloyal_sailors_amount()} of them speak for the rest.
+~ backend_set_all_sailors_as_actors_based_on_loyalty(false)
+* [Hang the ringleader]
+    {backend_kill_sailors(-1, -1, """", 1)} swings from the yardarm. The crew go back to work in silence.
+    ~ backend_change_morale(0, -1, -10)
+* [Promise the mutineers a share of the next prize]
+    ~ backend_change_loyalty(-1, -1, 5)
+    The mutineers go back to work, grumbling.
+- The ship sails on. # finishEncounter
+-> END
 ";
 
         partial void CreateWorldData()
@@ -102,6 +134,8 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 "hermit_cove", "A trail leads from the beach to a hut among the palms.", art));
             EncountersData.Encounters.Add(WorldEncounter(EncounterID.Encounter_9_HARBOR_THE_DYING, QuestScenarioID.None, "Harbor the dying",
                 "harbor_the_dying", "A castaway drifts on the waves.", art));
+            EncountersData.Encounters.Add(WorldEncounter(BoardingEncounter, QuestScenarioID.None, "Boarding", "boarding", "The enemy ship alongside.", art));
+            EncountersData.Encounters.Add(WorldEncounter(MutinyEncounter, QuestScenarioID.None, "Mutiny", "mutiny", "The crew refuse their orders.", art));
             StoryAsset = encountersStory;
 
             EncountersTooltipsData = Build.Asset<EncountersTooltipsData>("EncountersTooltipsData");
@@ -111,6 +145,8 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
 
             var hermitCove = WorldEncountersOnIsland("HermitCoveEncounters", EncounterID.SCENARIO, art);
             CrewEventData = WorldEncountersOnIsland("CrewEventData", EncounterID.Encounter_9_HARBOR_THE_DYING, art).Set("_isEvent", true);
+            BoardingEventData = WorldEncountersOnIsland("BoardingEventData", BoardingEncounter, art).Set("_isEvent", true);
+            MutinyEventData = WorldEncountersOnIsland("MutinyEventData", MutinyEncounter, art).Set("_isEvent", true);
 
             CreateWorldObjects(hermitCove, art);
             CreateWorldScenario(art);
@@ -118,6 +154,9 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             CreateWorldCaptainSkills(art);
             CreateWorldLootAndPrices();
         }
+
+        // The game's EncounterID names no boarding or mutiny: they take numbers of their own.
+        private const EncounterID BoardingEncounter = (EncounterID)100, MutinyEncounter = (EncounterID)101;
 
         // The ink source as the encounter controller's TextAsset holds it.
         public TextAsset StoryAsset;

@@ -50,7 +50,7 @@ namespace Start
                 {
                     new TravelEvent().Set("_event", data.CrewEventData).Set("_meanHoursToHappen", 72),
                 });
-            Make.Add<CombatHandler>("CombatHandler").Set("_boardingEventData", data.CrewEventData);
+            Make.Add<CombatHandler>("CombatHandler").Set("_boardingEventData", data.BoardingEventData);
 
             BuildWorldSystems(worldRoot);
 
@@ -74,7 +74,7 @@ namespace Start
         public static void AddWorldPartsToPlayerShip(GameData data, Transform playerShip)
         {
             Make.Add<CYNOVIA.FloatingOriginMC>("FloatingOrigin", playerShip).Set("_maxDistanceFromOrigin", 2000f);
-            Make.Add<PlayerMutiny>("PlayerMutiny", playerShip).Set("_mutinyEncounterData", data.CrewEventData);
+            Make.Add<PlayerMutiny>("PlayerMutiny", playerShip).Set("_mutinyEncounterData", data.MutinyEventData);
         }
 
         // The world: the root the world objects live under (the floating origin moves it), the region borders,
