@@ -71,7 +71,7 @@ namespace Game.Tests.Crew
             Assert.Equal(100, game.Get<PlayerMutiny>().MutinyChanceDisplay);
             PassDays(1);
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
-            Assert.Contains("InkHeader: Harbor the dying", game.Screen());
+            Assert.Contains("InkHeader: Mutiny", game.Screen());
             Assert.Equal("", game.Problems);
         }
     }

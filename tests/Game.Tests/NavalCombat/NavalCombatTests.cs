@@ -194,7 +194,7 @@ namespace Game.Tests.NavalCombat
 
             // The boarding encounter plays on the ink events' screen; its end takes the ship, and the battle ends with its loot.
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
-            Assert.Equal("Harbor the dying", _war.Text("InkHeader"));
+            Assert.Equal("Boarding", _war.Text("InkHeader"));
             _war.Do("click InkChoice_0", "wait 5");
             Assert.Equal(0f, patrol.Hull.ValueFLOAT.Value);
             Assert.False(patrol.InBattle);
