@@ -72,7 +72,7 @@ namespace Game.Tests.Crew
             Assert.Contains($"LoyaltyText: 0/{sailors.Count}", game.Screen());
             PassDays(1);
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
-            Assert.Contains("InkHeader: Harbor the dying", game.Screen());
+            Assert.Contains("InkHeader: Mutiny", game.Screen());
             Assert.Equal("", game.Problems);
         }
     }
