@@ -46,6 +46,7 @@ namespace Start
                 case "scroll": Scroll(arg); break;
                 case "orbit": Orbit(arg); break;
                 case "view": View(); break;
+                case "world": WorldObjects(); break;
                 case "type": Type(arg); break;
                 case "wait": Frames(int.Parse(arg)); break;
                 case "print": Print(); break;
@@ -162,6 +163,19 @@ namespace Start
         }
 
         private void View() => _out.WriteLine("view: " + ViewText());
+
+        // The world objects of the ship's region, which the region map marks: what each is and where it stands in the
+        // region (x, z), wherever the floating origin has moved the world.
+        private void WorldObjects()
+        {
+            var region = UnityEngine.Object.FindObjectOfType<World.RegionInitializer>();
+            Transform root = UnityEngine.Object.FindObjectOfType<World.WorldInitializer>()?.WorldRoot;
+            foreach (var marker in region?.MarkersInCurrentRegion ?? new World.WorldObjectMarker[0])
+            {
+                Vector3 p = root != null ? root.InverseTransformPoint(marker.transform.position) : marker.transform.position;
+                _out.WriteLine(FormattableString.Invariant($"world: {marker.WorldObjectParams.WorldObjectID} at ({p.x:F0}, {p.z:F0})"));
+            }
+        }
 
         private void Type(string arg)
         {

@@ -308,11 +308,14 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
         private void CreateWorldScenario(Sprite art)
         {
             // The ship starts in cell (0, 8) of the first region, a short sail west of the island; a ship from there comes into
-            // the second region in cell (0, 7), just west of the chest and out of the patrol's spawn distance.
+            // the second region in cell (0, 7). The loot floats where the seed puts it: the barrel at the centre of a cell of the
+            // small grid (8 a side), the chest in a cell of the tiny one. Placing an object draws the seed's numbers (amount,
+            // kind and, in the tiny grid, an offset in x and z) and a free cell one more: the two draw as many as in fixed
+            // tiny cells, so the wind, drawn after the world, stays the seed's.
             var outerIsles = WorldRegion("OuterIsles", new[]
             {
                 WorldOnGrid(WorldObjectID.si_Tutorial, new Vector2Int(1, 8)),
-                WorldOnGrid(WorldObjectID.Barrel, new Vector2Int(3, 5)),
+                WorldOnGrid(WorldObjectID.Barrel, AnyCell, MapGridSizeID.Small),
                 // Off the course from the start to the island: a battle only for a ship that turns toward it.
                 WorldOnGrid(WorldObjectID.Imperial_Patrol_0, new Vector2Int(1, 11)),
                 // Three cells to port of the start, out of the other courses: a trader's ship that sells, buys and hires.
@@ -320,7 +323,7 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
             });
             var renegadeWaters = WorldRegion("RenegadeWaters", new[]
             {
-                WorldOnGrid(WorldObjectID.Chest, new Vector2Int(1, 7)),
+                WorldOnGrid(WorldObjectID.Chest, AnyCell),
             });
 
             var mapPreset = Build.Asset<ScenarioMapPreset>("PaleIslandsMap")
@@ -382,14 +385,17 @@ The lookout spots a castaway clinging to wreckage, more dead than alive.
                 .Set("_poisToSpawnOnIslands", new WorldObjectToSpawn[0]);
         }
 
-        // One object placed in a given cell of the tiny grid.
-        private static WorldObjectToSpawnOnGrid WorldOnGrid(WorldObjectID id, Vector2Int cell)
+        // One object placed in a given cell of a grid (the tiny one unless told), or in any free cell that the seed draws.
+        private static WorldObjectToSpawnOnGrid WorldOnGrid(WorldObjectID id, Vector2Int cell, MapGridSizeID grid = MapGridSizeID.Tiny)
         {
             var nets = new List<GridNet>();
             return new WorldObjectToSpawnOnGrid(id, ref nets, Vector2Int.one)
-                .Set("_gridSizeID", MapGridSizeID.Tiny)
+                .Set("_gridSizeID", grid)
                 .Set("_cellID", cell);
         }
+
+        // No cell: WorldCreator draws a free one of the grid.
+        private static readonly Vector2Int AnyCell = new Vector2Int(-1, -1);
 
         private static ScenarioRegionWrapper WorldRegionWrapper(ScenarioRegionID id, string name, RegionPreset preset, Vector2 canvasPosition,
             Sprite art, params QuestScenarioID[] quests) =>

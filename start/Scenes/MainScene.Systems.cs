@@ -92,7 +92,9 @@ namespace Start
             region.AddComponent<MapBorders>();
             region.AddComponent<RegionInitializer>().Set("_mapBorderPrefab", WorldMapBorderPrefab());
 
-            Make.Add<MarkersSpotsSpawner>("MarkersSpotsSpawner");
+            // The marker spots too: out past 2000 m from the origin (a region's corners) the floating origin moves the
+            // world, and a spot left behind would no longer stand at its object.
+            Make.Add<MarkersSpotsSpawner>("MarkersSpotsSpawner", worldRoot);
             // Marker spots hide behind the islands' terrain (its layer), seen from the camera.
             Make.Add<MarkersSpotsDistanceChecker>("MarkersSpotsDistanceChecker")
                 .Set("_raycastMaskForMarkerSpots", (LayerMask)(1 << TerrainLayer));

@@ -9,8 +9,9 @@ namespace Game.Tests.Cargo
 {
     public class LootTests
     {
-        // Under full sail and the helm to port, the ship reaches the barrel that floats to the north-east; in its zone the
-        // marker's interact button clicks the loot box, which goes, and one of the barrel's resources comes into the hold.
+        // Under full sail and the helm to port, then again to port, the ship reaches the barrel that the seed (12345) set
+        // afloat 1.4 km to the north, out past the floating origin's 2000 m; in its zone the marker's interact button clicks
+        // the loot box, which goes, and one of the barrel's resources comes into the hold.
         [Fact]
         public void ABarrelReachedUnderSailPaysItsContentsIntoTheHold()
         {
@@ -18,7 +19,7 @@ namespace Game.Tests.Cargo
             var hold = game.Get<ShipResourcesHolder>();
             LootBox barrel = UnityEngine.Object.FindObjectsOfType<LootBox>().Single();
 
-            game.Do("key W", "key W", "key W", "wait 100", "hold A 44");
+            game.Do("key W", "key W", "key W", "wait 100", "hold A 44", "wait 400", "hold A 54");
             Assert.True(game.Until(() => UnityEngine.Vector3.Distance(game.Ship.EntityTransform.position, barrel.transform.position) < 25f, 1500));
             // The island's marker is on screen too, its button off out of its zone: the barrel's is the one on.
             UnityEngine.UI.Button interact = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(b => b.name == "InteractButton" && b.IsInteractable());

@@ -105,8 +105,8 @@ namespace Game.Tests.Travel
             Assert.True(GameTimeManager.Me.GameTime.Day - startDay >= AlvaNex.Calcs.MinutesToDays(travel.TravelData.TotalDistanceInMinutes.Value));
             Assert.Contains("MapHeader: Renegade Waters", runs.Screen());
 
-            // The ship comes in on the region's west edge, where it came from; the region's objects load around it, and the
-            // chest ahead shows its spot.
+            // The ship comes in on the region's west edge, where it came from; the region's objects load around it. The chest
+            // floats where the seed put it, 2.3 km off: its spot shows only within its sight.
             runs.Do("key M");
             Host.Player.Frames(30);
             Vector3 ship = Object.FindObjectOfType<PlayerShipRefs>().EntityTransform.position;
@@ -115,8 +115,10 @@ namespace Game.Tests.Travel
             var markers = Object.FindObjectOfType<RegionInitializer>().MarkersInCurrentRegion;
             Assert.Equal(new[] { WorldObjectID.Chest }, markers.Select(m => m.WorldObjectParams.WorldObjectID).OrderBy(id => id));
             Assert.All(markers, m => Assert.Equal(MarkerState.Activated, m.MarkerState));
-            Assert.True(Spot(WorldObjectID.Chest).IsActive.Value);
-            Assert.Contains(runs.Screen(), s => s.StartsWith("MarkerDistance: "));
+            MarkerSpotStateContainer chest = Spot(WorldObjectID.Chest);
+            Assert.True(chest.LastDistanceToPlayer > MarkerSpotDistances.GetDistance(chest.MarkerSpot.MarkerSpotVisibilityID));
+            Assert.False(chest.IsActive.Value);
+            Assert.DoesNotContain(runs.Screen(), s => s.StartsWith("MarkerDistance: "));
             Assert.Empty(runs.Problems);
         }
 
