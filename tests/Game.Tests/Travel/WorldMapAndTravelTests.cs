@@ -99,6 +99,10 @@ namespace Game.Tests.Travel
             Assert.Contains("RegionInfoName: Renegade Waters", runs.Screen());
 
             runs.Do("click ContinueTravelButton");
+            // Short of food on the long way, the crew's morale and then its loyalty fall: it mutinies, a promise settles it.
+            Assert.True(FramesUntil(() => GameMode.Me.GameModeID == GameModeID.Ink, 600));
+            Assert.Contains("InkHeader: Mutiny", runs.Screen());
+            runs.Do("click InkChoice_1", "click ContinueTravelButton");
             Assert.True(FramesUntil(() => !travel.IsTravelling.Value, 600));
             Assert.Equal(GameModeID.Sailing, GameMode.Me.GameModeID);
             Assert.Equal(ScenarioRegionID.PI_Renegades, travel.CurrentRegionID.Value);
