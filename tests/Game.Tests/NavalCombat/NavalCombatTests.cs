@@ -39,6 +39,8 @@ namespace Game.Tests.NavalCombat
             Assert.Equal(GameModeID.Sailing, GameMode.Me.GameModeID);
             Assert.Null(_war.Text("AmmoLeftText"));
 
+            var sails = _war.Ship.Get<PlayerShipSails>();
+            float speed = sails.MaxSpeedBonusFromSkills;
             _war.Do("key W", "key W");
             Assert.True(_war.Until(() => patrol.InBattle, 300), "No battle");
 
@@ -52,6 +54,8 @@ namespace Game.Tests.NavalCombat
             Assert.True(enemyOrders > 0);
             Assert.Equal(enemyOrders, enemyBlock.OrdersPanel.GetComponentsInChildren<ActivateCombatOrderButton>(true).Length);
             Assert.True(_war.Ship.Get<CombatOrders>().CombatOrdersDictionary[CombatOrderID.Maneuver].IsActive.Value);
+            // The manoeuvre's speed reaches the sails at once.
+            Assert.Equal(speed + 0.03f, sails.MaxSpeedBonusFromSkills, 3);
             _war.Do("key S", "key S");
             Assert.Empty(_war.Problems);
         }
