@@ -439,7 +439,7 @@ namespace Start
                     .Set("_tasksCollection", tasks).Set("_maxWorkersCount", workers).Set("workplaceID", id)
                     .Set("_sailorSkillID", attribute).Set("_sailorSpecializationID", specialization)
                     .Set("Description", $"{name}: {workers} place(s).");
-            Workplace(WorkplaceID.SteeringWheelControlling, "Helm", "Helmsman", 1, false, SailorAttributeID.Perception, SailorSpecializationID.Helmsman, TaskID.SteerWheel);
+            Workplace(WorkplaceID.SteeringWheelControlling, "Helm", "Helmsman", 1, true, SailorAttributeID.Perception, SailorSpecializationID.Helmsman, TaskID.SteerWheel);
             Workplace(WorkplaceID.Riggers, "Riggers", "Rigger", 2, true, SailorAttributeID.Deckhand, SailorSpecializationID.Rigger, TaskID.Paddle_Main_LowerSail, TaskID.Paddle_Fore_LowerSail);
             foreach ((WorkplaceID gun, string name) in new[] { (WorkplaceID.CannonLeft1, "Port gun 1"), (WorkplaceID.CannonLeft2, "Port gun 2"),
                          (WorkplaceID.CannonLeft3, "Port gun 3"), (WorkplaceID.CannonRight1, "Starboard gun 1"), (WorkplaceID.CannonRight2, "Starboard gun 2"),

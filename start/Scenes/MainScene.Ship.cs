@@ -259,7 +259,7 @@ namespace Start
                 Point<T>(name, xzRoot, position, data);
 
             var wheel = (SteeringWheel)At<SteeringWheel>("SteeringWheel", new Vector3(0f, 0f, -0.8f), "SteeringWheel");
-            var helm = Place<SteeringWheelControlling>(WorkplaceID.SteeringWheelControlling, new Vector3(0f, DeckY, -6f), 0f, new[] { wheel });
+            var helm = Place<SteeringWheelControlling>(WorkplaceID.SteeringWheelControlling, new Vector3(0f, DeckY, -6f), 0f, new[] { wheel }, new Vector3(1f, 0f, -1f));
             helm.Set("_steeringWheel", wheel).HelmAnimator = Start.Build.Add<Animator>("HelmWheel", helm.transform);
 
             Place<Riggers>(WorkplaceID.Riggers, new Vector3(0f, DeckY, 2f), 0f,

@@ -73,6 +73,23 @@ namespace Game.Tests.Crew
             PassDays(1);
             Assert.Equal(GameModeID.Ink, GameMode.Me.GameModeID);
             Assert.Contains("InkHeader: Mutiny", game.Screen());
+
+            // The ringleader hanged: one of the disloyal dies, and the rest of the crew works on.
+            game.Do("wait 30", "click InkChoice_0", "wait 60");
+            Assert.Equal(sailors.Count - 1, sailors.Count(s => s.IsAlive));
+            Assert.Equal("", game.Problems);
+        }
+
+        // A helmsman who dies leaves the helm's place as every workplace's worker does, through its stand-by place.
+        [Fact]
+        public void AHelmsmanWhoDiesLeavesTheHelm()
+        {
+            using var game = new SailingGame();
+            var helm = game.Get<Workplaces.WorkplacesRegistry>().GetWorkplaceByID(Workplaces.WorkplaceID.SteeringWheelControlling);
+            SailorStats helmsman = helm.WorkersAssigned[0].Value.Sailor.SailorStats;
+            helmsman.ModifyStatValue(StatID.Health, -1000);
+            game.Do("wait 600");
+            Assert.False(helmsman.IsAlive);
             Assert.Equal("", game.Problems);
         }
     }
