@@ -54,13 +54,14 @@ namespace ShipShooting
             float deltaTime = MonoSingleton<GameTimeManager>.Me.DeltaTime;
             _velocity.y += _gravity * deltaTime;
             Vector3 step = _velocity * deltaTime;
-            // A fast shot can pass a target between two frames: the first target on this frame's way is hit.
-            if (Physics.Raycast(transform.position, step, out RaycastHit hit, step.magnitude, _shipTargetLayers, QueryTriggerInteraction.Collide)
-                && IsEnemyTarget(hit.collider.GetComponent<ShipTarget>()))
+            // A fast shot can pass a target between two frames: the first target on this frame's way is entered as its trigger.
+            if (Physics.Raycast(transform.position, step, out RaycastHit hit, step.magnitude, _shipTargetLayers, QueryTriggerInteraction.Collide))
             {
-                HitShipTarget(hit.collider.GetComponent<ShipTarget>());
-                ReturnToPool();
-                return;
+                OnTriggerEnter(hit.collider);
+                if (!_isFlying)
+                {
+                    return;
+                }
             }
 
             transform.position += step;

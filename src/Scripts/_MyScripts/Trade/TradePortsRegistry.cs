@@ -23,9 +23,10 @@ namespace Trade
 
         public TradeData FillPricesInTradeData(TradeData tradeData)
         {
+            var prices = FindObjectOfType<Data.Resourcer>().PricesCollection;
             for (int i = 0; i < tradeData.TradeItems.Count; i++)
             {
-                tradeData.TradeItems[i].SetPrice(FindObjectOfType<Data.Resourcer>().PricesCollection.GetPrice(tradeData.TradeItems[i].Type));
+                tradeData.TradeItems[i].SetPrice(prices.GetPrice(tradeData.TradeItems[i].Type));
             }
 
             return tradeData;
