@@ -167,7 +167,7 @@ namespace Workplaces
             });
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
             for (int index = 0; index < _tasksLists.Length; index++)
             {
