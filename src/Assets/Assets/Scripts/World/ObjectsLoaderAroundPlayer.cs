@@ -20,6 +20,7 @@ namespace World
         private Transform _target;
         private bool _hasMarkers;
         private Coroutine _checkDistanceCoroutine;
+        private ushort _nextRootIndex;
 
         public void Init(Transform playerShipRoot)
         {
@@ -47,6 +48,7 @@ namespace World
             }
 
             _hasMarkers = _rootMarkers != null && _rootMarkers.Count > 0;
+            _nextRootIndex = (ushort)_rootMarkers.Count;
         }
 
         private void Clear()
@@ -63,8 +65,13 @@ namespace World
 
         public void AddMarker(WorldObjectMarker marker)
         {
+            if (_rootMarkers.Contains(marker)) return;
             _rootMarkers.Add(marker);
-            _rootMarkersSelfIndexes.Add(marker, (ushort)(_rootMarkers.Count - 1));
+            if (!_rootMarkersSelfIndexes.ContainsKey(marker))
+            {
+                _rootMarkersSelfIndexes.Add(marker, _nextRootIndex++);
+            }
+            _hasMarkers = true;
         }
 
         public void RemoveMarker(WorldObjectMarker marker)
