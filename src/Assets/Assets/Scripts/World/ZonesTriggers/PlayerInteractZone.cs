@@ -86,7 +86,7 @@ namespace World
         protected virtual void OnShipStayZone(global::Ship.PlayerShipRefs shipRefs)
         {
             if (!_doCheckForShipStayInZone) return;
-            if (CurrentInteractZone != this) return;
+            if (CurrentInteractZone != null && CurrentInteractZone != this) return;
 
             CurrentInteractZone = this;
             _doCheckForShipStayInZone = false;
