@@ -20,7 +20,7 @@ namespace AlvaNex
         {
             InvokesCount++;
 
-            return _randomizer.Next((int) (min * 100000000), (int) (max * 100000000)) / 100000000f;
+            return (float) (min + _randomizer.NextDouble() * ((double) max - min));
         }
 
         public static int InvokesCount { get; private set; }
@@ -34,6 +34,7 @@ namespace AlvaNex
         {
             Debug.Log($"Randomizer seed = {v}, step = {forward}");
             
+            Seed = v;
             _randomizer = new System.Random(v);
             InvokesCount = forward;
 
