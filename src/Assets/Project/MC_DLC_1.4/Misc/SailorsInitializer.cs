@@ -191,7 +191,7 @@ namespace Initializers
 
             sailorPresetWraps.Add(new GameSetup.SailorPresetWrap(sailorPreset.SailorTypeID, 
                 WorkplaceID.None, 
-                GameSetup.SailorBackgroundID.None));
+                sailorPreset.SailorBackgroundID));
             
             AddNewSailorsInGame(_defaultCrewPreset.GetSailorsData(sailorPresetWraps, 1), interactableObjectsRegistry);
         }
