@@ -17,7 +17,7 @@ namespace AlvaNex
         {
             while (_currentCoroutine != null)
             {
-                yield return _currentCoroutine;
+                yield return null;
             }
 
             _currentCoroutine = SpawnCoroutine(destinationScene, destinationRoot, worldPos, prefab, onSpawn);
