@@ -44,7 +44,7 @@ namespace Interactables
 
             _interactables.Remove(interactable);
 
-            if (interactable is IdlePointFloorWall)
+            if (_idlePoints.Contains(interactable))
             {
                 _idlePoints.Remove(interactable);
             }
