@@ -80,7 +80,7 @@ namespace World
 
         protected override void OnDisable()
         {
-            base.OnDestroy();
+            base.OnDisable();
 
             FloatingOriginMC.OnOriginUpdate -= UpdateGridPosition;
         }
