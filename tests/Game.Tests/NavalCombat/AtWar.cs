@@ -29,7 +29,7 @@ namespace Game.Tests.NavalCombat
             _runs.Boot();
             _runs.NewGameUpToBegin();
             _runs.Begin();
-            Do("key C", "drag \"Sam Hawkins/Portrait\" \"RightCannons/No worker/Portrait\"", "key C", "orbit 960 0", "orbit 0 300", "wait 10");
+            Do("key C", "drag \"Sam Hawkins/Portrait\" \"RightCannons/No worker/Portrait\"", "key C", "orbit 1920 0", "orbit 0 300", "wait 10");
             Ship = UnityEngine.Object.FindObjectOfType<PlayerShipRefs>();
         }
 

@@ -445,7 +445,7 @@ namespace CameraControl
             _xRotationAxis *= TruckSpeedByCurve;
             _yRotationAxis *= TiltSpeedByCurve;
 
-            cachedTransform.localRotation = Quaternion.Euler(cachedTransform.localEulerAngles.x, cachedTransform.localEulerAngles.y + _xRotationAxis, 0);
+            cachedTransform.localRotation = Quaternion.Euler(cachedTransform.localEulerAngles.x, cachedTransform.localEulerAngles.y, 0);
 
             _currentCamPointY = Mathf.Lerp(_currentCamPointY, _targetCamPointY, Time.deltaTime);
 
@@ -480,7 +480,7 @@ namespace CameraControl
             if (angle < -360f)
                 angle += 360f;
 
-            if (angle > 360f)
+            if (angle > 180f)
                 angle -= 360f;
 
             return Mathf.Clamp(angle, min, max);
