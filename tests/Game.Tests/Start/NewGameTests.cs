@@ -57,6 +57,8 @@ namespace Game.Tests.Start
                 Assert.Equal(
                     setup.SelectedCrewPreset.Sailors.Select(s => s.AssignedOnWorkplaceWorkShift).Where(w => w != Workplaces.WorkplaceID.None).OrderBy(w => w),
                     workers.Where(w => w.CurrentWorkplace.Value).Select(w => w.CurrentWorkplace.Value.WorkplaceParams.WorkplaceID).OrderBy(w => w));
+                // The first wind blows at least the weather's least time (six hours; not one has passed yet).
+                Assert.True(UnityEngine.Object.FindObjectOfType<Weather.WeatherManager>().CurrentWindDuration > 5 * 60);
                 Assert.Empty(problems);
             }
             finally

@@ -130,7 +130,7 @@ namespace Weather
                 GlobalWindStrengthModifier * this._windStrength[strenghtModifierIndex],
                 Quaternion.AngleAxis(nextWindDirection, Vector3.up) * Vector3.forward,
                 nextWindDirection);
-            nextWindData.DurationMinutes = this._nextWindHours_maxFactor * 60;
+            nextWindData.DurationMinutes = (this._nextWindHours_min + this._nextWindHours_average) * this._nextWindHours_maxFactor * 60;
 
             float currentMTTH = (this._nextWindHours_min + this._nextWindHours_average);
             for (; (nextWindHours) < currentMTTH * this._nextWindHours_maxFactor * 60; nextWindHours++)
