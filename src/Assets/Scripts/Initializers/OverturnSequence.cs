@@ -26,7 +26,7 @@ namespace Ship
 
         private void Start()
         {
-
+            _target = transform;
         }
 
         private void Update()
