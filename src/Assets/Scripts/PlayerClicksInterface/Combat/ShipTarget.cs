@@ -31,6 +31,7 @@ namespace Combat.Naval
         private void Awake()
         {
             _entityRefs = GetComponentInParent<EntityRefs>();
+            _collider = GetComponent<BoxCollider>();
         }
 
         #endregion
