@@ -81,7 +81,7 @@ namespace Ship.Buoyancy
                     rayAddPos.y = 321.0f;
                     if (Physics.Raycast(quadrant.Positions[i] + rayAddPos, Vector3.down, out RaycastHit hit, Mathf.Infinity, GroundMask.value))
                     {
-                        quadrant.GroundHeights[i] = rayAddPos.y - hit.distance;
+                        quadrant.GroundHeights[i] = quadrant.Positions[i].y + rayAddPos.y - hit.distance;
                     }
                 }
             }
