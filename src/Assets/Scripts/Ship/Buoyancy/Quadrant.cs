@@ -74,6 +74,8 @@ namespace Ship.Buoyancy
 
             float avrSum = 0;
 
+            MaxGroundLevel = float.MinValue;
+
             for (int i = 0; i < GroundHeights.Length; i++)
             {
                 if (MaxGroundLevel < GroundHeights[i])
