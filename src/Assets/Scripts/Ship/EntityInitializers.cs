@@ -63,7 +63,7 @@ namespace Ship
             _shipRefs.Get<AIRudder>().Init(_shipRefs.Get<NPCShipStats>());
 
             var shipRes = _shipRefs.Get<ShipResourcesHolder>();
-            shipRes.Init(_shipPreset.BaseCapacity, _shipRefs.Get<WorkplacesRegistry>().GetWorkplaceByID(WorkplaceID.Kitchen) as Kitchen);
+            shipRes.Init(_shipPreset.BaseCapacity, _shipRefs.XZRotatableRoot.GetComponentInChildren<Kitchen>());
 
             for (int i = 0; i < _shipData.ResourcesTypesID.Value.Length; i++)
             {
@@ -165,7 +165,7 @@ namespace Ship
             _fortRefs.Get<WorkersRegistry>().Init(_fortRefs);
 
             var shipRes = _fortRefs.Get<ShipResourcesHolder>();
-            shipRes.Init(_shipPreset.BaseCapacity, entityRefs.Get<WorkplacesRegistry>().GetWorkplaceByID(WorkplaceID.Kitchen) as Kitchen);
+            shipRes.Init(_shipPreset.BaseCapacity, _fortRefs.XZRotatableRoot.GetComponentInChildren<Kitchen>());
 
             for (int i = 0; i < _shipData.ResourcesTypesID.Value.Length; i++)
             {
