@@ -67,8 +67,10 @@ namespace ShipShooting
             _reloadTimeEquippedItem = float.MaxValue;
             if (itemID == InteractableObjectID.None)
             {
+                RecalcTotalStats();
                 return;
             }
+            _reloadTimeEquippedItem = 0;
 
             var resourceInCollection = _resourcesCollection.Resources.Find((t => (t.InteractableObjectType == itemID)));
             if (resourceInCollection == null)
