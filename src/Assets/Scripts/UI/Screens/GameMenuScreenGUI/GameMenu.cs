@@ -93,7 +93,7 @@ public class GameMenu : ScreenGUI
             _saveSystemCore = FindObjectOfType<SaveSystemCore>();
         }
 
-        if (_travelSystem.IsTravelling.Value || _prevGameMode == Game.GameModeID.Ink || _prevGameMode == Game.GameModeID.EndGameScreen || Game.GameMode.Me.GameModeID == Game.GameModeID.EndGameScreen)
+        if (_travelSystem.IsTravelling.Value || _prevGameMode == Game.GameModeID.Ink || Game.GameMode.Me.GameModeID == Game.GameModeID.Ink || _prevGameMode == Game.GameModeID.EndGameScreen || Game.GameMode.Me.GameModeID == Game.GameModeID.EndGameScreen)
         {
             return;
         }
