@@ -25,7 +25,7 @@ namespace World
         public Island_POI_Slot_Params(Island_POI_Slot_Params islandPoiSlotParams)
         {
             _islandPOISlotEntry = islandPoiSlotParams._islandPOISlotEntry;
-            _obsolete = _islandPOISlotEntry;
+            _obsolete = islandPoiSlotParams._obsolete;
         }
     }
 }
