@@ -181,7 +181,7 @@ namespace World
             {
                 _markerTransform.DOMove(_playerShipTransform.position, _movementSpeedWhenShipIsInactive)
                     .SetUpdate(UpdateType.Manual)
-                    .SetSpeedBased().OnComplete(OnPathSegmentReached);
+                    .SetSpeedBased().OnComplete(HuntPlayerShip);
             }
         }
 
