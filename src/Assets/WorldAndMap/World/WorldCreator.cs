@@ -382,9 +382,15 @@ namespace World
                         var objs = (allRawObjects[i].WorldObjectParams.WorldObjectPrefab as Island).IslandPOISSlotsParams;
                         foreach (var slots in objs)
                         {
-                            if (slots.Slots.Count != 0)
+                            var groupParams = new Island_POI_SlotGroup_Params(slots);
+                            foreach (var used in allRawObjects.OfType<POIOnIslandParamsWrapper>().Where(t => t.IslandMarkerIDInArray == i && t.GroupSlotID == objs.IndexOf(slots)))
                             {
-                                allPOI_OnIslandSlotGroups[slots.POISLOTID].Add(new POIIslandGroupWrapper(new Island_POI_SlotGroup_Params(slots), i));
+                                groupParams.Slots.RemoveAll(t => t.IslandPOISlotEntry == slots.Slots[used.SlotID].IslandPOISlotEntry);
+                            }
+
+                            if (groupParams.Slots.Count != 0)
+                            {
+                                allPOI_OnIslandSlotGroups[slots.POISLOTID].Add(new POIIslandGroupWrapper(groupParams, i));
                             }
                         }
                     }
