@@ -129,6 +129,7 @@ namespace WorldMap
         private bool _goalCompleted;
 
         private Coroutine _fogCoroutine;
+        private bool _fogProcessCompleted;
         private int _fogCoroutinePixelPerFrame = 50000;
 
         private string _captainName;
@@ -713,7 +714,12 @@ namespace WorldMap
             {
                 yield return _fogCoroutine;
             }
-            _fogCoroutine = StartCoroutine(RevealFogAtPositionProcess(regionID, positions, pixelsPerFrame));
+            _fogProcessCompleted = false;
+            var fogCoroutine = StartCoroutine(RevealFogAtPositionProcess(regionID, positions, pixelsPerFrame));
+            if (!_fogProcessCompleted)
+            {
+                _fogCoroutine = fogCoroutine;
+            }
         }
 
         private IEnumerator RevealFogAtPositionProcess(ScenarioRegionID regionID, List<Vector2> positions, int pixelsPerFrame)
@@ -806,6 +812,7 @@ namespace WorldMap
                 Graphics.ExecuteCommandBufferAsync(commandBuffer, ComputeQueueType.Default);
             }
 
+            _fogProcessCompleted = true;
             _fogCoroutine = null;
         }
 
@@ -857,7 +864,7 @@ namespace WorldMap
 
         public void ClampOnZoom()
         {
-            ProcessDrag();
+            ClampPosition(_regionMapRect.localPosition);
         }
 
         public void ClampPosition(Vector3 newPos)
