@@ -28,6 +28,7 @@ namespace Combat.Naval
             HullDamage = 0f;
             SailsDamage = 0f;
             GunsDamage = 0f;
+            MoraleDamage = 0f;
             
             IsActive = true;
         }
