@@ -161,7 +161,7 @@ namespace SaveSystem
             #region ResourcesData
 
             var resourcesInfo = shipRefs.Get<ShipResourcesHolder> ();
-            int availableResourcesCount = resourcesInfo.AvailableResources.Count ( t => t.Value.Amount.Value > 0 );
+            int availableResourcesCount = resourcesInfo.AvailableResources.Count ( t => t.Value.Amount.Value != 0 );
             ShipData.ResourcesTypesID.Value = new ushort[ availableResourcesCount ];
             ShipData.ResourcesAmounts.Value = new int[ availableResourcesCount ];
             int index2 = 0;
