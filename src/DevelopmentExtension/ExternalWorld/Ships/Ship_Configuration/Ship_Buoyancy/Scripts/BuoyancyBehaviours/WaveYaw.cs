@@ -48,6 +48,7 @@ namespace Ship.Buoyancy {
             float yawModification = Speed * mod * direction;
 
             _yaw += yawModification * Time.deltaTime;
+            SetValue (_yaw);
         }
     }
 }
