@@ -52,6 +52,9 @@ namespace Game.Tests.Encounters
             float health = forager.SailorStats.GetStat(StatID.Health).ValueFLOAT.Value;
             run.Do("unhover EncounterChoice_1/EncounterSkillCheck", "key Alpha2", "wait 5");
 
+            // The choice taken stays in the story told so far, above the text that follows it.
+            Assert.Contains("Cut a path through the thicket", run.Player.Screen().First(l => l.StartsWith("EncounterPastStory")));
+
             Assert.Equal(biscuits - 1, cargo.AllResourcesAmount[InteractableObjectID.Biscuit].Value);
             Assert.Equal(fruit + 4, cargo.AllResourcesAmount[InteractableObjectID.Fruit].Value);
             Assert.Equal(health - 10, forager.SailorStats.GetStat(StatID.Health).ValueFLOAT.Value);

@@ -129,6 +129,7 @@ namespace BranoTo
             }
             else
             {
+                _pastStoryText.text += _currentStoryText.text;
                 _currentStoryText.text = text;
             }
 
