@@ -163,7 +163,7 @@ namespace World
             if (_foodToSpend > 0)
                 AddEditTravelNote(WorldMap.TravelNoteID.FoodConsumption, text, string.Empty);
 
-            if (RationOnShip.FoodLeftOverInMinutesPredict.Value < TotalDistanceInMinutes.Value && RationOnShip.CurrentRationModePredict.Value != RationModeID.Hunger)
+            if (RationOnShip.FoodLeftOverInMinutesPredict.Value < TotalDistanceInMinutes.Value - PassedDistanceInMinutes.Value && RationOnShip.CurrentRationModePredict.Value != RationModeID.Hunger)
             {
                 text = $"Not enough food";
                 tooltipText = $"You do not have enough food to finish travel with current parameters. Consider changing rations or route to decrease food consumption.";
