@@ -30,7 +30,7 @@ namespace CaptainExp
         {
             while (exp > 0)
             {
-                ushort expToAdd = (ushort)Mathf.Min(exp, CaptainExpData.ExpPointsToLevelUp - CurrentExp.Value);
+                ushort expToAdd = (ushort)Mathf.Min(exp, Mathf.Ceil(CaptainExpData.ExpPointsToLevelUp - CurrentExp.Value));
                 CurrentExp.Value += expToAdd;
                 exp -= expToAdd;
                 
