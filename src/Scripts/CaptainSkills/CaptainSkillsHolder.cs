@@ -35,7 +35,7 @@ namespace CaptainSkills
 
         public void TryToReceiveSkill(CaptainSkill skill)
         {
-            if (skill.ReceivedState.Value || !skill.AvailableState.Value || _captainExp.SkillPointsAvailable.Value == 0)
+            if (skill.ReceivedState.Value || !skill.AvailableState.Value || _captainExp.SkillPointsAvailable.Value == 0 || _captainExp.SkillPointsAvailable.Value < skill.CaptainSkillParams.Cost)
             {
                 return;
             }
