@@ -93,7 +93,11 @@ namespace Combat.Naval
 		public void ShipStopAttackingPlayer(EntityRefs entity)
 		{
 			if (entity is not FortRefs)
-				entity.Get<AIDestinationSetterMC>().EndBattle();
+			{
+				var aiDestinationSetterMC = entity.Get<AIDestinationSetterMC>();
+				if (aiDestinationSetterMC)
+					aiDestinationSetterMC.EndBattle();
+			}
 
 			EnemiesInCombat.Remove(entity);
 			PlayerShipCannons.PlayerDistanceToTargetFit(entity, false, 0f);
