@@ -158,7 +158,7 @@ namespace Stats
                     var stateEffect = sailorStats.Morale.StatParams.States[sailorStats.Morale.CurrentStatStateIndex.Value].StateEffects[j];
 
                     if (stateEffect.EffectID == StateEffectID.None)
-                        return;
+                        continue;
 
                     if (stateEffect.EffectID == StateEffectID.LoyaltyChangePerDay)
                     {
@@ -171,7 +171,7 @@ namespace Stats
                     }
                     else
                     {
-                        return;
+                        continue;
                     }
                 }
             }
