@@ -50,7 +50,10 @@ namespace GUIMarkerSpots
                 .ObserveAdd()
                 .Subscribe(x =>
                 {
-                    SubscribeToMarkerSpotContainer(x.Value);
+                    if (x.Value.MarkerSpot.ShowOnScreen)
+                    {
+                        SubscribeToMarkerSpotContainer(x.Value);
+                    }
                 })
                 .AddTo(_markersCollectionDisposables);
             
