@@ -87,6 +87,7 @@ namespace Quests
             if (questScenario == null)
             {
                 Debug.LogError($"{questScenarioID} not found");
+                return;
             }
 
             ActivatedScenarioQuests.Add(questScenario);
