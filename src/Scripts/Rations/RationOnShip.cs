@@ -261,7 +261,7 @@ namespace Rations
                 SailorSpecializationID.Cook && _cook.Value.Sailor.SailorAttributes.Perception.Value >= 2)
                 affectOnRationModeCalc *= 1.1f;
             
-            newRationModeDelta = (int)((_eatingFrequency * (1 + _sumSailorSkillEffect / (_workersRegistry.AliveWorkers.Count - 1))) / (_workersRegistry.AliveWorkers.Count - 1) * affectOnRationModeCalc);
+            newRationModeDelta = (int)((_eatingFrequency * (1 + _sumSailorSkillEffect / Mathf.Max(1, _workersRegistry.AliveWorkers.Count - 1))) / Mathf.Max(1, _workersRegistry.AliveWorkers.Count - 1) * affectOnRationModeCalc);
             return newRationModeDelta;
         }
 
