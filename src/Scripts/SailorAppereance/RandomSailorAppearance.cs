@@ -88,19 +88,19 @@ public class RandomSailorAppearance : MonoBehaviour
 
         var mesh = randomPart.Mesh;
 
+        var meshRenderer = mesh.GetComponent<SkinnedMeshRenderer>();
         if (randomPart.Materials.Length > 0)
         {
-            var meshRenderer = mesh.GetComponent<SkinnedMeshRenderer>();
             matID = (byte) Randomizer.GetRandom(0, randomPart.Materials.Length);
             meshRenderer.material = randomPart.Materials[matID];
+        }
             
-            var sharedMesh = meshRenderer.sharedMesh;
-            var blendshapesNum = sharedMesh.blendShapeCount;
-            for (var i = 0; i < blendshapesNum; i++)
-            {
-                var weightIDNum = (byte) Randomizer.GetRandom(0, _blendShapeWeights.Length);
-                blendshapesID.Add(weightIDNum);
-            }
+        var sharedMesh = meshRenderer.sharedMesh;
+        var blendshapesNum = sharedMesh.blendShapeCount;
+        for (var i = 0; i < blendshapesNum; i++)
+        {
+            var weightIDNum = (byte) Randomizer.GetRandom(0, _blendShapeWeights.Length);
+            blendshapesID.Add(weightIDNum);
         }
         
         _ignoredParts.AddRange(randomPart.IncompatibleParts);
@@ -112,7 +112,10 @@ public class RandomSailorAppearance : MonoBehaviour
         part.Mesh.SetActive(true);
         
         var meshRenderer = part.Mesh.GetComponent<SkinnedMeshRenderer>();
-        meshRenderer.material = part.Materials[matID];
+        if (part.Materials.Length > 0)
+        {
+            meshRenderer.material = part.Materials[matID];
+        }
         
         for (var i = 0; i < meshRenderer.sharedMesh.blendShapeCount; i++)
         {
