@@ -167,6 +167,13 @@ namespace Tasks
             Progress.Value = 0f;
             _completedSubTasks = 0;
             _taskResultIDPreCalculated = TaskResultID.None;
+            foreach (var groupID in _taskParams.SubTasks.Select(t => t.GroupID).Distinct())
+            {
+                if (!_workersByGroups.ContainsKey(groupID))
+                {
+                    _workersByGroups.Add(groupID, null);
+                }
+            }
             _subTasks.ForEach(t => t.Reset(releaseInteractableObject, releaseWorkers));
             for (int i = _workers.Count - 1; i >= 0; i--)
             {
@@ -175,6 +182,9 @@ namespace Tasks
                     RemoveWorker(_workers[i]);
                 }
             }
+            NeedWorker.Value = _workersByGroups.Any(t => t.Value == null);
+            AtleastOneGroupHaveWorker = _workersByGroups.Any(t => t.Value != null);
+            AtleastOneGroupNeedWorker = _workersByGroups.Any(t => t.Value == null);
         }
 
         public bool AssignWorker(TaskWorker worker)
