@@ -123,6 +123,12 @@ namespace Tasks
 
 			for (int i = 0; i < _subTasks.Count; i++)
 			{
+				if (i != after + 1)
+					_subTasks[i].TaskDependencies.Dependencies.Insert(after + 1, false);
+			}
+
+			for (int i = 0; i < _subTasks.Count; i++)
+			{
 				_subTasks[i].UpdateCounts(_subTasks.Count);
 			}
 		}
