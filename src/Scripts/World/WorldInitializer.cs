@@ -178,7 +178,7 @@ namespace World
                 Vector2 travelDirection =  new Vector2(dstRegion.CanvasPositionRelative.x - prevRegion.CanvasPositionRelative.x, dstRegion.CanvasPositionRelative.y - prevRegion.CanvasPositionRelative.y).normalized;
                 
                 position = _worldGridForDynamicSpawn.GetPlayerSpawnPositionInRegion(to, travelDirection, 0, 1000);
-                rotationY = Quaternion.LookRotation(travelDirection).eulerAngles.y;
+                rotationY = Quaternion.LookRotation(new Vector3(travelDirection.x, 0f, travelDirection.y)).eulerAngles.y;
             }
 
             _regionInitializer.InitRegion(_markersDataByRegion[to], _regionsSizes[to], position, rotationY);
