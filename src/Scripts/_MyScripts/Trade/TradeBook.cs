@@ -248,7 +248,9 @@ namespace Trade
                 if (itemFrom.Amount.Value == 0)
                 {
                     fromData.RemoveTradeItem(itemFrom);
-                    Destroy(fromGUI.First(t=>t.TradeItem.Type == itemInDeal.Type).gameObject);
+                    GUITradeItem guiFrom = fromGUI.First(t=>t.TradeItem.Type == itemInDeal.Type);
+                    fromGUI.Remove(guiFrom);
+                    Destroy(guiFrom.gameObject);
                 }
 
                 var itemTo = toData.TradeItems.FirstOrDefault(t => t.Type == itemInDeal.Type);
