@@ -130,7 +130,7 @@ namespace Combat.Naval
         {
             _rect.position = screenPos;
             
-            _canvasGroup.SetVisibility(showDistance, _currentMaxAlpha);
+            _canvasGroup.SetVisibility(showDistance && _distanceToShowFit, _currentMaxAlpha);
         }
         
         private void InitStat(Stat stat, Image progressBar)
