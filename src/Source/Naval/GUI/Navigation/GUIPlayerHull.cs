@@ -47,6 +47,7 @@ namespace Combat.Naval
             
             if (_prevHullNormalizedValue < v)
             {
+                _prevHullNormalizedValue = v;
                 return;
             }
 
