@@ -50,7 +50,7 @@ namespace Tasks
 
             _worker.CurrentSubTask = this;
 
-            Progress.Value = Mathf.Clamp(1f - (DistanceToTarget() / _startDistance), 0f, 1f);
+            Progress.Value = _startDistance > 0f ? Mathf.Clamp(1f - (DistanceToTarget() / _startDistance), 0f, 1f) : 1f;
         }
 
         public void Reset(bool releaseInteractableObject, bool releaseWorkers = false)
@@ -91,6 +91,7 @@ namespace Tasks
         private void Start()
         {
             isStarted = true;
+            SetStartDistance();
             
             _worker.MoveTo(_destinationWorld, _direction, _gridID);
         }
