@@ -66,7 +66,7 @@ namespace Tasks
         public void SyncRootWithAnim()
         {
             transform.position = new Vector3(_sailor.SailorModelRef.RootXBone.position.x, transform.position.y, _sailor.SailorModelRef.RootXBone.position.z);
-            transform.rotation =  Quaternion.Euler(Vector3.ProjectOnPlane(_sailor.SailorModelRef.RootXBone.forward, _sailor.PathfindingUnit.CurrentGrid.ShipRefs.XZRotatableRoot.up));
+            transform.rotation =  Quaternion.LookRotation(Vector3.ProjectOnPlane(_sailor.SailorModelRef.RootXBone.forward, _sailor.PathfindingUnit.CurrentGrid.ShipRefs.XZRotatableRoot.up), _sailor.PathfindingUnit.CurrentGrid.ShipRefs.XZRotatableRoot.up);
         }
 
         public void SetTask(ITask task) => _currentTask = task;
