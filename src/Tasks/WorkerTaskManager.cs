@@ -120,15 +120,19 @@ namespace Tasks
                 return;
             }
 
-            _tasksQueue.Enqueue(task);
+            int queuedCount = _tasksQueue.Count;
 
-            for (int i = 0; i < _tasksQueue.Count; i++)
+            for (int i = 0; i < queuedCount; i++)
             {
-                if (IsSkippable(_tasksQueue.Peek(), task))
+                ITask queuedTask = _tasksQueue.Dequeue();
+
+                if (!IsSkippable(queuedTask, task))
                 {
-                    _tasksQueue.Dequeue();
+                    _tasksQueue.Enqueue(queuedTask);
                 }
             }
+
+            _tasksQueue.Enqueue(task);
 
             if (IsSkippable(_worker.CurrentTask, task))
             {
