@@ -25,7 +25,7 @@ public class ScreenGUI : MonoBehaviour
     {
         get
         {
-            if (!_canvasGroup)
+            if (_canvas)
             {
                 return _canvas.enabled;
             }
