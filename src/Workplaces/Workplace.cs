@@ -663,7 +663,8 @@ namespace Workplaces
 
         private int BonusOnResourcesCraftInCurrentTask(TaskWorker taskWorker, int baseAmount)
         {
-            if (CurrentTask.Value == null || !taskWorker) return 1;
+            if (CurrentTask.Value == null) return 1;
+            if (!taskWorker) return baseAmount;
             return BonusOnResourcesCraft(taskWorker, _workplaceParams.SailorSpecializationID, baseAmount);
         }
 
