@@ -460,9 +460,9 @@ namespace Workplaces
 
             List<Workplace> _processedWorkplaces = new List<Workplace>();
 
-            for (int i = 0; i < GroupTasks.WorkplaceGroupTaskParams.Count; i++)
+            for (int i = 0; i < GroupTasksEntries.Count; i++)
             {
-                var groupTaskParams = GroupTasks.WorkplaceGroupTaskParams[i];
+                var groupTaskParams = GroupTasksEntries[i].GroupTaskParams;
 
                 for (int j = 0; j < groupTaskParams.TasksLinks.Length; j++)
                 {
