@@ -187,7 +187,11 @@ namespace Start
             return hoverable;
         }
 
-        private static GuiCalls Calls(GameObject go) => go.GetComponent<GuiCalls>() ?? go.AddComponent<GuiCalls>();
+        private static GuiCalls Calls(GameObject go)
+        {
+            GuiCalls calls = go.GetComponent<GuiCalls>();
+            return calls != null ? calls : go.AddComponent<GuiCalls>();
+        }
 
         private static GuiCall Call(UnityEngine.Object target, string method, object argument) =>
             new GuiCall { Target = target, Method = method, Argument = argument == null ? null : Convert.ToString(argument, System.Globalization.CultureInfo.InvariantCulture) };
