@@ -163,7 +163,7 @@ namespace EldaTro
         /// <summary>
         /// Puts the unit back to standing on the nearest walkable node of its current grid.
         /// </summary>
-        public void DichMethod2()
+        public void StandOnNearestWalkableNode()
         {
             Stop();
             HasCompleteMovement = false;

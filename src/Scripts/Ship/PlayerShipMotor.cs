@@ -117,7 +117,7 @@ namespace Ship
 
             base.FixedUpdate();
 
-            _cameraControl.DichMethod();
+            _cameraControl.AlignWorldParentToShip();
         }
 
         protected override void LateUpdate()
@@ -128,7 +128,7 @@ namespace Ship
             }
 
             base.LateUpdate();
-            _cameraControl.DichMethod();
+            _cameraControl.AlignWorldParentToShip();
         }
 
         protected override float CalcAcceleration()

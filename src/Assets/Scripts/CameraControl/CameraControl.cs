@@ -469,7 +469,7 @@ namespace CameraControl
 
         private bool _sailsCameraPointGoalCompleted = false;
 
-        public void DichMethod()
+        public void AlignWorldParentToShip()
         {
             WorldParent.position = ShipParent.position;
             WorldParent.rotation =  Quaternion.LookRotation(Vector3.ProjectOnPlane(ShipParent.forward, Vector3.up));
@@ -488,7 +488,7 @@ namespace CameraControl
 
         private Encounters.GUIEncounters _guiEncounters;
 
-        #region IDich
+        #region Culling mask
         public void SwitchCameraCullingMask(bool world)
         {
             Camera.cullingMask = world ? _initialLayerMask : _questCameraLayerMask;

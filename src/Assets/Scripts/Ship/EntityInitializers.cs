@@ -72,8 +72,8 @@ namespace Ship
 
             _shipRefs.EntityName.text = shipName.RemoveUnderScoreAndNums();
 
-            ShipSails ships = _shipRefs.Get<ShipSails>();
-            ships.Init(_shipRefs, _shipPreset.ShipSailsData.SailsData, new SaveSystemHelpers.BoolID[6]);
+            ShipSails sails = _shipRefs.Get<ShipSails>();
+            sails.Init(_shipRefs, _shipPreset.ShipSailsData.SailsData, new SaveSystemHelpers.BoolID[6]);
 
             _shipRefs.Get<SailorStatsModifier>().Init(_shipRefs);
 
@@ -112,7 +112,7 @@ namespace Ship
             shipMotor.SetRiggers(workplacesRegistry.GetWorkplaceByID(WorkplaceID.Riggers) as Riggers);
 
             _shipRefs.Get<ShipCollisionChecker>().Init(npcStatsModifier, null, workplacesRegistry.GetWorkplaceByID(WorkplaceID.SteeringWheelControlling) as SteeringWheelControlling);
-            ships.SecondInit(0);
+            sails.SecondInit(0);
             _shipRefs.Get<NPCRepairSystemsController>()?.Init(_shipRefs);
 
             var cameraController = Object.FindObjectOfType<CameraControl.CameraControl>();

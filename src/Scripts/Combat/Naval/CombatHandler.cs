@@ -396,7 +396,7 @@ namespace Combat.Naval
 					pathfindingUnit.KillAllCoroutines();
 					pathfindingUnit.Init(pathfindingManager, pathfindingMultithreading);
 					pathfindingUnit.CurrentGrid = grid;
-					pathfindingUnit.DichMethod2();
+					pathfindingUnit.StandOnNearestWalkableNode();
 					pathfindingUnit.CurrentMovementType = grid.GetMovementTypeSO(pathfindingUnit);
 				}
 

@@ -300,7 +300,7 @@ namespace Tasks
             _completedSubTasks++;
             int subTaskID = _subTasks.IndexOf(subTask);
             TaskGroupID subTaskGroupID = _taskParams.SubTasks[subTaskID].GroupID;
-            bool allGroupSubTasksAreCompleted = false;
+            bool groupHasUnfinishedSubTask = false;
             for (int i = 0; i < _subTasks.Count; i++)
             {
                 if (subTaskID != i)
@@ -309,17 +309,17 @@ namespace Tasks
                     {
                         if (!_subTasks[i].IsCompleted)
                         {
-                            allGroupSubTasksAreCompleted = true;
+                            groupHasUnfinishedSubTask = true;
                             break;
                         }
                     }
                 }
             }
 
-            if (!allGroupSubTasksAreCompleted)
+            if (!groupHasUnfinishedSubTask)
             {
-                bool allSubTasksInTaskAreCompleted = _subTasks.Any(t => !t.IsCompleted && t.NeedWorker.Value);
-                if (allSubTasksInTaskAreCompleted)
+                bool anySubTaskNeedsWorker = _subTasks.Any(t => !t.IsCompleted && t.NeedWorker.Value);
+                if (anySubTaskNeedsWorker)
                 {
                     _workersByGroups.Remove(subTaskGroupID);
                     TaskWorker worker = subTask.TaskWorker;
