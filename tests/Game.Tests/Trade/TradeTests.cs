@@ -74,6 +74,15 @@ namespace Game.Tests.Trade
             runs.Do("click HireButton", "click HireButton");
             Assert.Equal(2, ship.TradeItems.Single(i => i.Type == InteractableObjectID.SailorAsInteractable).Amount.Value);
             Assert.Equal(63, ship.Money.Value);
+
+            // The rum sold whole, bought back and sold whole again: no entry of it stays on the ship's side.
+            runs.Do("click GoodsTabButton");
+            foreach (string side in new[] { "ShipAvailableItemsRoot", "TraderAvailableItemsRoot", "ShipAvailableItemsRoot" })
+            {
+                Click(book, side, InteractableObjectID.Rum);
+                runs.Do("click MakeDealButton");
+            }
+            Assert.DoesNotContain(book.transform.Find("ShipAvailableItemsRoot").GetComponentsInChildren<GUITradeItem>(), i => i.TradeItem.Type == InteractableObjectID.Rum);
             Assert.Empty(runs.Problems);
         }
 
