@@ -133,7 +133,7 @@ namespace ShipShooting
                 _combatHandler.EnemiesInCombat[i].MarkerSpot.ForcedHidden = fitForShow;
                 PlayerDistanceToTargetFit(_combatHandler.EnemiesInCombat[i], fitForShow, distance);
 
-                _boardingPossible |= _combatHandler.EnemiesInCombat[i] == TargetRefs.Value && distance < 100f;
+                _boardingPossible |= _combatHandler.EnemiesInCombat[i] == TargetRefs.Value && distance < CombatHandler.BOARDING_DISTANCE;
 
                 if(!fitForShow || distance >= _shipCannonsParams.ShootDistance)
                     continue;

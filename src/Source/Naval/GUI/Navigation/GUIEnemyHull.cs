@@ -97,7 +97,7 @@ namespace Combat.Naval
             _distanceToShowFit = fitForShown;
             
             _canvasGroup.SetVisibility(_distanceToShowFit, _currentMaxAlpha);
-            _boardingCG.SetVisibility(distance < 100, 1);
+            _boardingCG.SetVisibility(distance < CombatHandler.BOARDING_DISTANCE, 1);
         }
 
         private void LateUpdate()
