@@ -618,7 +618,7 @@ namespace Encounters
 
         private void SkipDays(int days)
         {
-            GameTimeManager.Me.ForceMinutes(days * 1440);
+            GameTimeManager.Me.ForceMinutes(days * GameTime.MinutesInDay);
         }
 
         private object Boarding_GetEnemyType() => CombatHandler.CurrentBoardingData.EnemyType;

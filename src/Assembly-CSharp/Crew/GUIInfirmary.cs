@@ -90,7 +90,7 @@ namespace Workplaces
             {
                 float healingRate = _worker.Sailor.SailorStats.Health.MaxValue / Stats.SailorStatsModifier.HealingTime;
                 int minutesLeft = (int)((_worker.Sailor.SailorStats.Health.MaxValue - _worker.Sailor.SailorStats.Health.ValueFLOAT.Value) / healingRate);
-                bool lessThanDay = minutesLeft < 1440;
+                bool lessThanDay = minutesLeft < GameTime.MinutesInDay;
                 _tooltipHerb.TooltipData.Body = $"{(lessThanDay ? Mathf.CeilToInt((float)minutesLeft / 60f) : Mathf.CeilToInt((float)minutesLeft / 60f / 24f))} {((lessThanDay ? "hours" : "days"))} left";
             }
             if (_infirmaryState == Stats.InfirmaryState.Dying)

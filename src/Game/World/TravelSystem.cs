@@ -108,10 +108,10 @@ namespace World
             }
                 
             _cumTravelMinutes += minutesPassed;
-            if (_cumTravelMinutes >= 1440)
+            if (_cumTravelMinutes >= GameTime.MinutesInDay)
             {
-                int daysPassed = _cumTravelMinutes / 1440;
-                _cumTravelMinutes -= daysPassed*1440;
+                int daysPassed = _cumTravelMinutes / GameTime.MinutesInDay;
+                _cumTravelMinutes -= daysPassed*GameTime.MinutesInDay;
                
                 List<TravelEvent> eventsToFire = new List<TravelEvent>();
                 for (int i = 0; i < daysPassed; i++)

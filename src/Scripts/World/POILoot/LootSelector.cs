@@ -145,7 +145,7 @@ namespace POILoot
                                               Action<ushort> onLootExp,                         
                                               Action<InteractableObjectID, int> onLootResource)
         {
-            if ((_playerWorkersRegistry.AliveWorkers.Count < 22) && (lootBox.WorldObjectMarker.WorldObjectParams.WorldObjectID == WorldObjectID.SailorOnRaft))
+            if ((_playerWorkersRegistry.AliveWorkers.Count < Sailors.WorkersRegistry.MAX_SAILORS_DEFAULT) && (lootBox.WorldObjectMarker.WorldObjectParams.WorldObjectID == WorldObjectID.SailorOnRaft))
             {                
                 onLootSailor?.Invoke(_lootData.SailorBackgroundID);
                 return;
