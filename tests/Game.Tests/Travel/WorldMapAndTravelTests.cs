@@ -113,13 +113,14 @@ namespace Game.Tests.Travel
             // floats where the seed put it, 2.3 km off: its spot shows only within its sight.
             runs.Do("key M");
             Host.Player.Frames(30);
-            Vector3 ship = Object.FindObjectOfType<PlayerShipRefs>().EntityTransform.position;
+            Transform shipTransform = Object.FindObjectOfType<PlayerShipRefs>().EntityTransform;
+            Vector3 ship = shipTransform.position;
             RegionPreset region = travel.CurrentRegionParams.RegionPreset;
             Assert.Equal(region.GetCellCenterPosition(0, 0, MapGridSizeID.Tiny).x, ship.x, 3);
             // Its bow points the way it came on the map, from the first region to this one.
             Vector2 way = travel.RegionsData.Single(r => r.ScenarioRegionID == ScenarioRegionID.PI_Renegades).CanvasPositionRelative
                 - travel.RegionsData.Single(r => r.ScenarioRegionID == ScenarioRegionID.PI_OuterIsles).CanvasPositionRelative;
-            Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(way.x, way.y) * Mathf.Rad2Deg, Object.FindObjectOfType<PlayerShipRefs>().EntityTransform.eulerAngles.y), -2f, 2f);
+            Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(way.x, way.y) * Mathf.Rad2Deg, shipTransform.eulerAngles.y), -2f, 2f);
             var markers = Object.FindObjectOfType<RegionInitializer>().MarkersInCurrentRegion;
             Assert.Equal(new[] { WorldObjectID.Chest }, markers.Select(m => m.WorldObjectParams.WorldObjectID).OrderBy(id => id));
             Assert.All(markers, m => Assert.Equal(MarkerState.Activated, m.MarkerState));

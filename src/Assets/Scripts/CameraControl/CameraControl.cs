@@ -442,10 +442,7 @@ namespace CameraControl
                 targetYEuler
                 , 0);
 
-            _xRotationAxis *= TruckSpeedByCurve;
             _yRotationAxis *= TiltSpeedByCurve;
-
-            cachedTransform.localRotation = Quaternion.Euler(cachedTransform.localEulerAngles.x, cachedTransform.localEulerAngles.y, 0);
 
             _currentCamPointY = Mathf.Lerp(_currentCamPointY, _targetCamPointY, Time.deltaTime);
 
