@@ -23,11 +23,14 @@ namespace Game.Tests.Empire
                 Assert.Equal((1, 0, 1), (fury.CurrentLevel.Value, fury.CurrentTier.Value, levelsUp));
                 fury.AddFury(18);
                 Assert.Equal((0, 1, 3), (fury.CurrentLevel.Value, fury.CurrentTier.Value, levelsUp));
+                // The bar of the new tier's first level starts empty.
+                Assert.Equal(0f, fury.CurrentPointsForLevelNormalized.Value);
 
                 // The most there is: 3 levels of 10, 20, 40 and 80 points; the fourth tier is the last.
                 fury.AddFury(1000);
                 fury.AddFury(5);
                 Assert.Equal((450, 3, 3, 12), (fury.CurrentPoints.Value, fury.CurrentLevel.Value, fury.CurrentTier.Value, levelsUp));
+                Assert.Equal(1f, fury.CurrentPointsForLevelNormalized.Value);
             }
             finally
             {

@@ -69,9 +69,9 @@ namespace Empire
 
             CurrentPoints.Value += amount;
 
-            UpdateNormalizedValue();
             ClampCurrentPointToMaxPoints();
             UpdateCurrentLevel(false);
+            UpdateNormalizedValue();
         }
 
         public void UpdateNormalizedValue()
