@@ -10,6 +10,7 @@ using ShipResources;
 using ShipShooting;
 using Stats;
 using UnityEngine;
+using WorldMap;
 using Xunit;
 
 namespace Game.Tests.NavalCombat
@@ -57,6 +58,28 @@ namespace Game.Tests.NavalCombat
             // The manoeuvre's speed reaches the sails at once.
             Assert.Equal(speed + 0.03f, sails.MaxSpeedBonusFromSkills, 3);
             _war.Do("key S", "key S");
+            Assert.Empty(_war.Problems);
+        }
+
+        // At the region's border only the player's ship is turned back: the patrol's ship keeps its course.
+        [Fact]
+        public void AtTheBorderOnlyThePlayersShipTurnsBack()
+        {
+            using Patrol patrol = _war.Patrol(650f, 180f);
+            Transform npc = patrol.Npc.EntityTransform, ship = _war.Ship.EntityTransform;
+            float course = npc.eulerAngles.y, heading = ship.eulerAngles.y;
+            Vector3 at = ship.position;
+            var motor = _war.Ship.Get<PlayerShipMotor>();
+            foreach (bool pre in new[] { true, false })
+            {
+                motor.TeleportShip(Object.FindObjectsOfType<MapBorderTrigger>().First(t => t.IsPretrigger == pre && t.Direction == Direction.North).transform.position);
+                _war.Do("wait 2");
+            }
+            Assert.Equal(0f, Mathf.DeltaAngle(heading + 180f, ship.eulerAngles.y), 1);
+            Assert.InRange(Mathf.DeltaAngle(course, npc.eulerAngles.y), -90f, 90f);
+            motor.TeleportShip(at);
+            motor.InitRotation(heading);
+            _war.Do("wait 2");
             Assert.Empty(_war.Problems);
         }
 

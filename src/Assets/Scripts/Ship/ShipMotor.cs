@@ -74,7 +74,8 @@ namespace Ship
             GameTimeManager.OnGamePauseToggle += OnGamePaused;
             GameTimeManager.OnGameSpeedChangedFrom += OnGameSpeedChangedFrom;
 
-            WorldMap.MapBorders.OnShipTurnBack += OnShipTurnBackByMapBorder;
+            if (this is PlayerShipMotor)
+                WorldMap.MapBorders.OnShipTurnBack += OnShipTurnBackByMapBorder;
 
             Rudder = GetComponent<Rudder>();
             _shipRefs = shipRefs;
