@@ -141,10 +141,10 @@ namespace ShipResources
             AvailableResources[resourceType].Add(amountToAdd);
             AllResourcesAmount[resourceType].Value = AvailableResources[resourceType].Amount.Value;
             
-            OccupiedSpace.Value = Mathf.Min(Capacity.Value, OccupiedSpace.Value + amountToAdd);
             //Recalc weight
             ResourcesWeight += amountToAdd * AvailableResources[resourceType].ResourceOptions.Weight;
             NormalizedTotalWeight = ResourcesWeight / Capacity.Value;
+            OccupiedSpace.Value = Mathf.Min(Capacity.Value, OccupiedSpace.Value + amountToAdd);
             
 
             if (FoodResourcesAmount.ContainsKey(resourceType))//Add food amount
@@ -176,10 +176,10 @@ namespace ShipResources
             AvailableResources[resourceType].Remove(amountToTake);
             AllResourcesAmount[resourceType].Value = AvailableResources[resourceType].Amount.Value;
             
-            OccupiedSpace.Value = Mathf.Max(0, OccupiedSpace.Value - amountToTake);
             //Recalc weight
             ResourcesWeight -= amountToTake * resource.ResourceOptions.Weight;
             NormalizedTotalWeight = ResourcesWeight / Capacity.Value;
+            OccupiedSpace.Value = Mathf.Max(0, OccupiedSpace.Value - amountToTake);
 
             if (FoodResourcesAmount.ContainsKey(resourceType))
             {

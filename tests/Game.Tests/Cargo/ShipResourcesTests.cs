@@ -32,7 +32,13 @@ namespace Game.Tests.Cargo
             Assert.Equal(hold.AvailableResources.Where(r => r.Value.Amount.Value > 0 && r.Value.ResourceOptions.Tags.Contains(ResourceTags.Food))
                 .Select(r => r.Key.ToString()).OrderBy(n => n), names);
             Assert.Contains($"ResourceAmount: {hold.GetAmountOfResource(InteractableObjectID.Meat)}", game.Screen());
-            Assert.Contains($"CapacityText: {(int)System.Math.Ceiling(hold.ResourcesWeight / 100)}/{hold.Capacity.Value / 100}", game.Screen());
+            string Capacity() => $"CapacityText: {(int)System.Math.Ceiling(hold.ResourcesWeight / 100)}/{hold.Capacity.Value / 100}";
+            Assert.Contains(Capacity(), game.Screen());
+            // The capacity follows each load as it comes aboard or goes.
+            hold.AddResource(InteractableObjectID.Meat, 150);
+            Assert.Contains(Capacity(), game.Screen());
+            hold.TakeResource(InteractableObjectID.Meat, 150);
+            Assert.Contains(Capacity(), game.Screen());
             Assert.Contains($"GoldAmount: {hold.GetAmountOfResource(InteractableObjectID.Gold)}", game.Screen());
             Assert.Equal("", game.Problems);
         }
