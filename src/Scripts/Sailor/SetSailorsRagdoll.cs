@@ -67,8 +67,8 @@ public class SetSailorsRagdoll : MonoBehaviour
             RemoveAllCollidersFromBones();
         }
 
-        RemoveAllRigidbodiesFromBones();
         RemoveAllCharacterJointsFromBones();
+        RemoveAllRigidbodiesFromBones();
 
         InitBones();
         AddComponentsToBones(recreateColliders);
